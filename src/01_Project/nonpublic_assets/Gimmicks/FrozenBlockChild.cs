@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class FrozenBlockChild : SpecialBlockTriger
+{
+    void Start () {
+        isTrigerFoot = true;
+    }
+}

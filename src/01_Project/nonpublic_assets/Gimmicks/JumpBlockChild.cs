@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class JumpBlockChild : SpecialBlockTriger {
+	void Start () {
+        isTrigerFoot = true;
+
+    }
+}

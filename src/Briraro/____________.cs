@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CancelButtonSound : MonoBehaviour
+{
+  private void OnClick() => SoundManager.PlaySE("ButtonNegative");
+}

@@ -1,0 +1,96 @@
+using System;
+using Jallerio.Remake.Shop;
+using UniRx;
+using UnityEngine;
+using Utilities.Nintsuku;
+
+namespace Jallerio.Remake.UI
+{
+  /// <summary>
+  /// ステージ拡張パネル
+  /// </summary>
+  public class StagePanel : UiChanger
+  {
+    [SerializeField]
+    private UiChangeManager _mainPanel;
+    [SerializeField]
+    private UiChanger _topPanel;
+    [SerializeField]
+    private UILabel _description;
+    [SerializeField]
+    private UILabel _currentWorldSlot;
+    [SerializeField]
+    private UILabel _newWorldSlot;
+    [SerializeField]
+    private UILabel _currentStageSlot;
+    [SerializeField]
+    private UILabel _newStageSlot;
+    [SerializeField]
+    private UiChangeManager _changeManager;
+    [SerializeField]
+    private UiChanger _moneyChanger;
+    [SerializeField]
+    private UILabel _priceLabel;
+    [SerializeField]
+    private UIButton _okButton;
+    [SerializeField]
+    private UIButton _cancelButton;
+    private UIWidget[] okButtonWidgets; 
+    public override void Show(UnityEngine.Object obj = null)
+    {
+      base.Show(obj);
+      this._description.text = Localization.Get("edit_border_extended_screen_2").Replace("{0}", StageLevelUtils.LevelUpCost(GameMaster.StageLevel).ToString());
+      int stageLevel1 = GameMaster.StageLevel;
+      int stageLevel2 = stageLevel1 + 1;
+      this._currentWorldSlot.text = StageLevelUtils.WorldSlotLimit(stageLevel1).ToString();
+      this._newWorldSlot.text = StageLevelUtils.WorldSlotLimit(stageLevel2).ToString();
+      this._currentStageSlot.text = StageLevelUtils.StageSlotLimit(stageLevel1).ToString();
+      this._newStageSlot.text = StageLevelUtils.StageSlotLimit(stageLevel2).ToString();
+      this._priceLabel.text = StageLevelUtils.LevelUpCost(GameMaster.StageLevel).ToString();
+    }
+
+    private void Start()
+    {
+      this.okButtonWidgets = this._okButton.GetComponentsInChildren<UIWidget>();
+      this._okButton.onClick.Add(new EventDelegate((EventDelegate.Callback) (() => this.Buy())));
+      this._cancelButton.onClick.Add(new EventDelegate((EventDelegate.Callback) (() => this._mainPanel.ShowPanel((UiChanger) this._topPanel))));
+    }
+
+    private void Update()
+    {
+      if (GameMaster.Coin >= StageLevelUtils.LevelUpCost(GameMaster.StageLevel))
+      {
+          this._okButton.enabled = true;
+          foreach (UIWidget okButtonWidget in this.okButtonWidgets)
+              okButtonWidget.color = UnityEngine.Color.white;
+      }
+      else
+      {
+          this._okButton.enabled = false;
+          foreach (UIWidget okButtonWidget in this.okButtonWidgets)
+              okButtonWidget.color = UnityEngine.Color.gray;
+      }
+    }
+
+    private void Buy()
+    {
+      if (GameMaster.Coin < StageLevelUtils.LevelUpCost(GameMaster.StageLevel))
+      {
+        DefaultDialog.ShowFixedStyleDialog(DefaultDialog.DialogFixedStyle.CoinNotEnoughConfirmation, onOkCallback: (VoidDelegate) (() =>
+        {
+          this.Hide();
+          this._changeManager.ShowPanel(this._moneyChanger);
+        }));
+      }
+      else
+      {
+        Debug.Log((object) string.Format("Gem:{0},Frame:{1}", (object) GameMaster.Gem, (object) GameMaster.StageLevel));
+        SingletonMonoBehaviour<GameMaster>.Instance.BuyStageSlotAsync().ContinueWith<ObservableApis.CoinsNode, DialogResult>((Func<ObservableApis.CoinsNode, IObservable<DialogResult>>) (_ => DefaultDialog.ShowDialogAsync(Localization.Get("payment_stageslot"), string.Empty, DialogButtons.OK))).TakeUntilDestroy<DialogResult>(this.gameObject).Subscribe<DialogResult>((Action<DialogResult>) (_ =>
+        {
+          this._mainPanel.ShowPanel((UiChanger) this);
+          Debug.Log((object) string.Format("bought. Gem:{0},Frame:{1}", (object) GameMaster.Gem, (object) GameMaster.StageLevel));
+        }));
+      }
+    }
+  }
+}

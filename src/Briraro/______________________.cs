@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class OKButtonSound : MonoBehaviour
+{
+  private void OnClick() => SoundManager.PlaySE("ButtonPositive");
+}

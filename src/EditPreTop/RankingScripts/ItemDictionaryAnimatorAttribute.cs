@@ -1,0 +1,3 @@
+public class ItemDictionaryAnimatorAttribute : System.Attribute
+{
+}

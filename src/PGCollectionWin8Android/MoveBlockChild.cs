@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class MoveBlockChild : SpecialBlockTriger
+{
+	void Start () {
+		isTrigerFoot = true;
+	}
+}

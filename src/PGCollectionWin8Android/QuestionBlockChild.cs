@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class QuestionBlockChild : SpecialBlockTriger
+{
+	void Start () {
+		isTrigerHead = true;
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class QuestionBlockChildFoot : SpecialBlockTriger
+{
+	void Start () {
+		isTrigerFoot = true;
+	}
+}

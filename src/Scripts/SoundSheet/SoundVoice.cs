@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class SoundVoice {
+	public const string Test = "test";
+}
