@@ -1,0 +1,91 @@
+// Stand-in for UnityEngine: Instantiate (copies an object with its hierarchy, components and serialized fields).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    static class Cloner
+    {
+        const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+        internal static bool IsSerialized(FieldInfo f)
+        {
+            return !f.IsStatic && !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true));
+        }
+
+        public static Object Clone(Object original, Transform parent, Vector3? position, Quaternion? rotation, bool worldPositionStays)
+        {
+            if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
+            GameObject srcRoot = original as GameObject ?? (original as Component)?.gameObject;
+            if (srcRoot == null) return original.CopyWithNewId();
+
+            var map = new Dictionary<object, object>();
+            var root = CloneTree(srcRoot, map);
+            root.name = srcRoot.name + "(Clone)";
+            foreach (var pair in map.ToArray())
+                if (pair.Key is Component sc && !(sc is Transform)) CopyFields(sc, (Component)pair.Value, map);
+            if (parent != null) root.transform.SetParent(parent, worldPositionStays && position == null);
+            if (position != null) root.transform.position = position.Value;
+            if (rotation != null) root.transform.rotation = rotation.Value;
+            if (srcRoot.activeSelf) root.SetActive(true);
+            return original is GameObject ? root : (Object)map[original];
+        }
+
+        static GameObject CloneTree(GameObject src, Dictionary<object, object> map)
+        {
+            var go = new GameObject(src.name);
+            go.SetActive(false);
+            map[src] = go;
+            go.tag = src.tag; go.layer = src.layer;
+            var st = src.transform; var dt = go.transform;
+            map[st] = dt;
+            dt.localPosition = st.localPosition; dt.localRotation = st.localRotation; dt.localScale = st.localScale;
+            foreach (var c in src.components)
+                if (!(c is Transform) && !c.destroyed) map[c] = PlayerLoop.CreateComponent(go, c.GetType());
+            foreach (Transform child in st.children.ToArray())
+            {
+                var cc = CloneTree(child.gameObject, map);
+                cc.transform.SetParent(dt, false);
+                if (child.gameObject.activeSelf) cc.SetActive(true);
+            }
+            return go;
+        }
+
+        static void CopyFields(Component src, Component dst, Dictionary<object, object> map)
+        {
+            if (src is Behaviour sb) ((Behaviour)dst).enabled = sb.enabled;
+            for (var t = src.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != null; t = t.BaseType)
+            {
+                bool all = t.Assembly == typeof(Cloner).Assembly;
+                foreach (var f in t.GetFields(Fields))
+                {
+                    if (f.IsStatic || f.IsLiteral || (!all && !IsSerialized(f))) continue;
+                    f.SetValue(dst, Map(f.GetValue(src), map));
+                }
+            }
+        }
+
+        static object Map(object value, Dictionary<object, object> map)
+        {
+            if (value == null) return null;
+            if (value is Object o) return map.TryGetValue(o, out var m) ? m : o;
+            if (value is Array a && typeof(Object).IsAssignableFrom(a.GetType().GetElementType()))
+            {
+                var copy = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
+                for (int i = 0; i < a.Length; i++) copy.SetValue(Map(a.GetValue(i), map), i);
+                return copy;
+            }
+            var vt = value.GetType();
+            if (vt.IsGenericType && vt.GetGenericTypeDefinition() == typeof(List<>) && typeof(Object).IsAssignableFrom(vt.GetGenericArguments()[0]))
+            {
+                var list = (IList)Activator.CreateInstance(vt);
+                foreach (var item in (IList)value) list.Add(Map(item, map));
+                return list;
+            }
+            return value;
+        }
+    }
+}
