@@ -1060,7 +1060,7 @@ public class GameMaster : SingletonMonoBehaviour<GameMaster>, IAccessTokenContai
 
     public static List<Dictionary<string, object>> achievementData = null;
 
-    public UniRx.IObservable<ObservableApis.AddCoinsResult> AddCoinsAsync(int paidCoins, int freeCoins)
+    public IObservable<ObservableApis.AddCoinsResult> AddCoinsAsync(int paidCoins, int freeCoins)
     {
         return ObservableApis.AddCoins(this, paidCoins, freeCoins).ContinueWith(result =>
             ObservableApis.UpdateAchievement(this, 5, paidCoins + freeCoins)
@@ -1073,17 +1073,17 @@ public class GameMaster : SingletonMonoBehaviour<GameMaster>, IAccessTokenContai
                 });
     }
 
-    public UniRx.IObservable<ObservableApis.AddCoinsResult> AddPaidCoinsAsync(int paidCoins)
+    public IObservable<ObservableApis.AddCoinsResult> AddPaidCoinsAsync(int paidCoins)
     {
         return AddCoinsAsync(paidCoins, 0);
     }
 
-    public UniRx.IObservable<ObservableApis.AddCoinsResult> AddFreeCoinsAsync(int freeCoins)
+    public IObservable<ObservableApis.AddCoinsResult> AddFreeCoinsAsync(int freeCoins)
     {
         return AddCoinsAsync(0, freeCoins);
     }
 
-    public UniRx.IObservable<ObservableApis.ConsumeCoinsResult> ConsumeCoinsAsync(int coins, string reason)
+    public IObservable<ObservableApis.ConsumeCoinsResult> ConsumeCoinsAsync(int coins, string reason)
     {
         return ObservableApis.ConsumeCoins(this, coins, reason)
             .Do(result =>
@@ -1093,7 +1093,7 @@ public class GameMaster : SingletonMonoBehaviour<GameMaster>, IAccessTokenContai
                 });
     }
 
-    public UniRx.IObservable<ObservableApis.RestoreStaminaResult> RestoreStaminaAsync(int coinsToConsume)
+    public IObservable<ObservableApis.RestoreStaminaResult> RestoreStaminaAsync(int coinsToConsume)
     {
         return ObservableApis.RestoreStamina(this, coinsToConsume)
             .Do(result =>
@@ -1104,7 +1104,7 @@ public class GameMaster : SingletonMonoBehaviour<GameMaster>, IAccessTokenContai
                 });
     }
 
-    public UniRx.IObservable<ObservableApis.BuyItemResult> BuyItemAsync(int itemId)
+    public IObservable<ObservableApis.BuyItemResult> BuyItemAsync(int itemId)
     {
         return ObservableApis.BuyItem(this, itemId)
             .Do(result =>
@@ -1122,7 +1122,7 @@ public class GameMaster : SingletonMonoBehaviour<GameMaster>, IAccessTokenContai
                 });
     }
 
-    public UniRx.IObservable<ObservableApis.CoinsNode> BuyStageSlotAsync()
+    public IObservable<ObservableApis.CoinsNode> BuyStageSlotAsync()
     {
         return ObservableApis.BuyStageSlot(this)
             .Do(result => {

@@ -11,7 +11,6 @@ using UniRx;
 using UnityEngine;
 using WWWKit;
 using Utilities.Jallerio;
-using Jallerio.Common.Dialog;
 
 public class ApiManager
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using Utilities.Nintsuku;
-using CommonLib;
+using static CommonLib;
 
 public class Well : GimmickBase
 {

@@ -6,7 +6,6 @@ using WWWKit;
 using Utilities.Jallerio;
 using UnityEngine.UI;
 using Jallerio.Remake.UI.Dialog;
-using Jallerio.Common.Dialog;
 using Clair;
 
 public class AssetBundleManager : SingletonMonoBehaviour<AssetBundleManager>

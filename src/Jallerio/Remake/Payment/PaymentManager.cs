@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using JetBrains.Annotations;
 using Jallerio.Remake;
-using ObservableApis;
 using UniRx;
 using UnityEngine;
 using UnityEngine.Purchasing;

@@ -1,5 +1,4 @@
 using Jallerio.Remake.Payment;
-using ObservableApis;
 using UniRx;
 using UnityEngine;
 

@@ -1,5 +1,5 @@
 using UnityEngine;
-using CommonLib;
+using static CommonLib;
 
 public class Arrow : MonoBehaviour {
 	public float destroyTime = 3.0f;

@@ -1,5 +1,5 @@
 using UnityEngine;
-using CommonLib;
+using static CommonLib;
 
 public class BalloonTub : GimmickBase {
 	public GameObject punkObjects;//破裂時に削除する物をまとめた物

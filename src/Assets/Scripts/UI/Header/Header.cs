@@ -228,7 +228,7 @@ public class Header : BaseLogic
     /// <summary>
     /// 全プレゼントを取得
     /// </summary>
-    public UniRx.IObservable<Dictionary<string, object>> FetchAllGiftsAsync()
+    public System.IObservable<Dictionary<string, object>> FetchAllGiftsAsync()
     {
         return ObservableApis
             .FetchAllGifts(GameMaster.Instance)

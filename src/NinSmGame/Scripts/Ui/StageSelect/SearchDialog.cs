@@ -42,7 +42,7 @@ namespace Jallerio.Remake.StageSelect {
 
         private void OnEnable() {
             this.escapeSession = EscapeManager.Default.BeginSession();
-            ((UniRx.IObservable<Unit>) this.escapeSession).SubscribeWithState(this, (_, self) => {
+            ((IObservable<Unit>) this.escapeSession).SubscribeWithState(this, (_, self) => {
                 self.Hide();
             });
         }

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UniRx;
-using CommonLib.UniRxExtensions;
+using UniRxExtensions;
 
 namespace Decorations
 {

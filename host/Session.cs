@@ -1,0 +1,119 @@
+// What the start does for a person or a script: the scene table, the loop and the commands.
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Globalization;
+using UnityEngine;
+
+namespace Host
+{
+    public class Session
+    {
+        readonly TextWriter output;
+        public Session(TextWriter output) { this.output = output; }
+
+        /// <summary>Registers the scenes and loads the first one, as the engine does at launch.</summary>
+        public void Start()
+        {
+            PlayerLoop.Reset();
+            SceneTable.Register();
+            UnityEngine.SceneManagement.SceneManager.LoadScene("initGame");
+            PlayerLoop.LoadSceneNow();
+        }
+
+        public void Stop() { }
+
+        /// <summary>Runs frames; while an HTTP answer is on its way the next frame waits for it (up to 10 s), as a device's frames would pass meanwhile.</summary>
+        public void Wait(int frames)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                for (int ms = 0; WWW.InFlight > 0 && ms < 10000; ms += 5) System.Threading.Thread.Sleep(5);
+                PlayerLoop.Step();
+            }
+        }
+
+        /// <summary>One command; false ends the session.</summary>
+        public bool Execute(string line)
+        {
+            var parts = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0 || parts[0].StartsWith("#")) return true;
+            try
+            {
+                switch (parts[0])
+                {
+                    case "quit": return false;
+                    case "wait": Wait(parts.Length > 1 ? int.Parse(parts[1]) : 1); break;
+                    case "tap": Input.SetMouseButton(0, true); Wait(1); Input.SetMouseButton(0, false); Wait(1); break;
+                    case "show": Show(); break;
+                    case "call": Call(parts[1], parts.Length > 2 ? parts[2].Split(' ') : new string[0]); Wait(1); break;
+                    case "set": Set(parts[1], parts.Length > 2 ? parts[2] : ""); Wait(1); break;
+                    default: output.WriteLine("unknown command: " + parts[0]); break;
+                }
+            }
+            catch (Exception e)
+            {
+                output.WriteLine("error: " + (e is TargetInvocationException t ? t.InnerException : e).Message);
+            }
+            return true;
+        }
+
+        static Type FindType(string name)
+        {
+            return AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => { try { return a.GetTypes(); } catch { return new Type[0]; } })
+                .FirstOrDefault(t => t.Name == name || t.FullName == name) ?? throw new ArgumentException("no type " + name);
+        }
+
+        static (Component target, string member) Target(string spec)
+        {
+            int dot = spec.LastIndexOf('.');
+            var type = FindType(spec.Substring(0, dot));
+            var target = (Component)UnityEngine.Object.FindObjectOfType(type) ?? throw new ArgumentException("no active " + type.Name);
+            return (target, spec.Substring(dot + 1));
+        }
+
+        static object Convert(string text, Type type)
+        {
+            if (type == typeof(string)) return text;
+            if (type.IsEnum) return Enum.Parse(type, text);
+            if (type == typeof(bool)) return bool.Parse(text);
+            return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>Calls a method on the active object of a type, as a button's EventDelegate would.</summary>
+        public void Call(string spec, params string[] args)
+        {
+            var (target, name) = Target(spec);
+            var method = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                .Where(m => m.Name == name && m.GetParameters().Count(p => !p.HasDefaultValue) <= args.Length && m.GetParameters().Length >= args.Length)
+                .OrderBy(m => m.GetParameters().Length).FirstOrDefault() ?? throw new ArgumentException("no method " + spec);
+            var ps = method.GetParameters();
+            var values = ps.Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
+            method.Invoke(target, values);
+        }
+
+        /// <summary>Sets the widget in a field as a touch or typing would (its value, which fires its onChange).</summary>
+        public void Set(string spec, string text)
+        {
+            var (target, name) = Target(spec);
+            var field = target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) ?? throw new ArgumentException("no field " + spec);
+            var widget = field.GetValue(target);
+            var value = widget.GetType().GetProperty("value") ?? throw new ArgumentException(spec + " has no value");
+            value.SetValue(widget, Convert(text, value.PropertyType));
+        }
+
+        /// <summary>The scene's name and the text of every active label.</summary>
+        public void Show()
+        {
+            output.WriteLine("scene: " + PlayerLoop.ActiveScene);
+            foreach (var label in UnityEngine.Object.FindObjectsOfType<UILabel>())
+            {
+                if (string.IsNullOrEmpty(label.text)) continue;
+                output.WriteLine("  " + Path(label.transform) + ": " + label.text.Replace("\n", "\\n"));
+            }
+        }
+
+        static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }
+    }
+}
