@@ -1,0 +1,12 @@
+/// <summary>
+/// GameResultPanels で押されたボタン
+/// </summary>
+public enum GRPBIndex
+{
+    NextStage,
+    RetryStage,
+    GameEnd,
+    GameCountinue,
+    Share,
+    MovieShare,
+}

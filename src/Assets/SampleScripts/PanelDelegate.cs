@@ -1,0 +1,4 @@
+/// <summary>
+/// GameResultPanels のボタンが押された時に呼ばれる
+/// </summary>
+public delegate void PanelDelegate(GRPBIndex index);

@@ -1,0 +1,8 @@
+/// <summary>
+/// NoticePanel のタブ
+/// </summary>
+public enum NoticeTab
+{
+    Information,
+    Log,
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// プレイヤーキャラクター
+/// </summary>
+public enum PlayerType
+{
+    Nindo,
+    Nazuna,
+}

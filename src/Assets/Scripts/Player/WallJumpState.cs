@@ -1,0 +1,9 @@
+/// <summary>
+/// 壁ジャンプの状態
+/// </summary>
+public enum WallJumpState
+{
+    Nothing,
+    Forced,
+    Activate,
+}

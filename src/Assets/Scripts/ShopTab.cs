@@ -1,0 +1,6 @@
+/// <summary>
+/// ショップのタブ (GameMaster.SelectedShopTab)
+/// </summary>
+public enum ShopTab
+{
+}

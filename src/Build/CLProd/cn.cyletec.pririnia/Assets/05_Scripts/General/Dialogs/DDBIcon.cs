@@ -1,0 +1,9 @@
+/// <summary>
+/// DefaultDialogButton のアイコン
+/// </summary>
+public enum DDBIcon
+{
+    Non,
+    Exit,
+    Countinue,
+}

@@ -1,0 +1,12 @@
+/// <summary>
+/// DefaultDialogButton の色
+/// </summary>
+public enum DDButtonColor
+{
+    White,
+    Blue,
+    Red,
+    Green,
+    SkyBlue,
+    DarkGray,
+}

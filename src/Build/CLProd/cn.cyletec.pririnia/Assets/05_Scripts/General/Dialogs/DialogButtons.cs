@@ -1,0 +1,9 @@
+/// <summary>
+/// DefaultDialog.ShowDialogAsync のボタン構成
+/// </summary>
+public enum DialogButtons
+{
+    OK,
+    OKCancel,
+    YesNo,
+}

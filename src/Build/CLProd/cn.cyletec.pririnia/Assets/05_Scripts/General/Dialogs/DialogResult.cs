@@ -1,0 +1,8 @@
+/// <summary>
+/// ダイアログで押されたボタン
+/// </summary>
+public enum DialogResult
+{
+    OK,
+    Cancel,
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// アイテムの種類
+/// </summary>
+public enum ItemTag
+{
+    Shuriken,
+    Dummy,
+    Change,
+}

@@ -1,0 +1,4 @@
+namespace Jallerio
+{
+    public delegate void VoidDelegate();
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// 新しいパーツを手に入れた時に呼ばれる
+/// </summary>
+public delegate void PartsDelegate(Parts parts);

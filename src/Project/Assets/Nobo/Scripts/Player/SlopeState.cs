@@ -1,0 +1,15 @@
+/// <summary>
+/// 坂の状態
+/// </summary>
+public enum SlopeState
+{
+    Unslope,
+    Left,
+    Right,
+    LeftConcave,
+    RightConcave,
+    UpGentleSlope,
+    UpSteepSlope,
+    DownGentleSlope,
+    DownSteepSlope,
+}

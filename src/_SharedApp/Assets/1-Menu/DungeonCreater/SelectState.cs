@@ -1,0 +1,9 @@
+/// <summary>
+/// エディット画面の選択状態
+/// </summary>
+public enum SelectState
+{
+    Unselected,
+    Selected,
+    Canceled,
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+/// <summary>
+/// 端末のクリップボード
+/// </summary>
+public static class ClipboardHelper
+{
+    public static string clipBoard
+    {
+        get { return GUIUtility.systemCopyBuffer; }
+        set { GUIUtility.systemCopyBuffer = value; }
+    }
+}
