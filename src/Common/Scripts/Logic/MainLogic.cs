@@ -1,4 +1,3 @@
-using Jallerio.Remake.Common;
 using Jallerio.Remake.EditPreTop;
 using Jallerio.Remake.Shop;
 using Jallerio.Remake.Shop.Item;
