@@ -1,3 +1,4 @@
+using System;
 using Utilities.Nintsuku;
 using UnityEngine;
 using UniRx;
