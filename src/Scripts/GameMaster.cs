@@ -1060,6 +1060,16 @@ public class GameMaster : SingletonMonoBehaviour<GameMaster>, IAccessTokenContai
 
     public static List<Dictionary<string, object>> achievementData = null;
 
+    public enum Achievement
+    {
+        WatchVideo = 4,
+    }
+
+    public IObservable<Dictionary<string, object>> UpdateAchievement(Achievement achievement, int num)
+    {
+        return ObservableApis.UpdateAchievement(this, (int)achievement, num);
+    }
+
     public IObservable<ObservableApis.AddCoinsResult> AddCoinsAsync(int paidCoins, int freeCoins)
     {
         return ObservableApis.AddCoins(this, paidCoins, freeCoins).ContinueWith(result =>

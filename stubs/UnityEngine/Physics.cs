@@ -69,6 +69,10 @@ namespace UnityEngine
         public float radius { get; set; } = 0.5f;
         public override Bounds bounds { get { return new Bounds(transform.position + (Vector3)offset, new Vector3(radius * 2, radius * 2, 0)); } }
     }
+    public partial class CapsuleCollider2D : Collider2D
+    {
+        public Vector2 size { get; set; } = Vector2.one;
+    }
     public partial class PolygonCollider2D : Collider2D
     {
         public Vector2[] points { get; set; } = new Vector2[0];

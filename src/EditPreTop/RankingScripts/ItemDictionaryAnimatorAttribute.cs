@@ -1,3 +1,6 @@
 public class ItemDictionaryAnimatorAttribute : System.Attribute
 {
+    public enum AnimeInterface { Timer }
+
+    public ItemDictionaryAnimatorAttribute(AnimeInterface anime) { }
 }

@@ -16,3 +16,10 @@ namespace UnityEngine.EventSystems
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public partial class EventSystem : Behaviour { public static EventSystem current { get; set; } }
 }
+
+namespace UnityEngine.EventSystems
+{
+    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+    public partial class EventTrigger : MonoBehaviour { }
+}
