@@ -50,7 +50,7 @@ namespace Jallerio.Remake.UI.Header
     {
       if (!ApiManager.CanConnectNetworlk())
       {
-        ApiManager.ShowConnectErrorDialog((VoidDelegate) (() => this.GetOriginalNewsCount(badge)));
+        ApiManager.ShowConnectErrorDialog((() => this.GetOriginalNewsCount(badge)));
       }
       else
       {
@@ -76,11 +76,11 @@ namespace Jallerio.Remake.UI.Header
         });
         wwwClient.OnFail = (WWWKit.WWWClient.FinishedDelegate) (www =>
         {
-          ApiManager.ShowConnectErrorDialog((VoidDelegate) (() => this.GetOriginalNewsCount(badge)));
+          ApiManager.ShowConnectErrorDialog((() => this.GetOriginalNewsCount(badge)));
         });
         wwwClient.OnDisposed = (WWWKit.WWWClient.DisposedDelegate) (() =>
         {
-          ApiManager.ShowConnectErrorDialog((VoidDelegate) (() => this.GetOriginalNewsCount(badge)));
+          ApiManager.ShowConnectErrorDialog((() => this.GetOriginalNewsCount(badge)));
         });
         wwwClient.Request();
       }

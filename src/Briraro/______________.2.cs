@@ -76,7 +76,7 @@ namespace Jallerio.Remake.UI
     {
       if (GameMaster.Coin < StageLevelUtils.LevelUpCost(GameMaster.StageLevel))
       {
-        DefaultDialog.ShowFixedStyleDialog(DefaultDialog.DialogFixedStyle.CoinNotEnoughConfirmation, onOkCallback: (VoidDelegate) (() =>
+        DefaultDialog.ShowFixedStyleDialog(DefaultDialog.DialogFixedStyle.CoinNotEnoughConfirmation, yesSelected: (() =>
         {
           this.Hide();
           this._changeManager.ShowPanel(this._moneyChanger);

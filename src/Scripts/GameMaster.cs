@@ -988,7 +988,7 @@ public class GameMaster : SingletonMonoBehaviour<GameMaster>, IAccessTokenContai
     /// <summary>
     /// ヘッダーを表示するか
     /// </summary>
-    public static void SetHeader(bool s)
+    public static void SetHeader(bool s = true)
     {
         if (instance.header != null)
         {

@@ -634,7 +634,7 @@ public class WorldClearLogic : BaseLogic
 		}
 		else
 		{
-			FadeManager.LoadLevel(level, time, completion);
+			FadeManager.LoadLevel(level, time, () => completion?.Invoke());
 		}
 	}
 }

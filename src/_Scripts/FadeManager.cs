@@ -19,7 +19,7 @@ public class FadeManager : SingletonMonoBehaviour<FadeManager>
 
 	public EMTransition transition;
 
-	public static void LoadLevel(string scene, float interval , VoidDelegate completion=null,InterstitialAdConfig interstitialAdConfig=null)
+	public static void LoadLevel(string scene, float interval = 0.3f, VoidDelegate completion=null,InterstitialAdConfig interstitialAdConfig=null)
 	{
 		if (!SingletonMonoBehaviour<FadeManager>.Instance.isFading)
 		{

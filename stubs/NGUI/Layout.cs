@@ -207,6 +207,8 @@ public class UIScrollView : MonoBehaviour
     }
 
     /// Shows the drag amount on the scroll bars.
+    public void UpdateScrollbars(bool recalculateBounds) { UpdateScrollbars(); }
+
     public void UpdateScrollbars()
     {
         if (horizontalScrollBar != null) horizontalScrollBar.value = mDragAmount.x;

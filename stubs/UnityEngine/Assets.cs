@@ -26,6 +26,7 @@ namespace UnityEngine
             return obj;
         }
         public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
+        public static Object[] LoadAll(string path) { return new Object[0]; }
         public static ResourceRequest LoadAsync<T>(string path) where T : Object { return new ResourceRequest { asset = Load<T>(path), isDone = true }; }
         public static ResourceRequest LoadAsync(string path) { return new ResourceRequest { asset = Load(path), isDone = true }; }
         public static void UnloadUnusedAssets() { }
@@ -181,6 +182,7 @@ namespace UnityEngine
         public void SetFloat(string name, float f) { props[name] = f; }
         public float GetFloat(string name) { return props.TryGetValue(name, out var v) ? (float)v : 0f; }
         public void SetInt(string name, int i) { props[name] = i; }
+        public void SetTextureOffset(string name, Vector2 offset) { props[name + "_ST"] = offset; if (name == "_MainTex") mainTextureOffset = offset; }
         public void SetTexture(string name, Texture t) { props[name] = t; if (name == "_MainTex") mainTexture = t; }
         public Texture GetTexture(string name) { return props.TryGetValue(name, out var v) ? (Texture)v : mainTexture; }
         public void SetVector(string name, Vector4 v) { props[name] = v; }
@@ -219,6 +221,8 @@ namespace UnityEngine
         public Object LoadAsset(string name, Type type) { return Resources.Load(name, type); }
         public void Unload(bool unloadAllLoadedObjects) { }
         public string[] GetAllAssetNames() { return new string[0]; }
+        public Object[] LoadAllAssets() { return new Object[0]; }
+        public Object[] LoadAllAssets(Type type) { return new Object[0]; }
         public static AssetBundle LoadFromMemory(byte[] binary) { return new AssetBundle(); }
         public static AssetBundle LoadFromFile(string path) { return new AssetBundle(); }
     }

@@ -135,6 +135,7 @@ namespace UnityEngine
         public static string operatingSystem { get { return "Android OS 9"; } }
         public static string deviceName { get { return "StandIn"; } }
         public static int systemMemorySize { get { return 4096; } }
+        public static bool supportsVibration { get { return true; } }
     }
 
     public static class Handheld

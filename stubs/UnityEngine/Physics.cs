@@ -24,6 +24,7 @@ namespace UnityEngine
         public RigidbodyType2D bodyType { get; set; }
         public bool simulated { get; set; } = true;
         public bool freezeRotation { get; set; }
+        public bool fixedAngle { get { return freezeRotation; } set { freezeRotation = value; } }
         public RigidbodyConstraints2D constraints { get; set; }
         public CollisionDetectionMode2D collisionDetectionMode { get; set; }
         public RigidbodySleepMode2D sleepMode { get; set; }
@@ -87,7 +88,13 @@ namespace UnityEngine
     public partial class Collider : Behaviour
     {
         public bool isTrigger { get; set; }
-        public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+        public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+    }
+    public partial class BoxCollider : Collider
+    {
+        public Vector3 size { get; set; } = Vector3.one;
+        public Vector3 center { get; set; }
+        public override Bounds bounds { get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(size, transform.lossyScale)); } }
     }
 
     public struct ContactPoint2D

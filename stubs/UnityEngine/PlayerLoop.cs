@@ -24,7 +24,9 @@ namespace UnityEngine
         class InvokeEntry { public MonoBehaviour owner; public string method; public float due, repeat; }
 
         /// <summary>Registers a scene: its builder creates the scene's named objects with CreateSceneObject.</summary>
-        public static void RegisterScene(string name, Action build) { scenes[name] = build; }
+        public static void RegisterScene(string name, Action build) { scenes[name] = build; if (!SceneNames.Contains(name)) SceneNames.Add(name); }
+        /// <summary>Scene names in build order (index 0 is the first scene).</summary>
+        public static readonly List<string> SceneNames = new List<string>();
         public static bool HasScene(string name) { return scenes.ContainsKey(name); }
         public static string ActiveScene { get; private set; } = "";
 
@@ -35,7 +37,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var go in objects.ToArray()) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
-            objects.Clear(); coroutines.Clear(); invokes.Clear(); timedDestroys.Clear(); frameEndDestroys.Clear(); scenes.Clear();
+            objects.Clear(); coroutines.Clear(); invokes.Clear(); timedDestroys.Clear(); frameEndDestroys.Clear(); scenes.Clear(); SceneNames.Clear();
             lock (frameStartActions) frameStartActions.Clear();
             pendingScene = null; ActiveScene = ""; sceneBuild = null;
             Time.Reset();

@@ -250,7 +250,31 @@ namespace UnityEngine
         }
     }
 
-    public static class Graphics { public static void Blit(Texture source, RenderTexture dest) { } }
+    public static class Graphics
+    {
+        public static Rendering.GraphicsTier activeTier { get; set; }
+        public static void Blit(Texture source, RenderTexture dest) { }
+    }
+    public static class GeometryUtility
+    {
+        /// <summary>The camera's view as four planes (left, right, bottom, top) of its orthographic box.</summary>
+        public static Plane[] CalculateFrustumPlanes(Camera camera)
+        {
+            var c = camera.transform.position; float h = camera.orthographicSize, w = h * camera.aspect;
+            return new[] { new Plane(Vector3.right, c - new Vector3(w, 0, 0)), new Plane(Vector3.left, c + new Vector3(w, 0, 0)),
+                           new Plane(Vector3.up, c - new Vector3(0, h, 0)), new Plane(Vector3.down, c + new Vector3(0, h, 0)) };
+        }
+        public static bool TestPlanesAABB(Plane[] planes, Bounds bounds)
+        {
+            foreach (var p in planes)
+            {
+                var n = p.normal; var e = bounds.extents;
+                float r = e.x * Mathf.Abs(n.x) + e.y * Mathf.Abs(n.y) + e.z * Mathf.Abs(n.z);
+                if (Vector3.Dot(n, bounds.center) + p.distance + r < 0) return false;
+            }
+            return true;
+        }
+    }
     public static class GL { public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor) { } }
     public struct Plane
     {
@@ -259,4 +283,9 @@ namespace UnityEngine
         public Plane(Vector3 inNormal, Vector3 inPoint) { normal = inNormal.normalized; distance = -Vector3.Dot(normal, inPoint); }
         public bool Raycast(Ray ray, out float enter) { float d = Vector3.Dot(ray.direction, normal); enter = d == 0 ? 0 : -(Vector3.Dot(ray.origin, normal) + distance) / d; return d != 0 && enter > 0; }
     }
+}
+
+namespace UnityEngine.Rendering
+{
+    public enum GraphicsTier { Tier1, Tier2, Tier3 }
 }

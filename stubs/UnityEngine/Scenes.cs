@@ -25,6 +25,7 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() { return new Scene { name = PlayerLoop.ActiveScene }; }
         public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { PlayerLoop.RequestScene(sceneName); }
+        public static void LoadScene(int sceneBuildIndex) { PlayerLoop.RequestScene(PlayerLoop.SceneNames[sceneBuildIndex]); }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
         {
             PlayerLoop.RequestScene(sceneName);

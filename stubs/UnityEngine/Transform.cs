@@ -85,6 +85,8 @@ namespace UnityEngine
         public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
+        public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
+        public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             var s = lossyScale; var d = Quaternion.Inverse(rotation) * (p - position);

@@ -99,6 +99,7 @@ namespace UnityEngine
         }
 
         public void Dispose() { }
+        public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
         public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? ""); }
         public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s ?? ""); }
     }

@@ -146,7 +146,7 @@ public class ApiManager
 			GameMaster.IsLogin = false;
 			Application.LoadLevel ("initGame");
 		});
-		defaultDialog.AddButton(DDButtonColor.White,DDBIcon.Non,Localization.Get("edit_screen_test_play_suspend_screen_2"), retry);
+		defaultDialog.AddButton(DDButtonColor.White,DDBIcon.Non,Localization.Get("edit_screen_test_play_suspend_screen_2"), () => retry());
         defaultDialog.Show();
     }
 

@@ -172,7 +172,7 @@ public static class CommonLib
     /// <summary>
     /// z はそのままで x, y を差し替えた座標
     /// </summary>
-    public static Vector3 to2DVector3(this Vector3 vector, float x, float y)
+    public static Vector3 to2DVector3(Vector3 vector, float x, float y)
     {
         return new Vector3(x, y, vector.z);
     }

@@ -104,6 +104,19 @@ public class WorldManager : SingletonMonoBehaviour<WorldManager>
         stageData = index >= 0 && index < myStages.Count ? myStages[index] : null;
     }
 
+    /// <summary>
+    /// 自分のステージの index 番目をテストプレイでクリア済みにして保存する
+    /// </summary>
+    public static void SetCleared(int index)
+    {
+        var myStages = GetMyStageDatas();
+        if (index >= 0 && index < myStages.Count)
+        {
+            myStages[index].cleared = 1;
+            GameMaster.SetSaveData();
+        }
+    }
+
     public static StageData GetStageData()
     {
         return stageData;

@@ -24,5 +24,6 @@ public class PlayItem
 		Stay = 1,
 		CoinGet = 2,
 		StageGet=3,
+		Unusable=4,
 	}
 }

@@ -25,10 +25,10 @@ public class AttackItemBlock : QuestionBlock
             isEnemy = true;
             Item = Instantiate (PartsManager.FindPartsFromCache ("14").prefab, effectPos, Quaternion.Euler (Vector3.zero));
         } else if (itemTag == ItemTag.Shuriken || itemTag == ItemTag.Dummy) {
-            if (itemTag == ItemTag.Shuriken && GameManager.PlayItemState1 != ITEM_STATE.NONE) {
+            if (itemTag == ItemTag.Shuriken && GameManager.PlayItemState1 != PlayItem.State.UnSet) {
                 Item = Instantiate (SingletonMonoBehaviour<GameManager>.Instance.CoinBoxPrefab, effectPos, Quaternion.Euler (Vector3.zero));
                 GameManager.IsAlreadyGotDropCoinAtShuriken = true;
-            } else if (itemTag == ItemTag.Dummy && GameManager.PlayItemState3 != ITEM_STATE.NONE) {
+            } else if (itemTag == ItemTag.Dummy && GameManager.PlayItemState3 != PlayItem.State.UnSet) {
                 Item = Instantiate (SingletonMonoBehaviour<GameManager>.Instance.CoinBoxPrefab, effectPos, Quaternion.Euler (Vector3.zero));
                 GameManager.IsAlreadyGotDropCoinAtDummy = true;
             } else {

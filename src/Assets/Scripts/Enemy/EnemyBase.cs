@@ -600,7 +600,7 @@ public class EnemyBase : MonoBehaviour
     {
     }
 
-    virtual protected bool ChangeAnime(string name, int timesPlay, bool isForce = false)
+    virtual protected bool ChangeAnime(string name, int timesPlay = 0, bool isForce = false)
     {
         if (ssPartsRoot.IndexAnimation == ssPartsRoot.IndexGetAnimation(name) && !isForce)
         {

@@ -18,7 +18,7 @@ public static class SceneHelper
         }
         else
         {
-            FadeManager.LoadLevel(level, time, completion, interstitialAdConfig);
+            FadeManager.LoadLevel(level, time, () => completion?.Invoke(), interstitialAdConfig);
         }
     }
 }

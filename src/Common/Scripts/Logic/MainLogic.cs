@@ -1,3 +1,4 @@
+using LitJson;
 using Jallerio.Remake.EditPreTop;
 using Jallerio.Remake.Shop;
 using Jallerio.Remake.Shop.Item;

@@ -23,7 +23,7 @@ public class Coin : ItemBase {
 
     //コイン吸引
     protected override void StatusUpdate(){
-        if(GameManager.PlayItemState2 != GameManager.ItemState2.Getted){
+        if(GameManager.PlayItemState2 != PlayItem.State.StageGet){
             if(doMagnet){
                 transform.position = Vector3.MoveTowards(transform.position, playerObject.transform.position, MagnetForce * Time.deltaTime);
             }else{

@@ -22,7 +22,7 @@ public class SwipeFig : MonoBehaviour, IBeginDragHandler, IEndDragHandler {
 
     public void OnEndDrag (PointerEventData eventData)
     {
-        var endPos = eventData.position;
+        Vector3 endPos = eventData.position;
 
         if ((_startPos - endPos).magnitude > 3f && _startPos.x < endPos.x) {
             if (!hasBack)

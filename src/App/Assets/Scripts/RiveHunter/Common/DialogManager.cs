@@ -104,6 +104,23 @@ public class DialogManager : SingletonMonoBehaviour<DialogManager> {
 		return Instance.DownloadingPref;
 	}
 
+	/// <summary>
+	/// 種類を指定してダイアログを作る (show が true ならそのまま表示する)
+	/// </summary>
+	public static MonoBehaviour CreateNormalDialog(Jallerio.Remake.DialogType type, bool show)
+	{
+		MonoBehaviour dialog = null;
+		switch (type) {
+		case Jallerio.Remake.DialogType.ResourceDownloaderDialog:
+			dialog = DefaultDialog.ShowResourceDownloaderDialog ();
+			break;
+		}
+		if (show && dialog != null) {
+			dialog.SendMessage ("Show");
+		}
+		return dialog;
+	}
+
 	public static GameObject MaintenancePrefab() {
 		DestroyDialogAnime ();
 		return Instance.maintenanceDialog;

@@ -360,7 +360,7 @@ public class GachaPanel : MonoBehaviour
         }
 		else
 		{
-            DefaultDialog.ShowFixedStyleDialog(DefaultDialog.DialogFixedStyle.CoinNotEnoughConfirmation, onPositive: () =>
+            DefaultDialog.ShowFixedStyleDialog(DefaultDialog.DialogFixedStyle.CoinNotEnoughConfirmation, yesSelected: () =>
             {
             });
 		}
