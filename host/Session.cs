@@ -18,8 +18,7 @@ namespace Host
         {
             PlayerLoop.Reset();
             SceneTable.Register();
-            UnityEngine.SceneManagement.SceneManager.LoadScene("initGame");
-            PlayerLoop.LoadSceneNow();
+            PlayerLoop.StartGame("initGame");
         }
 
         public void Stop() { }
@@ -103,15 +102,14 @@ namespace Host
             value.SetValue(widget, Convert(text, value.PropertyType));
         }
 
-        /// <summary>The scene's name and the text of every active label.</summary>
+        /// <summary>The scene's name, the active panels, and the text of every active label.</summary>
         public void Show()
         {
             output.WriteLine("scene: " + PlayerLoop.ActiveScene);
+            foreach (var panel in UnityEngine.Object.FindObjectsOfType<UIPanel>())
+                output.WriteLine("  panel " + Path(panel.transform));
             foreach (var label in UnityEngine.Object.FindObjectsOfType<UILabel>())
-            {
-                if (string.IsNullOrEmpty(label.text)) continue;
-                output.WriteLine("  " + Path(label.transform) + ": " + label.text.Replace("\n", "\\n"));
-            }
+                output.WriteLine("  label " + Path(label.transform) + ": " + (label.text ?? "").Replace("\n", "\\n"));
         }
 
         static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }

@@ -33,6 +33,31 @@ namespace UnityEngine
         /// <summary>Runs the next frame start on the loop's thread (used by stand-ins whose work finishes off the loop).</summary>
         public static void Post(Action action) { lock (frameStartActions) frameStartActions.Add(action); }
 
+        /// <summary>Starts the game as the engine does: [RuntimeInitializeOnLoadMethod] methods, then the first scene.</summary>
+        public static void StartGame(string firstScene)
+        {
+            RunInitializers(RuntimeInitializeLoadType.BeforeSceneLoad);
+            RequestScene(firstScene);
+            LoadSceneNow();
+            RunInitializers(RuntimeInitializeLoadType.AfterSceneLoad);
+        }
+
+        static void RunInitializers(RuntimeInitializeLoadType when)
+        {
+            var flags = System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+            var engine = typeof(PlayerLoop).Assembly.GetName().Name;
+            foreach (var a in AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic && a.GetReferencedAssemblies().Any(r => r.Name == engine)))
+            {
+                Type[] types;
+                try { types = a.GetTypes(); } catch { continue; }
+                foreach (var m in types.SelectMany(t => t.GetMethods(flags)))
+                {
+                    var attr = (RuntimeInitializeOnLoadMethodAttribute)Attribute.GetCustomAttribute(m, typeof(RuntimeInitializeOnLoadMethodAttribute));
+                    if (attr != null && attr.loadType == when && m.GetParameters().Length == 0) Safe(() => m.Invoke(null, null));
+                }
+            }
+        }
+
         /// <summary>Forgets every object, scene and timer: a fresh engine (tests start from here).</summary>
         public static void Reset()
         {
@@ -100,6 +125,14 @@ namespace UnityEngine
             return go;
         }
 
+        /// <summary>Creates a prefab (an asset, outside the scene): its components added and their serialized fields filled.</summary>
+        public static GameObject CreatePrefab(string name, params Type[] components)
+        {
+            var go = new GameObject(name, true);
+            foreach (var t in components) FillFields(go.AddComponent(t), 0);
+            return go;
+        }
+
         internal static void FillFields(Component c, int depth)
         {
             if (depth > 3) return;
@@ -108,18 +141,29 @@ namespace UnityEngine
                 {
                     if (!Cloner.IsSerialized(f) || f.GetValue(c) != null) continue;
                     var ft = f.FieldType;
-                    if (ft == typeof(GameObject)) { var g = new GameObject(f.Name); g.transform.SetParent(c.transform, false); f.SetValue(c, g); }
+                    // A field named ...Pref / ...Prefab refers to a prefab (an asset outside the scene); any other to a child object.
+                    bool prefab = f.Name.EndsWith("pref", StringComparison.OrdinalIgnoreCase) || f.Name.EndsWith("prefab", StringComparison.OrdinalIgnoreCase);
+                    if (ft == typeof(GameObject)) f.SetValue(c, prefab ? new GameObject(f.Name, true) : Child(c, f.Name, true));
                     else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)
                     {
-                        Component child = ft == typeof(Transform) ? new GameObject(f.Name).transform : null;
-                        if (child == null) { var g = new GameObject(f.Name); child = g.AddComponent(ft); FillFields(child, depth + 1); child.transform.SetParent(c.transform, false); }
-                        else child.transform.SetParent(c.transform, false);
+                        // A game component that a field refers to waits, inactive, until the game's code turns it on.
+                        var g = prefab ? new GameObject(f.Name, true) : Child(c, f.Name, ft.Assembly == typeof(PlayerLoop).Assembly);
+                        Component child = ft == typeof(Transform) ? g.transform : g.AddComponent(ft);
+                        FillFields(child, depth + 1);
                         f.SetValue(c, child);
                     }
                     else if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
                     else if (ft == typeof(string)) f.SetValue(c, "");
                 }
+        }
+
+        static GameObject Child(Component parent, string name, bool active)
+        {
+            var g = new GameObject(name);
+            if (!active) g.SetActive(false);
+            g.transform.SetParent(parent.transform, false);
+            return g;
         }
 
         // ---- frames ----
