@@ -11,7 +11,8 @@ namespace Host
         {
             PlayerLoop.RegisterScene("initGame", InitGame);
             PlayerLoop.RegisterScene("Splash", Splash);
-            PlayerLoop.RegisterScene("MyPage", () => { Camera(); Logic<MyPageLogic>(); PlayerLoop.CreateSceneObject("HomeKaburinManager", typeof(HomeKaburinManager)); });
+            PlayerLoop.RegisterScene("MyPage", MyPage);
+            PlayerLoop.RegisterScene("Tutorial", () => Camera());
         }
 
         /// <summary>The first scene: the game's managers (kept across scenes by initLogic) and the init logic.</summary>
@@ -37,6 +38,14 @@ namespace Host
             logic.messagePanel.gameObject.SetActive(false);
             logic.termsPanel.gameObject.SetActive(false);
             logic.lblTermAttention.enabled = false;
+        }
+
+        /// <summary>The title and home screen: its logic and the home kaburins.</summary>
+        static void MyPage()
+        {
+            Camera();
+            Logic<MyPageLogic>();
+            PlayerLoop.CreateSceneObject("HomeKaburinManager", typeof(HomeKaburinManager));
         }
 
         /// <summary>A DefaultDialog prefab: its body scales in (TweenScale); its buttons take a touch (BoxCollider, UIButton).</summary>

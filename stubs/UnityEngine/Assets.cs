@@ -39,11 +39,18 @@ namespace UnityEngine
             var prefab = Path.Combine(Folder, path + ".prefab");
             if (File.Exists(prefab) && (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
             {
-                var go = new GameObject(Path.GetFileName(path), true);
-                foreach (var line in File.ReadAllLines(prefab).Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")))
+                // One line a component type; "Type.field = a, b" gives that GameObject (array) field children named a, b.
+                var lines = File.ReadAllLines(prefab).Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")).ToArray();
+                var go = PlayerLoop.Fill(new GameObject(Path.GetFileName(path), true), lines.Where(l => !l.Contains("=")).Select(l =>
+                    FindType(l) ?? throw new InvalidOperationException("prefab " + path + ": no component type " + l)));
+                foreach (var line in lines.Where(l => l.Contains("=")))
                 {
-                    var t = FindType(line) ?? throw new InvalidOperationException("prefab " + path + ": no component type " + line);
-                    PlayerLoop.FillFields(go.AddComponent(t), 0);
+                    var spec = line.Split('=');
+                    var member = spec[0].Trim().Split('.');
+                    var component = go.GetComponent(FindType(member[0]));
+                    var field = component.GetType().GetField(member[1], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+                    var children = spec[1].Split(',').Select(n => { var g = new GameObject(n.Trim()); g.transform.SetParent(go.transform, false); return g; }).ToArray();
+                    field.SetValue(component, field.FieldType.IsArray ? (object)children : children[0]);
                 }
                 return type == typeof(Object) || type == typeof(GameObject) ? go : (Object)go.GetComponent(type);
             }

@@ -120,17 +120,20 @@ namespace UnityEngine
         /// <summary>Creates a scene object: components added, their serialized fields filled, awoken once the scene is built.</summary>
         public static GameObject CreateSceneObject(string name, params Type[] components)
         {
-            var go = new GameObject(name);
-            foreach (var t in components) FillFields(go.AddComponent(t), 0);
+            return Fill(new GameObject(name), components);
+        }
+
+        /// <summary>Adds the components, then fills their serialized fields (a field may refer to a sibling).</summary>
+        internal static GameObject Fill(GameObject go, IEnumerable<Type> components)
+        {
+            foreach (var c in components.Select(t => go.AddComponent(t)).ToArray()) FillFields(c, 0);
             return go;
         }
 
         /// <summary>Creates a prefab (an asset, outside the scene): its components added and their serialized fields filled.</summary>
         public static GameObject CreatePrefab(string name, params Type[] components)
         {
-            var go = new GameObject(name, true);
-            foreach (var t in components) FillFields(go.AddComponent(t), 0);
-            return go;
+            return Fill(new GameObject(name, true), components);
         }
 
         internal static void FillFields(Component c, int depth)
@@ -144,6 +147,7 @@ namespace UnityEngine
                     // A field named ...Pref / ...Prefab refers to a prefab (an asset outside the scene); any other to a child object.
                     bool prefab = f.Name.EndsWith("pref", StringComparison.OrdinalIgnoreCase) || f.Name.EndsWith("prefab", StringComparison.OrdinalIgnoreCase);
                     if (ft == typeof(GameObject)) f.SetValue(c, prefab ? new GameObject(f.Name, true) : Child(c, f.Name, true));
+                    else if (typeof(Component).IsAssignableFrom(ft) && c.GetComponent(ft) is Component sibling && sibling != c) f.SetValue(c, sibling);
                     else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)
                     {
                         // A game component that a field refers to waits, inactive, until the game's code turns it on.
