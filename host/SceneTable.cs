@@ -48,12 +48,13 @@ namespace Host
             PlayerLoop.CreateSceneObject("HomeKaburinManager", typeof(HomeKaburinManager));
         }
 
-        /// <summary>A DefaultDialog prefab: its body scales in (TweenScale); its buttons take a touch (BoxCollider, UIButton).</summary>
+        /// <summary>A DefaultDialog prefab: its body scales in and out (TweenScale, finishing in ShowFinished);
+        /// its buttons take a touch (BoxCollider, UIButton calling OnClickButton).</summary>
         static GameObject DialogPrefab(string name)
         {
             var prefab = PlayerLoop.CreatePrefab(name, typeof(UIPanel), typeof(DefaultDialog));
             var dialog = prefab.GetComponent<DefaultDialog>();
-            dialog.dialogBody.AddComponent<TweenScale>();
+            dialog.dialogBody.AddComponent<TweenScale>().onFinished.Add(new EventDelegate(dialog, "ShowFinished"));
             var button = dialog.buttonPref.gameObject;
             button.AddComponent<BoxCollider>();
             button.AddComponent<UIButton>().onClick.Add(new EventDelegate(dialog.buttonPref, "OnClickButton"));

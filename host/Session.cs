@@ -13,15 +13,26 @@ namespace Host
         readonly TextWriter output;
         public Session(TextWriter output) { this.output = output; }
 
-        /// <summary>Registers the scenes and loads the first one, as the engine does at launch.</summary>
+        /// <summary>The game server stand-in this session started (none when GAME_HOST names a server).</summary>
+        public GameServer.Server Server { get; private set; }
+
+        /// <summary>Starts the server stand-in (port from GAME_SERVER_PORT, default a free one) unless GAME_HOST names a server,
+        /// points the game's host setting at it, registers the scenes and loads the first one, as the engine does at launch.</summary>
         public void Start()
         {
+            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable(Utilities.Nintsuku.Common.HostaddressEnvironmentName)))
+            {
+                Server = new GameServer.Server();
+                int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_PORT"), out var port);
+                Server.Start(port);
+                Utilities.Nintsuku.Common.Hostaddress = Server.Address;
+            }
             PlayerLoop.Reset();
             SceneTable.Register();
             PlayerLoop.StartGame("initGame");
         }
 
-        public void Stop() { }
+        public void Stop() { Server?.Dispose(); Server = null; }
 
         /// <summary>Runs frames; while an HTTP answer is on its way the next frame waits for it (up to 10 s), as a device's frames would pass meanwhile.</summary>
         public void Wait(int frames)

@@ -5,12 +5,14 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
+[Serializable]
 public class EventDelegate
 {
     public delegate void Callback();
 
     /// One argument for a method call named by target and method name: a fixed value,
     /// or a field/property read from an object when the call happens.
+    [Serializable]
     public class Parameter
     {
         public UnityEngine.Object obj;

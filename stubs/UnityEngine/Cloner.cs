@@ -78,24 +78,36 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>A copied field's value: objects of the copied hierarchy map to their copies, serializable
+        /// classes and collections are copied (deeply), delegates are not serialized and stay empty.</summary>
         static object Map(object value, Dictionary<object, object> map)
         {
-            if (value == null) return null;
+            if (value == null || value is Delegate) return null;
             if (value is Object o) return map.TryGetValue(o, out var m) ? m : o;
-            if (value is Array a && typeof(Object).IsAssignableFrom(a.GetType().GetElementType()))
+            var vt = value.GetType();
+            if (vt.IsValueType || value is string || value is Type) return value;
+            if (map.TryGetValue(value, out var done)) return done;
+            if (value is Array a)
             {
-                var copy = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
+                var copy = Array.CreateInstance(vt.GetElementType(), a.Length);
+                map[value] = copy;
                 for (int i = 0; i < a.Length; i++) copy.SetValue(Map(a.GetValue(i), map), i);
                 return copy;
             }
-            var vt = value.GetType();
-            if (vt.IsGenericType && vt.GetGenericTypeDefinition() == typeof(List<>) && typeof(Object).IsAssignableFrom(vt.GetGenericArguments()[0]))
+            if (vt.IsGenericType && vt.GetGenericTypeDefinition() == typeof(List<>))
             {
                 var list = (IList)Activator.CreateInstance(vt);
+                map[value] = list;
                 foreach (var item in (IList)value) list.Add(Map(item, map));
                 return list;
             }
-            return value;
+            if (!vt.IsDefined(typeof(SerializableAttribute), false)) return value;
+            var clone = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(vt);
+            map[value] = clone;
+            for (var t = vt; t != null && t != typeof(object); t = t.BaseType)
+                foreach (var f in t.GetFields(Fields))
+                    if (!f.IsLiteral) f.SetValue(clone, Map(f.GetValue(value), map));
+            return clone;
         }
     }
 }

@@ -24,6 +24,7 @@ namespace Game.Tests
         /// <summary>Starts (again) from the first scene, as a new launch of the program on the same data folder.</summary>
         public void Start()
         {
+            Session?.Stop();
             Application.persistentDataPath = DataFolder;
             Session = new Session(Output);
             Session.Start();
@@ -43,6 +44,7 @@ namespace Game.Tests
 
         public void Dispose()
         {
+            Session.Stop();
             PlayerLoop.Reset();
             try { Directory.Delete(DataFolder, true); } catch (IOException) { }
         }

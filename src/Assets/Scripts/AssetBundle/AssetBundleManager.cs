@@ -254,6 +254,7 @@ public class AssetBundleManager : SingletonMonoBehaviour<AssetBundleManager>
         dialog.Show();
 
         yield return new WaitForSeconds(1f);
+        dialog.Close();
         if (Completion != null)
         {
             Completion();

@@ -1,0 +1,302 @@
+// Stand-in for the game's server: in memory, on 127.0.0.1. This file holds the listener, the request reading and the static files.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+
+namespace GameServer
+{
+    /// <summary>
+    /// The game server stand-in: an HttpListener on 127.0.0.1 that answers the client's paths from an in-memory
+    /// store and serves the static files under /files/. Each request is handled on the thread pool; the store is locked.
+    /// </summary>
+    public sealed partial class Server : IDisposable
+    {
+        HttpListener listener;
+        volatile bool running;
+
+        public Server()
+        {
+            FilesFolder = Path.Combine(AppContext.BaseDirectory, "GameServer", "files");
+        }
+
+        public Store Store { get; } = new Store();
+
+        /// <summary>"127.0.0.1:PORT", what the client's Hostaddress setting gets.</summary>
+        public string Address { get; private set; }
+
+        public int Port { get; private set; }
+
+        /// <summary>When set, the service check says the service is in maintenance (the client shows its maintenance dialog).</summary>
+        public bool Maintenance { get; set; }
+
+        public string MaintenanceMessage { get; set; } = "The service is under maintenance. Please wait a moment.";
+
+        /// <summary>The latest app version the service check names; null: the version the client sends (it is up to date).
+        /// A client older than this is told an update exists.</summary>
+        public string LatestVersion { get; set; }
+
+        /// <summary>Folder of the static files served under /files/ (product.json, news.json, term.html, help/, banners/).</summary>
+        public string FilesFolder { get; set; }
+
+        /// <summary>
+        /// What a sealed request ("datas", RSA-encrypted for the real server) said, as the real server would have read it:
+        /// (path, account it concerns or null) -> parameters. The stand-in cannot decrypt, so by default it knows only the
+        /// game's fixed amounts (KnownSealedParams); anything else counts as absent (no amount, no item). A host or test
+        /// that knows what the client sent may set this.
+        /// </summary>
+        public Func<string, Account, Dictionary<string, string>> SealedParams { get; set; }
+
+        /// <summary>Starts listening on 127.0.0.1; port 0 picks a free one.</summary>
+        public void Start(int port = 0)
+        {
+            if (running) throw new InvalidOperationException("The server is already started.");
+            LoadFiles();
+            for (int attempt = 0; ; attempt++)
+            {
+                var chosen = port != 0 ? port : FreePort();
+                var candidate = new HttpListener();
+                candidate.Prefixes.Add("http://127.0.0.1:" + chosen + "/");
+                try
+                {
+                    candidate.Start();
+                }
+                catch (HttpListenerException)
+                {
+                    candidate.Close();
+                    if (port != 0 || attempt >= 5) throw;
+                    continue;
+                }
+                listener = candidate;
+                Port = chosen;
+                Address = "127.0.0.1:" + chosen;
+                break;
+            }
+            running = true;
+            Task.Run(AcceptLoop);
+        }
+
+        public void Dispose()
+        {
+            if (listener == null) return;
+            running = false;
+            try
+            {
+                listener.Stop();
+                listener.Close();
+            }
+            catch (ObjectDisposedException)
+            {
+            }
+            listener = null;
+        }
+
+        static int FreePort()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+
+        void LoadFiles()
+        {
+            lock (Store)
+            {
+                var product = Path.Combine(FilesFolder, "product.json");
+                if (File.Exists(product))
+                {
+                    Store.ItemMaster = MiniJSON.Json.Deserialize(File.ReadAllText(product)) as Dictionary<string, object> ?? new Dictionary<string, object>();
+                }
+                var banners = Path.Combine(FilesFolder, "banners");
+                if (Store.Banners.Count == 0 && Directory.Exists(banners))
+                {
+                    Store.Banners.AddRange(Directory.GetFiles(banners, "*.png").Select(Path.GetFileNameWithoutExtension).OrderBy(id => id, StringComparer.Ordinal));
+                }
+            }
+        }
+
+        async Task AcceptLoop()
+        {
+            var current = listener;
+            while (running)
+            {
+                HttpListenerContext context;
+                try
+                {
+                    context = await current.GetContextAsync().ConfigureAwait(false);
+                }
+                catch (Exception) when (!running)
+                {
+                    return;
+                }
+                catch (HttpListenerException)
+                {
+                    return;
+                }
+                catch (ObjectDisposedException)
+                {
+                    return;
+                }
+                _ = Task.Run(() => Handle(context));
+            }
+        }
+
+        void Handle(HttpListenerContext context)
+        {
+            Answer answer;
+            try
+            {
+                var request = Read(context.Request);
+                answer = request.Path.StartsWith("/files/", StringComparison.Ordinal) ? StaticFile(request.Path) : Route(request);
+            }
+            catch (Exception e)
+            {
+                answer = Answer.Error(500, e.Message);
+            }
+            try
+            {
+                context.Response.StatusCode = answer.Status;
+                context.Response.ContentType = answer.ContentType;
+                context.Response.ContentLength64 = answer.Body.Length;
+                context.Response.OutputStream.Write(answer.Body, 0, answer.Body.Length);
+                context.Response.OutputStream.Close();
+            }
+            catch (Exception)
+            {
+                // the client went away
+            }
+        }
+
+        /// <summary>A request as the handlers see it: path, method and the form (or query) fields.</summary>
+        sealed class Request
+        {
+            public string Path;
+            public string Method;
+            public readonly Dictionary<string, string> Fields = new Dictionary<string, string>();
+
+            /// <summary>Sealed: the client sent only "datas", its parameters RSA-encrypted for the real server.</summary>
+            public bool Sealed { get { return Fields.ContainsKey("datas"); } }
+
+            public string this[string name]
+            {
+                get
+                {
+                    string value;
+                    return Fields.TryGetValue(name, out value) ? value : null;
+                }
+            }
+        }
+
+        static Request Read(HttpListenerRequest http)
+        {
+            var request = new Request { Path = http.Url.AbsolutePath, Method = http.HttpMethod };
+            foreach (var key in http.QueryString.AllKeys.Where(k => k != null))
+            {
+                request.Fields[key] = http.QueryString[key];
+            }
+            if (!http.HasEntityBody) return request;
+            byte[] body;
+            using (var buffer = new MemoryStream())
+            {
+                http.InputStream.CopyTo(buffer);
+                body = buffer.ToArray();
+            }
+            var contentType = http.ContentType ?? string.Empty;
+            if (contentType.StartsWith("multipart/form-data", StringComparison.OrdinalIgnoreCase))
+            {
+                ReadMultipart(contentType, body, request.Fields);
+            }
+            else
+            {
+                foreach (var pair in Encoding.UTF8.GetString(body).Split('&'))
+                {
+                    if (pair.Length == 0) continue;
+                    var cut = pair.IndexOf('=');
+                    var name = WebUtility.UrlDecode(cut < 0 ? pair : pair.Substring(0, cut));
+                    request.Fields[name] = cut < 0 ? string.Empty : WebUtility.UrlDecode(pair.Substring(cut + 1));
+                }
+            }
+            return request;
+        }
+
+        // Text fields of a multipart form (file parts are kept as their text too; no path here reads one).
+        static void ReadMultipart(string contentType, byte[] body, Dictionary<string, string> fields)
+        {
+            var marker = "boundary=";
+            var at = contentType.IndexOf(marker, StringComparison.OrdinalIgnoreCase);
+            if (at < 0) return;
+            var boundary = "--" + contentType.Substring(at + marker.Length).Trim('"');
+            var text = Encoding.UTF8.GetString(body);
+            foreach (var part in text.Split(new[] { boundary }, StringSplitOptions.None))
+            {
+                var headEnd = part.IndexOf("\r\n\r\n", StringComparison.Ordinal);
+                if (headEnd < 0) continue;
+                var head = part.Substring(0, headEnd);
+                var name = Regex.Match(head, "[; ]name=(\"(?<n>[^\"]*)\"|(?<n>[^;\\r\\n]*))");
+                if (!name.Success) continue;
+                var value = part.Substring(headEnd + 4);
+                if (value.EndsWith("\r\n", StringComparison.Ordinal)) value = value.Substring(0, value.Length - 2);
+                fields[name.Groups["n"].Value.Trim()] = value;
+            }
+        }
+
+        // Files under /files/: text files may name "{files}", which becomes this server's own files address.
+        Answer StaticFile(string path)
+        {
+            var relative = Uri.UnescapeDataString(path.Substring("/files/".Length));
+            var root = Path.GetFullPath(FilesFolder);
+            var full = Path.GetFullPath(Path.Combine(root, relative));
+            if (!full.StartsWith(root + Path.DirectorySeparatorChar, StringComparison.Ordinal) || !File.Exists(full))
+            {
+                return Answer.Error(404, "no such file: " + path);
+            }
+            var extension = Path.GetExtension(full).ToLowerInvariant();
+            switch (extension)
+            {
+                case ".json":
+                case ".html":
+                case ".txt":
+                    var text = File.ReadAllText(full).Replace("{files}", "http://" + Address + "/files");
+                    var type = extension == ".json" ? "application/json" : extension == ".html" ? "text/html" : "text/plain";
+                    return new Answer(200, type + "; charset=utf-8", Encoding.UTF8.GetBytes(text));
+                case ".png":
+                    return new Answer(200, "image/png", File.ReadAllBytes(full));
+                default:
+                    return new Answer(200, "application/octet-stream", File.ReadAllBytes(full));
+            }
+        }
+
+        sealed class Answer
+        {
+            public readonly int Status;
+            public readonly string ContentType;
+            public readonly byte[] Body;
+
+            public Answer(int status, string contentType, byte[] body)
+            {
+                Status = status;
+                ContentType = contentType;
+                Body = body;
+            }
+
+            public static Answer Json(Dictionary<string, object> root)
+            {
+                return new Answer(200, "application/json; charset=utf-8", Encoding.UTF8.GetBytes(MiniJSON.Json.Serialize(root)));
+            }
+
+            /// <summary>An HTTP error: the client's WWWClient then takes its OnFail path.</summary>
+            public static Answer Error(int status, string message)
+            {
+                var body = MiniJSON.Json.Serialize(new Dictionary<string, object> { { "error", message } });
+                return new Answer(status, "application/json; charset=utf-8", Encoding.UTF8.GetBytes(body));
+            }
+        }
+    }
+}
