@@ -22,7 +22,7 @@ namespace Host
         {
             if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable(Utilities.Nintsuku.Common.HostaddressEnvironmentName)))
             {
-                Server = new GameServer.Server();
+                Server = new GameServer.Server { StoreFile = System.IO.Path.Combine(Application.persistentDataPath, "server-store.json") };
                 int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_PORT"), out var port);
                 Server.Start(port);
                 Utilities.Nintsuku.Common.Hostaddress = Server.Address;

@@ -52,11 +52,15 @@ namespace GameServer
         /// </summary>
         public Func<string, Account, Dictionary<string, string>> SealedParams { get; set; }
 
+        /// <summary>A file the store is kept in between starts (loaded at Start, written after each answer); none: memory only.</summary>
+        public string StoreFile { get; set; }
+
         /// <summary>Starts listening on 127.0.0.1; port 0 picks a free one.</summary>
         public void Start(int port = 0)
         {
             if (running) throw new InvalidOperationException("The server is already started.");
             LoadFiles();
+            if (StoreFile != null && File.Exists(StoreFile)) lock (Store) Store.Load(File.ReadAllText(StoreFile));
             for (int attempt = 0; ; attempt++)
             {
                 var chosen = port != 0 ? port : FreePort();
@@ -155,6 +159,7 @@ namespace GameServer
             {
                 var request = Read(context.Request);
                 answer = request.Path.StartsWith("/files/", StringComparison.Ordinal) ? StaticFile(request.Path) : Route(request);
+                if (StoreFile != null) lock (Store) File.WriteAllText(StoreFile, Store.Save());
             }
             catch (Exception e)
             {

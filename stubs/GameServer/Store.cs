@@ -63,6 +63,38 @@ namespace GameServer
         long nextAccountId = 100001;
         long nextPresentId = 1;
 
+        /// <summary>What lasts from one start to the next: accounts, tokens, the current account, worlds.</summary>
+        sealed class Snapshot
+        {
+            public Dictionary<long, Account> Accounts;
+            public Dictionary<string, long> Tokens;
+            public long CurrentId;
+            public Dictionary<string, Dictionary<string, object>> Games;
+            public List<string> PickupGameIds;
+            public long NextAccountId, NextPresentId;
+        }
+
+        public string Save()
+        {
+            return Newtonsoft.Json.JsonConvert.SerializeObject(new Snapshot
+            {
+                Accounts = Accounts, Tokens = Tokens, CurrentId = Current == null ? 0 : Current.Id, Games = Games,
+                PickupGameIds = PickupGameIds, NextAccountId = nextAccountId, NextPresentId = nextPresentId
+            });
+        }
+
+        public void Load(string json)
+        {
+            var snapshot = Newtonsoft.Json.JsonConvert.DeserializeObject<Snapshot>(json);
+            foreach (var a in snapshot.Accounts) Accounts[a.Key] = a.Value;
+            foreach (var t in snapshot.Tokens) Tokens[t.Key] = t.Value;
+            foreach (var g in snapshot.Games) Games[g.Key] = g.Value;
+            PickupGameIds.AddRange(snapshot.PickupGameIds);
+            Accounts.TryGetValue(snapshot.CurrentId, out Current);
+            nextAccountId = snapshot.NextAccountId;
+            nextPresentId = snapshot.NextPresentId;
+        }
+
         public Account Create()
         {
             var account = new Account { Id = nextAccountId++, DeviceId = Guid.NewGuid().ToString(), StaminaLastRecover = DateTime.Now };
