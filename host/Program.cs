@@ -11,9 +11,13 @@ namespace Host
     {
         public static int Main(string[] args)
         {
-            for (int i = 0; i + 1 < args.Length; i++)
-                if (args[i] == "--data") Application.persistentDataPath = Path.GetFullPath(args[i + 1]);
             var session = new Session(Console.Out);
+            for (int i = 0; i + 1 < args.Length; i++)
+            {
+                if (args[i] == "--data") Application.persistentDataPath = Path.GetFullPath(args[i + 1]);
+                if (args[i] == "--server-store") session.ServerStoreFile = Path.GetFullPath(args[i + 1]);
+                if (args[i] == "--service-check") session.ServiceCheckFile = Path.GetFullPath(args[i + 1]);
+            }
             session.Start();
             string line;
             while ((line = Console.ReadLine()) != null)

@@ -19,7 +19,9 @@ namespace Host
         static void InitGame()
         {
             var master = PlayerLoop.CreateSceneObject("GameMaster", typeof(GameMaster), typeof(WorldManager), typeof(FadeManager),
-                typeof(EffectObjectManager), typeof(AssetBundleManager));
+                typeof(EffectObjectManager), typeof(AssetBundleManager), typeof(PartsManager), typeof(FirebaseManager), typeof(AdbrixManager));
+            PlayerLoop.CreateSceneObject("RemoteConfig", typeof(RemoteConfig));
+            master.GetComponent<GameMaster>().header.menuPanelPrefab = MenuPrefab();
             var dialogs = PlayerLoop.CreateSceneObject("DefaultUI", typeof(UIRoot), typeof(DialogManager)).GetComponent<DialogManager>();
             dialogs.defaultDialogPref = DialogPrefab("DefaultDialog");
             dialogs.maintenanceDialog = DialogPrefab("MaintenanceDialog");
@@ -54,11 +56,67 @@ namespace Host
         {
             var prefab = PlayerLoop.CreatePrefab(name, typeof(UIPanel), typeof(DefaultDialog));
             var dialog = prefab.GetComponent<DefaultDialog>();
-            dialog.dialogBody.AddComponent<TweenScale>().onFinished.Add(new EventDelegate(dialog, "ShowFinished"));
-            var button = dialog.buttonPref.gameObject;
-            button.AddComponent<BoxCollider>();
-            button.AddComponent<UIButton>().onClick.Add(new EventDelegate(dialog.buttonPref, "OnClickButton"));
+            Wire(dialog, dialog.dialogBody, dialog.buttonPref);
             return prefab;
+        }
+
+        /// <summary>A dialog of the DialogExtends family, built as DialogPrefab builds a DefaultDialog.</summary>
+        static T ExtendedDialogPrefab<T>() where T : DialogExtends
+        {
+            var dialog = PlayerLoop.CreatePrefab(typeof(T).Name, typeof(UIPanel), typeof(T)).GetComponent<T>();
+            Wire(dialog, dialog.dialogBody, dialog.buttonPref);
+            return dialog;
+        }
+
+        static void Wire(MonoBehaviour dialog, GameObject body, DefaultDialogButton buttonPref)
+        {
+            body.AddComponent<TweenScale>().onFinished.Add(new EventDelegate(dialog, "ShowFinished"));
+            buttonPref.gameObject.AddComponent<BoxCollider>();
+            buttonPref.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(buttonPref, "OnClickButton"));
+        }
+
+        /// <summary>The menu (Header.OnClickMenu): its buttons are named by their index, which OnClickMenu reads; its detail
+        /// panels stand at those indexes (options at 4, web pages at 2, 3 and 6); the character buttons are named after
+        /// the character (OnClickChangeCharacter reads it); the takeover dialogs it opens.</summary>
+        static GameObject MenuPrefab()
+        {
+            var prefab = PlayerLoop.CreatePrefab("MenuPanel", typeof(UIPanel), typeof(MenuPanel));
+            var menu = prefab.GetComponent<MenuPanel>();
+            for (int i = 0; i <= 13; i++)
+            {
+                new GameObject(i.ToString(), typeof(UIButton)).transform.SetParent(prefab.transform, false);
+                var detail = new GameObject("detail" + i);
+                detail.SetActive(false);
+                detail.transform.SetParent(prefab.transform, false);
+                if (i == 4) Options(PlayerLoop.FillComponent<OptionsSettingPanel>(detail));
+                if (i == 2 || i == 3 || i == 6) PlayerLoop.FillComponent<MenuWebViewPanel>(detail);
+                menu.menuDetailPanels.Add(detail);
+            }
+            menu.btnNindo.name = "Nindo";
+            menu.btnNazuna.name = "Nazuna";
+            var caution = ExtendedDialogPrefab<Jallerio.Remake.DataMoving.CautionDialog>();
+            new GameObject("input_takeoverPassword", typeof(UIInput)).transform.SetParent(caution.transform, false);
+            Field(menu, "_cautionDialog", caution);
+            var publish = ExtendedDialogPrefab<Jallerio.Remake.MenuPanel.TakeOverPublishInputDialog>();
+            var code = (UIInput)publish.GetType().GetField("_codeInput", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(publish);
+            code.label = new GameObject("code", typeof(UILabel)).GetComponent<UILabel>();
+            code.label.transform.SetParent(code.transform, false);
+            Field(menu, "_publishInputDialog", publish);
+            return prefab;
+        }
+
+        /// <summary>The options: the sliders call their handlers; each language button shows a label.</summary>
+        static void Options(OptionsSettingPanel options)
+        {
+            options.sliderBGM.onChange.Add(new EventDelegate(options, "OnValueChangeBGM"));
+            options.sliderSE.onChange.Add(new EventDelegate(options, "OnValueChangeSE"));
+            foreach (var button in new[] { options.Japanese, options.English, options.spanish, options.portuguese, options.korean })
+                new GameObject("label", typeof(UILabel)).transform.SetParent(button.transform, false);
+        }
+
+        static void Field(Component target, string name, object value)
+        {
+            target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(target, value);
         }
 
         static GameObject Camera()

@@ -16,13 +16,21 @@ namespace Host
         /// <summary>The game server stand-in this session started (none when GAME_HOST names a server).</summary>
         public GameServer.Server Server { get; private set; }
 
+        /// <summary>Where the server stand-in keeps its accounts between starts: one server for every data folder (device)
+        /// on this machine. GAME_SERVER_STORE, else server-store.json beside the program.</summary>
+        public string ServerStoreFile { get; set; } = Environment.GetEnvironmentVariable("GAME_SERVER_STORE")
+            ?? System.IO.Path.Combine(AppContext.BaseDirectory, "server-store.json");
+
+        /// <summary>The service-check file the server stand-in answers with: GAME_SERVICE_CHECK, else the one it ships.</summary>
+        public string ServiceCheckFile { get; set; } = Environment.GetEnvironmentVariable("GAME_SERVICE_CHECK");
+
         /// <summary>Starts the server stand-in (port from GAME_SERVER_PORT, default a free one) unless GAME_HOST names a server,
         /// points the game's host setting at it, registers the scenes and loads the first one, as the engine does at launch.</summary>
         public void Start()
         {
             if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable(Utilities.Nintsuku.Common.HostaddressEnvironmentName)))
             {
-                Server = new GameServer.Server { StoreFile = System.IO.Path.Combine(Application.persistentDataPath, "server-store.json") };
+                Server = new GameServer.Server { StoreFile = ServerStoreFile, ServiceCheckFile = ServiceCheckFile };
                 int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_PORT"), out var port);
                 Server.Start(port);
                 Utilities.Nintsuku.Common.Hostaddress = Server.Address;
@@ -59,6 +67,7 @@ namespace Host
                     case "show": Show(); break;
                     case "call": Call(parts[1], parts.Length > 2 ? parts[2].Split(' ') : new string[0]); Wait(1); break;
                     case "set": Set(parts[1], parts.Length > 2 ? parts[2] : ""); Wait(1); break;
+                    case "click": Click(line.Trim().Substring(5).Trim()); Wait(1); break;
                     default: output.WriteLine("unknown command: " + parts[0]); break;
                 }
             }
@@ -83,8 +92,15 @@ namespace Host
             return (target, spec.Substring(dot + 1));
         }
 
-        static object Convert(string text, Type type)
+        /// <summary>An argument as a button would pass it; an object argument is the object of that name under the target, else in the scene.</summary>
+        static object Convert(string text, Type type, Component target = null)
         {
+            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                var found = target?.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == text)?.gameObject ?? GameObject.Find(text)
+                    ?? throw new ArgumentException("no object " + text);
+                return type == typeof(GameObject) ? found : (object)found.GetComponent(type);
+            }
             if (type == typeof(string)) return text;
             if (type.IsEnum) return Enum.Parse(type, text);
             if (type == typeof(bool)) return bool.Parse(text);
@@ -99,7 +115,7 @@ namespace Host
                 .Where(m => m.Name == name && m.GetParameters().Count(p => !p.HasDefaultValue) <= args.Length && m.GetParameters().Length >= args.Length)
                 .OrderBy(m => m.GetParameters().Length).FirstOrDefault() ?? throw new ArgumentException("no method " + spec);
             var ps = method.GetParameters();
-            var values = ps.Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
+            var values = ps.Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType, target) : p.DefaultValue).ToArray();
             method.Invoke(target, values);
         }
 
@@ -111,6 +127,14 @@ namespace Host
             var widget = field.GetValue(target);
             var value = widget.GetType().GetProperty("value") ?? throw new ArgumentException(spec + " has no value");
             value.SetValue(widget, Convert(text, value.PropertyType));
+        }
+
+        /// <summary>A touch on the active button that shows this text (the newest one, on top): its OnClick, as NGUI sends it.</summary>
+        public void Click(string text)
+        {
+            var button = UnityEngine.Object.FindObjectsOfType<UIButton>().LastOrDefault(b => b.GetComponentsInChildren<UILabel>().Any(l => l.text == text))
+                ?? throw new ArgumentException("no button " + text);
+            button.SendMessage("OnClick");
         }
 
         /// <summary>The scene's name, the active panels, and the text of every active label.</summary>

@@ -45,6 +45,7 @@ namespace GameServer
                     case "/achievements/get": return Readable(request, Achievements);
                     case "/boxes/all": return Readable(request, Presents);
                     case "/games/pickup": return Readable(request, Pickup);
+                    case "/user_items/add": return Readable(request, AddUserItems);
                     default: return Answer.Error(404, "unknown path " + request.Path);
                 }
             }
@@ -101,22 +102,11 @@ namespace GameServer
             return new Dictionary<string, object> { { "access_token", Store.IssueToken(account) } };
         }
 
-        // status 100 in service / 101 maintenance; update 1 latest / 2 a newer version exists.
+        // The service-check file, as it stands now.
         Answer ServiceCheck(Request request)
         {
-            var sent = request["version"] ?? string.Empty;
-            var latest = LatestVersion ?? sent;
-            double sentNumber, latestNumber;
-            var older = double.TryParse(sent, NumberStyles.Float, CultureInfo.InvariantCulture, out sentNumber)
-                && double.TryParse(latest, NumberStyles.Float, CultureInfo.InvariantCulture, out latestNumber)
-                && sentNumber < latestNumber;
-            return Answer.Json(new Dictionary<string, object>
-            {
-                { "status", Maintenance ? "101" : "100" },
-                { "update", older ? "2" : "1" },
-                { "version", latest },
-                { "message", Maintenance ? MaintenanceMessage : string.Empty },
-            });
+            var file = ServiceCheckFile ?? System.IO.Path.Combine(FilesFolder, "service-check.json");
+            return new Answer(200, "application/json", System.IO.File.ReadAllBytes(file));
         }
 
         Answer Banners()
@@ -184,6 +174,22 @@ namespace GameServer
                 { "favorites", account.Favorites },
                 { "login_serial_days", S(account.LoginSerialDays) },
             };
+        }
+
+        // The item box: sync "1" asks for the account's box as the server keeps it (a restore after a takeover);
+        // otherwise the sent parts [{partsKey, count}] are added to it. The answer lists the box.
+        Answer AddUserItems(Account account, Request request)
+        {
+            if (request["sync"] != "1" && MiniJSON.Json.Deserialize(request["user_items"] ?? "[]") is List<object> sent)
+                foreach (Dictionary<string, object> item in sent)
+                {
+                    var key = "" + item["partsKey"];
+                    account.Items.TryGetValue(key, out var count);
+                    account.Items[key] = count + Convert.ToInt32(item["count"]);
+                }
+            var root = WithToken(account);
+            root["user_items"] = account.Items.Select(i => (object)new Dictionary<string, object> { { "parts_key", i.Key }, { "count", S(i.Value) } }).ToList();
+            return Answer.Json(root);
         }
 
         Answer UpdateUser(Account account, Request request)

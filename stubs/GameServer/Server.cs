@@ -32,14 +32,9 @@ namespace GameServer
 
         public int Port { get; private set; }
 
-        /// <summary>When set, the service check says the service is in maintenance (the client shows its maintenance dialog).</summary>
-        public bool Maintenance { get; set; }
-
-        public string MaintenanceMessage { get; set; } = "The service is under maintenance. Please wait a moment.";
-
-        /// <summary>The latest app version the service check names; null: the version the client sends (it is up to date).
-        /// A client older than this is told an update exists.</summary>
-        public string LatestVersion { get; set; }
+        /// <summary>The service-check file that /services/check answers with (status 100 in service, 101 maintenance with
+        /// its message, 102 ended; update 1 latest, 2 a newer version, 3 forced); none: service-check.json of the files folder.</summary>
+        public string ServiceCheckFile { get; set; }
 
         /// <summary>Folder of the static files served under /files/ (product.json, news.json, term.html, help/, banners/).</summary>
         public string FilesFolder { get; set; }

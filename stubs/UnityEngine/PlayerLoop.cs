@@ -123,6 +123,12 @@ namespace UnityEngine
             return Fill(new GameObject(name), components);
         }
 
+        /// <summary>Adds a component with its serialized fields filled, as a scene or prefab would hold it.</summary>
+        public static T FillComponent<T>(GameObject go) where T : Component
+        {
+            return Fill(go, new[] { typeof(T) }).GetComponent<T>();
+        }
+
         /// <summary>Adds the components, then fills their serialized fields (a field may refer to a sibling).</summary>
         internal static GameObject Fill(GameObject go, IEnumerable<Type> components)
         {

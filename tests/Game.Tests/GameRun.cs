@@ -15,9 +15,13 @@ namespace Game.Tests
         public readonly StringWriter Output = new StringWriter();
         public Session Session { get; private set; }
 
-        public GameRun(string dataFolder = null)
+        /// <summary>The server's store file: one server for the devices (data folders) of a test.</summary>
+        public readonly string ServerStore;
+
+        public GameRun(string dataFolder = null, string serverStore = null)
         {
             DataFolder = dataFolder ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+            ServerStore = serverStore ?? Path.Combine(DataFolder, "server-store.json");
             Start();
         }
 
@@ -26,7 +30,7 @@ namespace Game.Tests
         {
             Session?.Stop();
             Application.persistentDataPath = DataFolder;
-            Session = new Session(Output);
+            Session = new Session(Output) { ServerStoreFile = ServerStore };
             Session.Start();
         }
 
