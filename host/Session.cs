@@ -28,6 +28,7 @@ namespace Host
         /// points the game's host setting at it, registers the scenes and loads the first one, as the engine does at launch.</summary>
         public void Start()
         {
+            PlayerLoop.Reset();
             if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable(Utilities.Nintsuku.Common.HostaddressEnvironmentName)))
             {
                 Server = new GameServer.Server { StoreFile = ServerStoreFile, ServiceCheckFile = ServiceCheckFile };
@@ -35,7 +36,6 @@ namespace Host
                 Server.Start(port);
                 Utilities.Nintsuku.Common.Hostaddress = Server.Address;
             }
-            PlayerLoop.Reset();
             SceneTable.Register();
             PlayerLoop.StartGame("initGame");
         }

@@ -28,13 +28,15 @@ namespace UnityEngine
         public static bool isDebugBuild { get { return false; } }
         /// <summary>Where the log goes (standard output unless the host or a test says otherwise).</summary>
         public static TextWriter Out { get; set; } = Console.Out;
+        /// <summary>Where errors and exceptions go (standard error unless said otherwise).</summary>
+        public static TextWriter ErrorOut { get; set; } = Console.Error;
 
         static void Write(LogType type, object message)
         {
             if (!logger0.logEnabled && (type == LogType.Log || type == LogType.Warning)) return;
             var text = message == null ? "Null" : message.ToString();
             var line = type == LogType.Log ? text : type + ": " + text;
-            lock (logger0) (type == LogType.Log || type == LogType.Warning ? Out : Console.Error).WriteLine(line);
+            lock (logger0) (type == LogType.Log || type == LogType.Warning ? Out : ErrorOut).WriteLine(line);
             Application.RaiseLog(text, type);
         }
         public static void Log(object message) { Write(LogType.Log, message); }

@@ -36,35 +36,50 @@ namespace UnityEngine
         /// <summary>Starts the game as the engine does: [RuntimeInitializeOnLoadMethod] methods, then the first scene.</summary>
         public static void StartGame(string firstScene)
         {
+            if (launchStatics == null) launchStatics = GameTypes().SelectMany(t => t.GetFields(StaticFields))
+                .Where(f => !f.IsInitOnly && !f.IsLiteral).ToDictionary(f => f, f => f.GetValue(null));
             RunInitializers(RuntimeInitializeLoadType.BeforeSceneLoad);
             RequestScene(firstScene);
             LoadSceneNow();
             RunInitializers(RuntimeInitializeLoadType.AfterSceneLoad);
         }
 
-        static void RunInitializers(RuntimeInitializeLoadType when)
+        const System.Reflection.BindingFlags StaticFields = System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly;
+
+        /// <summary>The game's static fields as they stood at the first launch: a new launch starts from them, as a new process would.</summary>
+        static Dictionary<System.Reflection.FieldInfo, object> launchStatics;
+
+        /// <summary>The types of the assemblies built on the engine (the game's).</summary>
+        static IEnumerable<Type> GameTypes()
         {
-            var flags = System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
             var engine = typeof(PlayerLoop).Assembly.GetName().Name;
             foreach (var a in AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic && a.GetReferencedAssemblies().Any(r => r.Name == engine)))
             {
                 Type[] types;
                 try { types = a.GetTypes(); } catch { continue; }
-                foreach (var m in types.SelectMany(t => t.GetMethods(flags)))
-                {
-                    var attr = (RuntimeInitializeOnLoadMethodAttribute)Attribute.GetCustomAttribute(m, typeof(RuntimeInitializeOnLoadMethodAttribute));
-                    if (attr != null && attr.loadType == when && m.GetParameters().Length == 0) Safe(() => m.Invoke(null, null));
-                }
+                foreach (var t in types.Where(t => !t.ContainsGenericParameters)) yield return t;
             }
         }
 
-        /// <summary>Forgets every object, scene and timer: a fresh engine (tests start from here).</summary>
+        static void RunInitializers(RuntimeInitializeLoadType when)
+        {
+            var flags = System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+            foreach (var m in GameTypes().SelectMany(t => t.GetMethods(flags)))
+            {
+                var attr = (RuntimeInitializeOnLoadMethodAttribute)Attribute.GetCustomAttribute(m, typeof(RuntimeInitializeOnLoadMethodAttribute));
+                if (attr != null && attr.loadType == when && m.GetParameters().Length == 0) Safe(() => m.Invoke(null, null));
+            }
+        }
+
+        /// <summary>Forgets every object, scene and timer, and puts the game's static fields back as they were at launch:
+        /// a fresh engine, as a new start of the program (tests start from here).</summary>
         public static void Reset()
         {
             foreach (var go in objects.ToArray()) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
             objects.Clear(); coroutines.Clear(); invokes.Clear(); timedDestroys.Clear(); frameEndDestroys.Clear(); scenes.Clear(); SceneNames.Clear();
             lock (frameStartActions) frameStartActions.Clear();
             pendingScene = null; ActiveScene = ""; sceneBuild = null;
+            if (launchStatics != null) foreach (var f in launchStatics) f.Key.SetValue(null, f.Value);
             Time.Reset();
             Input.Reset();
             Resources.ClearCache();

@@ -42,7 +42,7 @@ namespace UnityEngine
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         static int inFlight;
-        /// <summary>Requests sent and not yet taken up by the loop.</summary>
+        /// <summary>Requests sent and not yet answered.</summary>
         public static int InFlight { get { return inFlight; } }
 
         public string url { get; private set; }
@@ -90,11 +90,8 @@ namespace UnityEngine
                     if (!resp.IsSuccessStatusCode) err = (int)resp.StatusCode + " " + resp.ReasonPhrase;
                 }
                 catch (Exception e) { err = (e.InnerException ?? e).Message; }
-                PlayerLoop.Post(() =>
-                {
-                    bytes = body; responseHeaders = hs; error = err; isDone = true;
-                    Interlocked.Decrement(ref inFlight);
-                });
+                PlayerLoop.Post(() => { bytes = body; responseHeaders = hs; error = err; isDone = true; });
+                Interlocked.Decrement(ref inFlight);
             });
         }
 

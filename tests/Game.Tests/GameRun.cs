@@ -46,6 +46,57 @@ namespace Game.Tests
 
         public T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 
+        public void Until(Func<bool> condition, string what)
+        {
+            for (int i = 0; i < 600 && !condition(); i++) Session.Wait(1);
+            Assert.True(condition(), what);
+        }
+
+        public void Tap()
+        {
+            Input.SetMouseButton(0, true);
+            Wait(1);
+            Input.SetMouseButton(0, false);
+        }
+
+        public GameServer.Account Account(long id)
+        {
+            lock (Session.Server.Store) return Session.Server.Store.Accounts[id];
+        }
+
+        /// <summary>A new player up to MyPage: splash, terms, provisional save.</summary>
+        public void AcceptTerms()
+        {
+            WaitForScene("Splash");
+            Call("SplashLogic.ShowFinishLogo");
+            Call("SplashLogic.OnClickMessageOK");
+            Set("SplashLogic.toggleTerm", "true");
+            Call("SplashLogic.OnClickTermOK");
+        }
+
+        /// <summary>A registered player: terms, then the home tutorial (as the tutorial stage leaves FirstStart = 1) closes.</summary>
+        public void Register()
+        {
+            AcceptTerms();
+            PlayerPrefs.SetInt("FirstStart", 1);
+            WaitForScene("MyPage");
+            Until(() => Find<TutorialPrefab>() != null, "the home tutorial opens");
+            Wait(2);
+            Call("TutorialPrefab.Next");
+            Until(() => GameMaster.IsLogin && GameMaster.Coin == 100000, "registered, logged in, start coins");
+        }
+
+        /// <summary>The next start of a registered player, logged in from the title.</summary>
+        public void Login()
+        {
+            Start();
+            WaitForScene("Splash");
+            Tap();
+            WaitForScene("MyPage");
+            Call("MyPageLogic.OnClickStart");
+            Until(() => GameMaster.IsLogin && GameMaster.achievementData != null, "logged in");
+        }
+
         public void Dispose()
         {
             Session.Stop();

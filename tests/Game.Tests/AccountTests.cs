@@ -1,0 +1,158 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The title screen, the account (register, login, takeover), the menu and the service check, against the server stand-in.</summary>
+    public class AccountTests
+    {
+        [Fact]
+        public void FirstRunLoadsTheItemMasterAndAsksForTheTutorial()
+        {
+            using (var run = new GameRun())
+            {
+                run.AcceptTerms();
+                run.WaitForScene("MyPage");
+                run.WaitForScene("Tutorial");
+
+                Assert.True(GameMaster.Instance.ItemList.ContainsKey("14"));
+                Assert.NotNull(PartsManager.ItemMasterByPartsKey("14"));
+                Assert.True(GameMaster.IsProvisional);
+            }
+        }
+
+        [Fact]
+        public void HomeTutorialEndRegistersLogsInAndGivesTheStartCoins()
+        {
+            using (var run = new GameRun())
+            {
+                run.Register();
+
+                Assert.False(GameMaster.IsProvisional);
+                var account = run.Account(GameMaster.Instance.id);
+                Assert.Equal(account.DeviceId, GameMaster.Instance.device_id);
+                Assert.Equal(100000, account.FreeCoins);
+                Assert.Equal("100,000", GameMaster.Header.lblCoin.text);
+                Assert.Equal(6, GameMaster.Instance.Stamina);
+
+                GameMaster.LoadingSaveData();
+                Assert.Equal(account.Id, GameMaster.Instance.id);
+                Assert.False(GameMaster.IsProvisional);
+            }
+        }
+
+        [Fact]
+        public void NextStartLogsInFromTheTitleAndFetchesGiftsAchievementsAndBanners()
+        {
+            using (var run = new GameRun())
+            {
+                run.Register();
+                run.Login();
+
+                Assert.Equal("100,000", GameMaster.Header.lblCoin.text);
+                Assert.Equal("1", GameMaster.Header.lblPresentCount.text);
+                Assert.NotEmpty(GameMaster.achievementData);
+                run.Until(() => GameMaster.Instance.slideBanner.List.Count > 0, "banners load");
+            }
+        }
+
+        [Fact]
+        public void MenuPublishesATakeoverCodeChangesTheCharacterAndOptionsHoldAfterARestart()
+        {
+            using (var run = new GameRun())
+            {
+                run.Register();
+                run.Login();
+                run.Call("Header.OnClickMenu");
+                run.Call("MenuPanel.OnClickMenu", "0");
+                run.Wait(2);
+                run.Set("MenuPanel._password", "abcd1234");
+                run.Call("CautionDialog.OnClickNextButton");
+                var account = run.Account(GameMaster.Instance.id);
+                run.Until(() => account.Passcode != null && UnityEngine.Object.FindObjectsOfType<UILabel>().Any(l => l.text == account.Passcode), "the code is shown");
+
+                run.Call("MenuPanel.OnClickMenu", "5");
+                run.Call("MenuPanel.OnClickChangeCharacter", "Nazuna");
+                run.Until(() => GameMaster.CharacterId == 34, "character changed");
+                Assert.Equal(34, account.CharacterId);
+
+                run.Call("MenuPanel.OnClickMenu", "4");
+                run.Set("OptionsSettingPanel.sliderBGM", "0.25");
+                run.Set("OptionsSettingPanel.sliderSE", "0.5");
+                run.Call("OptionsSettingPanel.ChangeJapanese");
+
+                run.Start();
+                run.WaitForScene("Splash");
+                Assert.Equal(0.25f, SoundManager.VolumeBGM);
+                Assert.Equal(0.5f, SoundManager.VolumeSE);
+                Assert.Equal("Japanese", Localization.language);
+            }
+        }
+
+        [Fact]
+        public void TakeoverOnAFreshDeviceLogsInAsThePlayerAndAWrongCodeLogsNobodyIn()
+        {
+            string code, server;
+            long id;
+            using (var deviceA = new GameRun())
+            {
+                deviceA.Register();
+                id = GameMaster.Instance.id;
+                var account = deviceA.Account(id);
+                lock (deviceA.Session.Server.Store) { account.Passcode = "code123456"; account.Password = "abcd1234"; account.PasscodeExpires = System.DateTime.Now.AddDays(1); }
+                code = account.Passcode;
+                server = Path.Combine(Path.GetTempPath(), "game-test-server-" + System.Guid.NewGuid().ToString("N") + ".json");
+                File.Copy(deviceA.ServerStore, server);
+                deviceA.Session.Server.StoreFile = null;
+                lock (deviceA.Session.Server.Store) File.WriteAllText(server, deviceA.Session.Server.Store.Save());
+            }
+            using (var deviceB = new GameRun(serverStore: server))
+            {
+                deviceB.AcceptTerms();
+                deviceB.WaitForScene("MyPage");
+                deviceB.Call("MyPageLogic.OnClickTakeover");
+                deviceB.Set("TakeoverPanel.inputCode", "wrong12345");
+                deviceB.Set("TakeoverPanel.inputPassword", "abcd1234");
+                deviceB.Call("TakeoverPanel.OnClickDone");
+                deviceB.Until(() => UnityEngine.Object.FindObjectsOfType<UILabel>().Any(l => l.text == "exception_screen_1"), "the error dialog");
+                Assert.True(GameMaster.IsProvisional);
+                Assert.False(GameMaster.IsLogin);
+
+                deviceB.Set("TakeoverPanel.inputCode", code);
+                deviceB.Call("TakeoverPanel.OnClickDone");
+                deviceB.Until(() => GameMaster.IsLogin, "logged in as the player");
+                Assert.Equal(id, GameMaster.Instance.id);
+                Assert.False(GameMaster.IsProvisional);
+                Assert.Equal(100000, GameMaster.Coin);
+            }
+            File.Delete(server);
+        }
+
+        [Fact]
+        public void MaintenanceShowsTheMaintenanceDialogInsteadOfLoggingIn()
+        {
+            using (var run = new GameRun())
+            {
+                run.Register();
+                var check = Path.Combine(run.DataFolder, "service-check.json");
+                File.WriteAllText(check, "{\"status\":\"101\",\"update\":\"1\",\"version\":\"1.0.0\",\"message\":\"back soon\"}");
+                run.Start();
+                run.Session.Server.ServiceCheckFile = check;
+                run.WaitForScene("Splash");
+                run.Tap();
+                run.WaitForScene("MyPage");
+
+                run.Call("MyPageLogic.OnClickStart");
+                run.Until(() => UnityEngine.Object.FindObjectsOfType<UILabel>().Any(l => l.text == "back soon"), "the maintenance dialog");
+                run.Wait(30);
+                Assert.False(GameMaster.IsLogin);
+
+                File.WriteAllText(check, "{\"status\":\"100\",\"update\":\"1\",\"version\":\"1.0.0\",\"message\":\"\"}");
+                run.Session.Click("OK");
+                run.Until(() => GameMaster.IsLogin, "the check passes on OK and the login goes on");
+            }
+        }
+    }
+}
