@@ -83,6 +83,7 @@ namespace GameServer
         public void Dispose()
         {
             if (listener == null) return;
+            StoreFile = null;
             running = false;
             try
             {
@@ -154,7 +155,11 @@ namespace GameServer
             {
                 var request = Read(context.Request);
                 answer = request.Path.StartsWith("/files/", StringComparison.Ordinal) ? StaticFile(request.Path) : Route(request);
-                if (StoreFile != null) lock (Store) File.WriteAllText(StoreFile, Store.Save());
+                if (StoreFile != null) lock (Store)
+                {
+                    File.WriteAllText(StoreFile + ".new", Store.Save());
+                    File.Move(StoreFile + ".new", StoreFile, true);
+                }
             }
             catch (Exception e)
             {

@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UniRx;
 using Xunit;
 
 namespace Game.Tests
@@ -152,6 +153,51 @@ namespace Game.Tests
                 File.WriteAllText(check, "{\"status\":\"100\",\"update\":\"1\",\"version\":\"1.0.0\",\"message\":\"\"}");
                 run.Session.Click("OK");
                 run.Until(() => GameMaster.IsLogin, "the check passes on OK and the login goes on");
+            }
+        }
+    }
+}
+
+namespace Game.Tests
+{
+    /// <summary>The client's requests: ApiManager's failure path and ObservableApis' access token.</summary>
+    public class ApiTests
+    {
+        [Fact]
+        public void AServerErrorShowsTheRetryDialogAndTheRetrySendsAgain()
+        {
+            using (var run = new GameRun())
+            {
+                run.Register();
+                var token = GameMaster.Instance.access_token;
+                GameMaster.achievementData = null;
+                GameMaster.Instance.access_token = "not-a-token";
+
+                run.Find<MyPageLogic>().GetAchievement();
+                run.Until(() => UnityEngine.Object.FindObjectsOfType<UILabel>().Any(l => l.text == "exception_screen_1"), "the connection error dialog");
+                Assert.Null(GameMaster.achievementData);
+
+                GameMaster.Instance.access_token = token;
+                run.Session.Click("edit_screen_test_play_suspend_screen_2");
+                run.Until(() => GameMaster.achievementData != null, "the retry is answered");
+            }
+        }
+
+        [Fact]
+        public void ObservableApisKeepTheAccessTokenTheServerReturns()
+        {
+            using (var run = new GameRun())
+            {
+                run.Register();
+                var before = GameMaster.Instance.access_token;
+                ObservableApis.CoinsNode coins = null;
+
+                ObservableApis.FetchCoins(GameMaster.Instance, "android").Subscribe(result => coins = result);
+                run.Until(() => coins != null, "the coins are answered");
+
+                Assert.Equal(100000, coins.FreeCoins);
+                Assert.NotEqual(before, GameMaster.Instance.access_token);
+                Assert.Equal(run.Account(GameMaster.Instance.id).AccessToken, GameMaster.Instance.access_token);
             }
         }
     }
