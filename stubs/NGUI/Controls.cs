@@ -346,27 +346,6 @@ public class UIEventTrigger : MonoBehaviour
     protected virtual void OnDoubleClick() { Fire(onDoubleClick); }
 }
 
-public class UIEventListener : MonoBehaviour
-{
-    public delegate void VoidDelegate(GameObject go);
-    public delegate void BoolDelegate(GameObject go, bool state);
-
-    public VoidDelegate onClick;
-    public VoidDelegate onDoubleClick;
-    public BoolDelegate onPress;
-
-    protected virtual void OnClick() { if (onClick != null) onClick(gameObject); }
-    protected virtual void OnDoubleClick() { if (onDoubleClick != null) onDoubleClick(gameObject); }
-    protected virtual void OnPress(bool pressed) { if (onPress != null) onPress(gameObject, pressed); }
-
-    public static UIEventListener Get(GameObject go)
-    {
-        UIEventListener listener = go.GetComponent<UIEventListener>();
-        if (listener == null) listener = go.AddComponent<UIEventListener>();
-        return listener;
-    }
-}
-
 /// Puts the text for its key into the label on its object when it starts and whenever the language changes.
 public class UILocalize : MonoBehaviour
 {

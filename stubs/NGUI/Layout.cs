@@ -130,59 +130,6 @@ public class UIGrid : UIWidgetContainer
     }
 }
 
-public class UITable : UIWidgetContainer
-{
-    public delegate void OnReposition();
-
-    public int columns;
-    public Vector2 padding = Vector2.zero;
-    public bool hideInactive = true;
-    public OnReposition onReposition;
-
-    bool mReposition;
-
-    public bool repositionNow
-    {
-        get { return mReposition; }
-        set { if (value) { mReposition = true; enabled = true; } }
-    }
-
-    public List<Transform> GetChildList()
-    {
-        var list = new List<Transform>();
-        for (int i = 0; i < transform.childCount; i++)
-        {
-            Transform t = transform.GetChild(i);
-            if (!hideInactive || t.gameObject.activeSelf) list.Add(t);
-        }
-        return list;
-    }
-
-    protected virtual void Start() { Reposition(); }
-    protected virtual void Update() { if (mReposition) Reposition(); }
-
-    /// Rows and columns sized by each child's widget.
-    public virtual void Reposition()
-    {
-        mReposition = false;
-        float x = 0f, y = 0f, rowHeight = 0f;
-        int col = 0;
-        foreach (Transform t in GetChildList())
-        {
-            UIWidget w = t.GetComponent<UIWidget>();
-            float cw = w != null ? w.width : 0f, ch = w != null ? w.height : 0f;
-            Vector3 pos = t.localPosition;
-            pos.x = x + padding.x;
-            pos.y = -(y + padding.y);
-            t.localPosition = pos;
-            x += cw + padding.x * 2f;
-            rowHeight = Mathf.Max(rowHeight, ch + padding.y * 2f);
-            if (columns > 0 && ++col >= columns) { col = 0; x = 0f; y += rowHeight; rowHeight = 0f; }
-        }
-        if (onReposition != null) onReposition();
-    }
-}
-
 /// Scrolling is a remembered drag amount, shared with the scroll bars; the content is not moved.
 public class UIScrollView : MonoBehaviour
 {
