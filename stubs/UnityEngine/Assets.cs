@@ -27,10 +27,7 @@ namespace UnityEngine
         }
         public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
         public static Object[] LoadAll(string path) { return new Object[0]; }
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object { return new ResourceRequest { asset = Load<T>(path), isDone = true }; }
-        public static ResourceRequest LoadAsync(string path) { return new ResourceRequest { asset = Load(path), isDone = true }; }
         public static void UnloadUnusedAssets() { }
-        public static void UnloadAsset(Object o) { }
 
         static Object Make(string path, Type type)
         {
@@ -87,11 +84,6 @@ namespace UnityEngine
         }
     }
 
-    public class ResourceRequest : AsyncOperation
-    {
-        public Object asset { get; internal set; }
-    }
-
     public partial class TextAsset : Object
     {
         readonly byte[] data;
@@ -109,16 +101,12 @@ namespace UnityEngine
         public byte[] bytes { get { return data; } }
     }
 
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
     public partial class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
     }
 
     public partial class Texture2D : Texture
@@ -129,14 +117,6 @@ namespace UnityEngine
         public Texture2D() : this(2, 2) { }
         public bool LoadImage(byte[] data) { image = data ?? new byte[0]; return true; }
         public byte[] EncodeToPNG() { return image; }
-        public byte[] EncodeToJPG(int quality = 75) { return image; }
-        public void Apply() { }
-        public void SetPixel(int x, int y, Color c) { }
-        public Color GetPixel(int x, int y) { return Color.clear; }
-        public void ReadPixels(Rect source, int destX, int destY) { }
-        public bool Resize(int w, int h) { width = w; height = h; return true; }
-        public static Texture2D whiteTexture { get { return new Texture2D(4, 4); } }
-        public static Texture2D blackTexture { get { return new Texture2D(4, 4); } }
     }
 
     public partial class RenderTexture : Texture
@@ -149,22 +129,13 @@ namespace UnityEngine
     {
         public Texture2D texture { get; set; }
         public Rect rect { get; set; }
-        public Vector2 pivot { get; set; }
         public float pixelsPerUnit { get; set; } = 100;
         public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0)); } }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
-        {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
-        }
     }
 
     public partial class AudioClip : Object
     {
         public float length { get; set; }
-        public int samples { get { return (int)(length * frequency); } }
-        public int frequency { get { return 44100; } }
-        public int channels { get { return 2; } }
-        public bool LoadAudioData() { return true; }
     }
 
     public partial class Shader : Object
@@ -182,55 +153,22 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
         public Texture mainTexture { get; set; }
         public Vector2 mainTextureOffset { get; set; }
-        public Vector2 mainTextureScale { get; set; } = Vector2.one;
         public int renderQueue { get; set; }
         public void SetColor(string name, Color c) { props[name] = c; if (name == "_Color") color = c; }
-        public Color GetColor(string name) { return props.TryGetValue(name, out var v) ? (Color)v : color; }
         public void SetFloat(string name, float f) { props[name] = f; }
-        public float GetFloat(string name) { return props.TryGetValue(name, out var v) ? (float)v : 0f; }
-        public void SetInt(string name, int i) { props[name] = i; }
         public void SetTextureOffset(string name, Vector2 offset) { props[name + "_ST"] = offset; if (name == "_MainTex") mainTextureOffset = offset; }
-        public void SetTexture(string name, Texture t) { props[name] = t; if (name == "_MainTex") mainTexture = t; }
-        public Texture GetTexture(string name) { return props.TryGetValue(name, out var v) ? (Texture)v : mainTexture; }
-        public void SetVector(string name, Vector4 v) { props[name] = v; }
-        public bool HasProperty(string name) { return true; }
     }
 
-    public partial class Font : Object { }
-
-    public partial class Mesh : Object
-    {
-        public Vector3[] vertices { get; set; } = new Vector3[0];
-        public int[] triangles { get; set; } = new int[0];
-        public Vector2[] uv { get; set; } = new Vector2[0];
-        public Color[] colors { get; set; } = new Color[0];
-        public void CombineMeshes(CombineInstance[] combine) { }
-        public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes) { }
-        public void RecalculateBounds() { }
-        public void RecalculateNormals() { }
-        public void Clear() { }
-    }
-    public struct Matrix4x4
-    {
-        public static Matrix4x4 identity { get { return new Matrix4x4(); } }
-    }
+    public partial class Mesh : Object { }
     public struct CombineInstance
     {
         public Mesh mesh { get; set; }
-        public Matrix4x4 transform { get; set; }
-        public int subMeshIndex { get; set; }
     }
 
     public partial class AssetBundle : Object
     {
-        public T LoadAsset<T>(string name) where T : Object { return Resources.Load<T>(name); }
-        public Object LoadAsset(string name) { return Resources.Load(name); }
-        public Object LoadAsset(string name, Type type) { return Resources.Load(name, type); }
         public void Unload(bool unloadAllLoadedObjects) { }
-        public string[] GetAllAssetNames() { return new string[0]; }
         public Object[] LoadAllAssets() { return new Object[0]; }
         public Object[] LoadAllAssets(Type type) { return new Object[0]; }
-        public static AssetBundle LoadFromMemory(byte[] binary) { return new AssetBundle(); }
-        public static AssetBundle LoadFromFile(string path) { return new AssetBundle(); }
     }
 }

@@ -10,7 +10,6 @@ namespace UnityEngine
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
     public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
-    public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
     public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hungarian = 18 }
 
     public interface ILogger { bool logEnabled { get; set; } void Log(object message); }
@@ -24,7 +23,6 @@ namespace UnityEngine
     {
         static readonly ConsoleLogger logger0 = new ConsoleLogger();
         public static ILogger logger { get { return logger0; } }
-        public static ILogger unityLogger { get { return logger0; } }
         public static bool isDebugBuild { get { return false; } }
         /// <summary>Where the log goes (standard output unless the host or a test says otherwise).</summary>
         public static TextWriter Out { get; set; } = Console.Out;
@@ -41,19 +39,12 @@ namespace UnityEngine
         }
         public static void Log(object message) { Write(LogType.Log, message); }
         public static void Log(object message, Object context) { Write(LogType.Log, message); }
-        public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
         public static void LogWarning(object message) { Write(LogType.Warning, message); }
         public static void LogWarning(object message, Object context) { Write(LogType.Warning, message); }
-        public static void LogWarningFormat(string format, params object[] args) { Write(LogType.Warning, string.Format(format, args)); }
         public static void LogError(object message) { Write(LogType.Error, message); }
         public static void LogError(object message, Object context) { Write(LogType.Error, message); }
-        public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args)); }
         public static void LogException(Exception exception) { Write(LogType.Exception, exception); }
         public static void LogException(Exception exception, Object context) { Write(LogType.Exception, exception); }
-        public static void Assert(bool condition, object message = null) { if (!condition) Write(LogType.Assert, message ?? "Assertion failed"); }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0) { }
-        public static void Break() { }
     }
 
     public static partial class Application
@@ -70,25 +61,13 @@ namespace UnityEngine
             }
             set { dataFolder = value; PlayerPrefs.Reload(); }
         }
-        public static string temporaryCachePath { get { var p = Path.Combine(persistentDataPath, "cache"); Directory.CreateDirectory(p); return p; } }
-        public static string dataPath { get { return AppContext.BaseDirectory; } }
-        public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
-        public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isMobilePlatform { get { return true; } }
-        public static bool runInBackground { get; set; }
         public static string version { get; set; } = "1.0.0";
-        public static string identifier { get { return "jp.game.stage"; } }
-        public static string bundleIdentifier { get { return identifier; } }
-        public static string productName { get { return "Game"; } }
-        public static string unityVersion { get { return "5.6.0"; } }
         public static int targetFrameRate { get; set; } = 30;
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
         public static string loadedLevelName { get { return PlayerLoop.ActiveScene; } }
-        public static int loadedLevel { get { return 0; } }
-        public static bool isShowingSplashScreen { get { return false; } }
         public static event Action<string, string, LogType> logMessageReceived;
         internal static void RaiseLog(string text, LogType type) { logMessageReceived?.Invoke(text, "", type); }
         /// <summary>URLs the game asked to open (no browser here).</summary>
@@ -98,61 +77,36 @@ namespace UnityEngine
         public static bool QuitRequested { get; private set; }
         public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
         public static AsyncOperation LoadLevelAsync(string name) { return SceneManagement.SceneManager.LoadSceneAsync(name); }
-        public static void CaptureScreenshot(string filename) { }
     }
 
     public static partial class Screen
     {
         public static int width { get; set; } = 1136;
         public static int height { get; set; } = 640;
-        public static float dpi { get { return 326; } }
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-        public static int sleepTimeout { get; set; }
-        public static bool fullScreen { get; set; } = true;
-        public static bool autorotateToPortrait { get; set; }
-        public static bool autorotateToPortraitUpsideDown { get; set; }
-        public static bool autorotateToLandscapeLeft { get; set; }
-        public static bool autorotateToLandscapeRight { get; set; }
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; }
     }
-    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
     public static class QualitySettings
     {
         public static int vSyncCount { get; set; }
-        public static int antiAliasing { get; set; }
     }
 
     public static class Caching
     {
         public static bool CleanCache() { return true; }
-        public static bool ClearCache() { return true; }
-        public static bool ready { get { return true; } }
     }
 
     public static class SystemInfo
     {
-        public static string deviceUniqueIdentifier { get; set; } = Guid.NewGuid().ToString("N");
-        public static string deviceModel { get { return "StandIn"; } }
-        public static string operatingSystem { get { return "Android OS 9"; } }
-        public static string deviceName { get { return "StandIn"; } }
-        public static int systemMemorySize { get { return 4096; } }
         public static bool supportsVibration { get { return true; } }
-    }
-
-    public static class Handheld
-    {
-        public static void Vibrate() { }
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
     public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, A = 97, D = 100, S = 115, W = 119, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Mouse0 = 323 }
 
@@ -168,37 +122,21 @@ namespace UnityEngine
         public static int touchCount { get { return Touches.Count; } }
         public static Touch GetTouch(int i) { return Touches[i]; }
         public static Touch[] touches { get { return Touches.ToArray(); } }
-        public static bool multiTouchEnabled { get; set; }
-        public static bool touchSupported { get { return true; } }
-        public static bool anyKey { get { return keys.Count > 0 || mouse.Any(m => m); } }
-        public static bool anyKeyDown { get { return keysDown.Count > 0 || mouseDown.Any(m => m); } }
-        public static Vector3 acceleration { get { return Vector3.zero; } }
 
         public static float GetAxis(string name) { return axes.TryGetValue(name, out var v) ? v : 0f; }
         public static float GetAxisRaw(string name) { return GetAxis(name); }
         public static bool GetButton(string name) { return buttons.Contains(name); }
         public static bool GetButtonDown(string name) { return buttonsDown.Contains(name); }
         public static bool GetButtonUp(string name) { return buttonsUp.Contains(name); }
-        public static bool GetMouseButton(int b) { return mouse[b]; }
         public static bool GetMouseButtonDown(int b) { return mouseDown[b]; }
-        public static bool GetMouseButtonUp(int b) { return mouseUp[b]; }
-        public static bool GetKey(KeyCode k) { return keys.Contains(k); }
         public static bool GetKeyDown(KeyCode k) { return keysDown.Contains(k); }
-        public static bool GetKeyUp(KeyCode k) { return false; }
 
-        public static void SetAxis(string name, float value) { axes[name] = value; }
-        public static void SetButton(string name, bool down)
-        {
-            if (down && buttons.Add(name)) buttonsDown.Add(name);
-            if (!down && buttons.Remove(name)) buttonsUp.Add(name);
-        }
         public static void SetMouseButton(int b, bool down)
         {
             if (down && !mouse[b]) mouseDown[b] = true;
             if (!down && mouse[b]) mouseUp[b] = true;
             mouse[b] = down;
         }
-        public static void SetKey(KeyCode k, bool down) { if (down && keys.Add(k)) keysDown.Add(k); if (!down) keys.Remove(k); }
         internal static void EndFrame()
         {
             buttonsDown.Clear(); buttonsUp.Clear(); keysDown.Clear();

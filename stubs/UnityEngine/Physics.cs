@@ -7,58 +7,28 @@ namespace UnityEngine
 {
     public enum RigidbodyType2D { Dynamic, Kinematic, Static }
     public enum ForceMode2D { Force, Impulse }
-    [Flags] public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezePosition = 3, FreezeAll = 7 }
-    public enum CollisionDetectionMode2D { Discrete, Continuous }
-    public enum RigidbodySleepMode2D { NeverSleep, StartAwake, StartAsleep }
-    public enum RigidbodyInterpolation2D { None, Interpolate, Extrapolate }
 
     public partial class Rigidbody2D : Component
     {
         public Vector2 velocity { get; set; }
-        public float angularVelocity { get; set; }
         public float gravityScale { get; set; } = 1f;
         public float mass { get; set; } = 1f;
-        public float drag { get; set; }
-        public float angularDrag { get; set; }
         public bool isKinematic { get { return bodyType == RigidbodyType2D.Kinematic; } set { bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; } }
         public RigidbodyType2D bodyType { get; set; }
         public bool simulated { get; set; } = true;
         public bool freezeRotation { get; set; }
         public bool fixedAngle { get { return freezeRotation; } set { freezeRotation = value; } }
-        public RigidbodyConstraints2D constraints { get; set; }
-        public CollisionDetectionMode2D collisionDetectionMode { get; set; }
-        public RigidbodySleepMode2D sleepMode { get; set; }
-        public RigidbodyInterpolation2D interpolation { get; set; }
         public Vector2 position { get { return transform.position; } set { transform.position = new Vector3(value.x, value.y, transform.position.z); } }
-        public float rotation { get; set; }
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force) { velocity += mode == ForceMode2D.Impulse ? force / mass : force * Time.fixedDeltaTime / mass; }
         public void AddTorque(float torque) { }
-        public void MovePosition(Vector2 p) { position = p; }
-        public void MoveRotation(float angle) { rotation = angle; }
-        public void Sleep() { }
-        public void WakeUp() { }
-        public bool IsSleeping() { return false; }
-        public bool IsAwake() { return true; }
-    }
-
-    public partial class PhysicsMaterial2D : Object
-    {
-        public float friction { get; set; } = 0.4f;
-        public float bounciness { get; set; }
     }
 
     public partial class Collider2D : Behaviour
     {
         public bool isTrigger { get; set; }
         public Vector2 offset { get; set; }
-        public PhysicsMaterial2D sharedMaterial { get; set; }
-        public bool usedByEffector { get; set; }
-        public Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }
         public virtual Bounds bounds { get { return new Bounds(transform.position + (Vector3)offset, Vector3.zero); } }
         public bool OverlapPoint(Vector2 point) { var b = bounds; return point.x >= b.min.x && point.x <= b.max.x && point.y >= b.min.y && point.y <= b.max.y; }
-        public bool IsTouching(Collider2D other) { return false; }
-        public bool IsTouchingLayers(int layerMask = -1) { return false; }
-        public int Cast(Vector2 direction, RaycastHit2D[] results, float distance = float.PositiveInfinity) { return 0; }
     }
     public partial class BoxCollider2D : Collider2D
     {
@@ -77,13 +47,6 @@ namespace UnityEngine
     public partial class PolygonCollider2D : Collider2D
     {
         public Vector2[] points { get; set; } = new Vector2[0];
-        public int pathCount { get; set; } = 1;
-        public void SetPath(int index, Vector2[] pts) { points = pts; }
-        public Vector2[] GetPath(int index) { return points; }
-    }
-    public partial class EdgeCollider2D : Collider2D
-    {
-        public Vector2[] points { get; set; } = new Vector2[0];
     }
     public partial class Collider : Behaviour
     {
@@ -97,25 +60,12 @@ namespace UnityEngine
         public override Bounds bounds { get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(size, transform.lossyScale)); } }
     }
 
-    public struct ContactPoint2D
-    {
-        public Vector2 point { get; set; }
-        public Vector2 normal { get; set; }
-        public Collider2D collider { get; set; }
-        public Collider2D otherCollider { get; set; }
-    }
-
     public partial class Collision2D
     {
         public Collider2D collider { get; set; }
         public Collider2D otherCollider { get; set; }
-        public ContactPoint2D[] contacts { get; set; } = new ContactPoint2D[0];
-        public Vector2 relativeVelocity { get; set; }
-        public bool enabled { get; set; } = true;
         public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody2D rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
-        public int GetContacts(ContactPoint2D[] into) { int n = Math.Min(into.Length, contacts.Length); Array.Copy(contacts, into, n); return n; }
     }
 
     public struct RaycastHit2D
@@ -124,9 +74,7 @@ namespace UnityEngine
         public Vector2 point { get; set; }
         public Vector2 normal { get; set; }
         public float distance { get; set; }
-        public float fraction { get; set; }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody2D rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
         public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
 
@@ -142,30 +90,15 @@ namespace UnityEngine
         public Vector3 origin { get; set; }
         public Vector3 direction { get; set; }
         public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; }
-        public Vector3 GetPoint(float d) { return origin + direction * d; }
     }
 
     public static partial class Physics2D
     {
-        public static Vector2 gravity { get; set; } = new Vector2(0, -9.81f);
         public const int DefaultRaycastLayers = -5;
-        public const int AllLayers = -1;
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { return new RaycastHit2D(); }
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask, float minDepth, float maxDepth) { return new RaycastHit2D(); }
-        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { return new RaycastHit2D[0]; }
         public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers) { return new RaycastHit2D(); }
-        public static RaycastHit2D[] LinecastAll(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers) { return new RaycastHit2D[0]; }
-        public static RaycastHit2D BoxCast(Vector2 origin, Vector2 size, float angle, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { return new RaycastHit2D(); }
-        public static RaycastHit2D CircleCast(Vector2 origin, float radius, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { return new RaycastHit2D(); }
         public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers) { return null; }
-        public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask = DefaultRaycastLayers) { return null; }
-        public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = DefaultRaycastLayers) { return new Collider2D[0]; }
-        public static Collider2D OverlapBox(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers) { return null; }
-        public static Collider2D[] OverlapBoxAll(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers) { return new Collider2D[0]; }
-        public static Collider2D OverlapArea(Vector2 a, Vector2 b, int layerMask = DefaultRaycastLayers) { return null; }
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) { }
-        public static void IgnoreCollision(Collider2D a, Collider2D b, bool ignore = true) { }
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return false; }
 
         /// <summary>Delivers a physics message (OnTriggerEnter2D, OnCollisionEnter2D, ...) to every component of the object, as the engine does.</summary>
         public static void Deliver(GameObject target, string message, object argument)

@@ -3,18 +3,12 @@ using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
-    public partial class Graphic : Behaviour
-    {
-        public Color color { get; set; } = Color.white;
-        public RectTransform rectTransform { get { return transform as RectTransform; } }
-    }
+    public partial class Graphic : Behaviour { }
     public partial class Text : Graphic { public string text { get; set; } = ""; public int fontSize { get; set; } }
     public partial class Image : Graphic
     {
         public Sprite sprite { get; set; }
-        public float fillAmount { get; set; } = 1f;
     }
-    public partial class RawImage : Graphic { public Texture texture { get; set; } }
     public partial class Selectable : Behaviour { public bool interactable { get; set; } = true; }
     public partial class Button : Selectable
     {
