@@ -23,22 +23,33 @@ public static class WorldDataExtensions
         };
         foreach (var stage in self.StageDatas)
         {
-            result.StageDatas.Add(new StageData()
-            {
-                area_type_no = stage.area_type_no,
-                cleared = stage.cleared,
-                start_x = stage.start_x,
-                start_y = stage.start_y,
-                is_boss = stage.is_boss,
-                data = StripParts(stage.data),
-                created = stage.created,
-                updated = stage.updated,
-                bg_data = StripParts(stage.bg_data),
-                name = stage.name,
-                time = stage.time,
-            });
+            var copy = stage.Copy();
+            copy.data = StripParts(stage.data);
+            copy.bg_data = StripParts(stage.bg_data);
+            result.StageDatas.Add(copy);
         }
         return result;
+    }
+
+    /// <summary>
+    /// ステージの写し
+    /// </summary>
+    public static StageData Copy(this StageData stage)
+    {
+        return new StageData()
+        {
+            area_type_no = stage.area_type_no,
+            cleared = stage.cleared,
+            start_x = stage.start_x,
+            start_y = stage.start_y,
+            is_boss = stage.is_boss,
+            data = stage.data,
+            created = stage.created,
+            updated = stage.updated,
+            bg_data = stage.bg_data,
+            name = stage.name,
+            time = stage.time,
+        };
     }
 
     private static string StripParts(string data)

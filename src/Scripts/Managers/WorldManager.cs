@@ -261,21 +261,8 @@ public class WorldManager : SingletonMonoBehaviour<WorldManager>
         {
             return false;
         }
-        var now = Now();
-        var copy = new StageData()
-        {
-            area_type_no = source.area_type_no,
-            cleared = source.cleared,
-            start_x = source.start_x,
-            start_y = source.start_y,
-            is_boss = source.is_boss,
-            data = source.data,
-            bg_data = source.bg_data,
-            name = source.name,
-            time = source.time,
-            created = now,
-            updated = now,
-        };
+        var copy = source.Copy();
+        copy.created = copy.updated = Now();
         GetMyStageDatas().Add(copy);
         return GameMaster.SetSaveData();
     }
