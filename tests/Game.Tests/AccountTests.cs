@@ -189,6 +189,7 @@ namespace Game.Tests
             using (var run = new GameRun())
             {
                 run.Register();
+                run.Wait(60); // the tutorial's last requests (achievement progress) are answered first
                 var before = GameMaster.Instance.access_token;
                 ObservableApis.CoinsNode coins = null;
 
