@@ -25,7 +25,7 @@ namespace Host
         public string ServiceCheckFile { get; set; } = Environment.GetEnvironmentVariable("GAME_SERVICE_CHECK");
 
         /// <summary>Starts the server stand-in (port from GAME_SERVER_PORT, default a free one) unless GAME_HOST names a server,
-        /// points the game's host setting at it, registers the scenes and loads the first one, as the engine does at launch.</summary>
+        /// points the game's host and public key settings at it, registers the scenes and loads the first one, as the engine does at launch.</summary>
         public void Start()
         {
             PlayerLoop.Reset();
@@ -35,6 +35,7 @@ namespace Host
                 int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_PORT"), out var port);
                 Server.Start(port);
                 Utilities.Nintsuku.Common.Hostaddress = Server.Address;
+                Utilities.Nintsuku.Common.ServerPublicKey = Server.PublicKey;
             }
             SceneTable.Register();
             PlayerLoop.StartGame("initGame");

@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Org.BouncyCastle.Crypto.Encodings;
+using Org.BouncyCastle.Crypto.Engines;
 
 namespace GameServer
 {
@@ -31,7 +33,7 @@ namespace GameServer
                     case "/asset_bundles/check": return Answer.Json(new Dictionary<string, object> { { "asset_bundles", new List<object>() } });
                     case "/banners/all": return Banners();
                     case "/users/register": return Register(request);
-                    case "/users/login": return Sealed(request, Login);
+                    case "/users/login": return Login(ReadSealed(request));
                     case "/users/update": return Readable(request, UpdateUser);
                     case "/users/passcode": return Passcode(request);
                     case "/users/change": return TakeOver(request);
@@ -52,40 +54,29 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A sealed request concerns the current account (see Store.Current); its parameters are what SealedParams
-        /// (or, by default, KnownSealedParams) says. No current account: an HTTP error.
+        /// A sealed request: its parameters, decrypted with the server's private key, name the account by access_token.
+        /// An unknown token: an HTTP error.
         /// </summary>
         Answer Sealed(Request request, Func<Account, Dictionary<string, string>, Answer> handle)
         {
-            var account = Store.Current;
-            if (account == null) return Answer.Error(401, request.Path + ": no account to answer for");
-            return handle(account, ReadSealed(request, account));
+            var fields = ReadSealed(request);
+            string token;
+            fields.TryGetValue("access_token", out token);
+            var account = Store.ByToken(token);
+            if (account == null) return Answer.Error(401, request.Path + ": unknown access token");
+            return handle(account, fields);
         }
 
-        Dictionary<string, string> ReadSealed(Request request, Account account)
+        // "datas": the JSON of the client's parameters, RSA-encrypted (PKCS#1 v1.5) with this server's public key.
+        Dictionary<string, string> ReadSealed(Request request)
         {
-            if (!request.Sealed)
-            {
-                // not sealed after all (a caller that sends nothing): the fields are readable
-                return request.Fields;
-            }
-            var read = SealedParams != null ? SealedParams(request.Path, account) : KnownSealedParams(request.Path, account);
-            return read ?? new Dictionary<string, string>();
-        }
-
-        /// <summary>
-        /// The sealed parameters the stand-in can know without reading them: the game's fixed amounts. The first coin
-        /// grant of an account is the tutorial's 100000 free coins (HomeTutorialEnd); nothing else is known.
-        /// </summary>
-        public static Dictionary<string, string> KnownSealedParams(string path, Account account)
-        {
-            var known = new Dictionary<string, string>();
-            if (path == "/items/dia" && account != null && account.CoinGrants == 0)
-            {
-                known["dia_count"] = "0";
-                known["free_dia_count"] = S(Store.TutorialFreeCoins);
-            }
-            return known;
+            if (!request.Sealed) return request.Fields;
+            var sealedBytes = Convert.FromBase64String(request["datas"]);
+            var engine = new Pkcs1Encoding(new RsaEngine());
+            engine.Init(false, keys.Private);
+            var json = System.Text.Encoding.UTF8.GetString(engine.ProcessBlock(sealedBytes, 0, sealedBytes.Length));
+            var read = MiniJSON.Json.Deserialize(json) as Dictionary<string, object> ?? new Dictionary<string, object>();
+            return read.ToDictionary(p => p.Key, p => p.Value == null ? null : Convert.ToString(p.Value, CultureInfo.InvariantCulture));
         }
 
         /// <summary>A readable request names its account by access_token; that account becomes the current one.</summary>
@@ -93,7 +84,6 @@ namespace GameServer
         {
             var account = Store.ByToken(request["access_token"]);
             if (account == null) return Answer.Error(401, request.Path + ": unknown access token");
-            Store.Current = account;
             return handle(account, request);
         }
 
@@ -115,23 +105,29 @@ namespace GameServer
             return Answer.Json(new Dictionary<string, object> { { "banners", banners } });
         }
 
-        // Sealed, but concerns no account yet: creates one (fresh id, device id, token) and makes it the current one.
+        // Sealed, but concerns no account yet: creates one (fresh id, device id, token) for the secret key it sends.
         Answer Register(Request request)
         {
+            var fields = ReadSealed(request);
             var account = Store.Create();
-            var fields = ReadSealed(request, account);
             string nickname;
             if (fields.TryGetValue("nickname", out nickname)) account.Nickname = nickname;
             if (Int(fields, "character_id") > 0) account.CharacterId = Int(fields, "character_id");
-            Store.Current = account;
+            fields.TryGetValue("secret_key", out account.SecretKey);
             var root = WithToken(account);
             root["device_id"] = account.DeviceId;
             root["user_id"] = S(account.Id);
             return Answer.Json(root);
         }
 
-        Answer Login(Account account, Dictionary<string, string> fields)
+        // Sealed: the account of device_id, when secret_key is its own.
+        Answer Login(Dictionary<string, string> fields)
         {
+            string deviceId, secretKey;
+            fields.TryGetValue("device_id", out deviceId);
+            fields.TryGetValue("secret_key", out secretKey);
+            var account = Store.ByDeviceId(deviceId);
+            if (account == null || account.SecretKey != secretKey) return Answer.Error(401, "/users/login: unknown device or secret key");
             var now = DateTime.Now;
             account.RecoverStamina(now);
             var today = now.Date;
@@ -210,7 +206,6 @@ namespace GameServer
             if (account == null) return Answer.Error(401, "/users/passcode: unknown device");
             var password = request["password"] ?? string.Empty;
             if (!CodePattern.IsMatch(password)) return Answer.Error(400, "/users/passcode: the password must be 8 to 12 letters or digits");
-            Store.Current = account;
             const string letters = "ABCDEFGHJKLMNPQRSTUVWXYZabcdefghijkmnpqrstuvwxyz23456789";
             var random = new Random();
             string code;
@@ -229,7 +224,7 @@ namespace GameServer
             return Answer.Json(root);
         }
 
-        // Readable: passcode + password of another account; that account becomes the current one. The code works once.
+        // Readable: passcode + password of another account, which then logs in with this device's secret key. The code works once.
         Answer TakeOver(Request request)
         {
             var passcode = request["passcode"];
@@ -241,7 +236,7 @@ namespace GameServer
             }
             account.Passcode = null;
             account.Password = null;
-            Store.Current = account;
+            account.SecretKey = request["secret_key"];
             var root = WithToken(account);
             root["old_device_id"] = account.DeviceId;
             root["user_id"] = S(account.Id);
@@ -260,7 +255,6 @@ namespace GameServer
         {
             account.PaidCoins += Math.Max(0, Int(fields, "dia_count"));
             account.FreeCoins += Math.Max(0, Int(fields, "free_dia_count"));
-            account.CoinGrants++;
             return Coins(account);
         }
 

@@ -8,6 +8,10 @@ using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
+using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.Crypto.Generators;
+using Org.BouncyCastle.OpenSsl;
+using Org.BouncyCastle.Security;
 
 namespace GameServer
 {
@@ -23,6 +27,14 @@ namespace GameServer
         public Server()
         {
             FilesFolder = Path.Combine(AppContext.BaseDirectory, "GameServer", "files");
+            var generator = new RsaKeyPairGenerator();
+            generator.Init(new KeyGenerationParameters(new SecureRandom(), 2048));
+            keys = generator.GenerateKeyPair();
+            var pem = new StringWriter();
+            var writer = new PemWriter(pem);
+            writer.WriteObject(keys.Public);
+            writer.Writer.Flush();
+            PublicKey = pem.ToString();
         }
 
         public Store Store { get; } = new Store();
@@ -39,13 +51,11 @@ namespace GameServer
         /// <summary>Folder of the static files served under /files/ (product.json, news.json, term.html, help/, banners/).</summary>
         public string FilesFolder { get; set; }
 
-        /// <summary>
-        /// What a sealed request ("datas", RSA-encrypted for the real server) said, as the real server would have read it:
-        /// (path, account it concerns or null) -> parameters. The stand-in cannot decrypt, so by default it knows only the
-        /// game's fixed amounts (KnownSealedParams); anything else counts as absent (no amount, no item). A host or test
-        /// that knows what the client sent may set this.
-        /// </summary>
-        public Func<string, Account, Dictionary<string, string>> SealedParams { get; set; }
+        // The key pair of this server, made at each start: the client seals ("datas") with the public key.
+        readonly AsymmetricCipherKeyPair keys;
+
+        /// <summary>The public key (PEM) that the client's setting gets, as the real server's key is built into the game.</summary>
+        public string PublicKey { get; }
 
         /// <summary>A file the store is kept in between starts (loaded at Start, written after each answer); none: memory only.</summary>
         public string StoreFile { get; set; }

@@ -15,7 +15,6 @@ namespace GameServer
         public const int MaxStamina = 6;                 // Config.MaxStamina
         public const int StaminaRecoverSeconds = 1800;   // GameMaster.RecoverTimeDefault
         public const int StageSlotPrice = 2000;          // StageLevelUtils.LevelUpCost
-        public const int TutorialFreeCoins = 100000;     // HomeTutorialEnd: free coins at the end of the tutorial
         public const int DefaultCharacterId = 33;        // MenuPanel: Nindo
         public static readonly TimeSpan PasscodeLifetime = TimeSpan.FromDays(7);
 
@@ -30,13 +29,6 @@ namespace GameServer
         /// <summary>Access token -> account id. Every issued token stays valid: the client sometimes sends
         /// an older one (ChangeUserName does not keep the token that /users/update answers).</summary>
         public readonly Dictionary<string, long> Tokens = new Dictionary<string, long>();
-
-        /// <summary>
-        /// The account that sealed ("datas") requests concern: their parameters are RSA-encrypted for the real
-        /// server, so the stand-in cannot read the access token in them. It is the account last registered,
-        /// last taken over (/users/change), or last named by a readable request (access_token or device_id).
-        /// </summary>
-        public Account Current;
 
         /// <summary>The item master (/files/product.json): item id -> fields, as the client reads it.</summary>
         public Dictionary<string, object> ItemMaster = new Dictionary<string, object>();
@@ -63,12 +55,11 @@ namespace GameServer
         long nextAccountId = 100001;
         long nextPresentId = 1;
 
-        /// <summary>What lasts from one start to the next: accounts, tokens, the current account, worlds.</summary>
+        /// <summary>What lasts from one start to the next: accounts, tokens, worlds.</summary>
         sealed class Snapshot
         {
             public Dictionary<long, Account> Accounts;
             public Dictionary<string, long> Tokens;
-            public long CurrentId;
             public Dictionary<string, Dictionary<string, object>> Games;
             public List<string> PickupGameIds;
             public long NextAccountId, NextPresentId;
@@ -78,7 +69,7 @@ namespace GameServer
         {
             return Newtonsoft.Json.JsonConvert.SerializeObject(new Snapshot
             {
-                Accounts = Accounts, Tokens = Tokens, CurrentId = Current == null ? 0 : Current.Id, Games = Games,
+                Accounts = Accounts, Tokens = Tokens, Games = Games,
                 PickupGameIds = PickupGameIds, NextAccountId = nextAccountId, NextPresentId = nextPresentId
             });
         }
@@ -90,7 +81,6 @@ namespace GameServer
             foreach (var t in snapshot.Tokens) Tokens[t.Key] = t.Value;
             foreach (var g in snapshot.Games) Games[g.Key] = g.Value;
             PickupGameIds.AddRange(snapshot.PickupGameIds);
-            Accounts.TryGetValue(snapshot.CurrentId, out Current);
             nextAccountId = snapshot.NextAccountId;
             nextPresentId = snapshot.NextPresentId;
         }
@@ -163,8 +153,8 @@ namespace GameServer
         public int LoginSerialDays;
         public DateTime? LastLoginDay;
 
-        /// <summary>How many /items/dia grants the account had.</summary>
-        public int CoinGrants;
+        /// <summary>The secret key the device sent at /users/register or /users/change; /users/login asks for it.</summary>
+        public string SecretKey;
 
         public string Passcode;
         public string Password;

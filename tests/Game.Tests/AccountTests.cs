@@ -34,7 +34,9 @@ namespace Game.Tests
                 Assert.False(GameMaster.IsProvisional);
                 var account = run.Account(GameMaster.Instance.id);
                 Assert.Equal(account.DeviceId, GameMaster.Instance.device_id);
+                Assert.Equal(GameMaster.Instance.secret_key, account.SecretKey);
                 Assert.Equal(100000, account.FreeCoins);
+                Assert.Equal(0, account.PaidCoins);
                 Assert.Equal("100,000", GameMaster.Header.lblCoin.text);
                 Assert.Equal(6, GameMaster.Instance.Stamina);
 
@@ -160,9 +162,44 @@ namespace Game.Tests
 
 namespace Game.Tests
 {
-    /// <summary>The client's requests: ApiManager's failure path and ObservableApis' access token.</summary>
+    /// <summary>The client's requests: ApiManager's failure path, ObservableApis' access token, sealed requests read by the server.</summary>
     public class ApiTests
     {
+        [Fact]
+        public void ASpendLargerThanTheBalanceIsRefusedAndTheHeaderKeepsItsCoins()
+        {
+            using (var run = new GameRun())
+            {
+                run.Register();
+                run.Wait(60);
+                System.Exception refused = null;
+                GameMaster.Instance.ConsumeCoinsAsync(100001, "test").Subscribe(_ => { }, e => refused = e);
+                run.Until(() => refused != null, "the spend is refused");
+                Assert.Equal(100000, run.Account(GameMaster.Instance.id).FreeCoins);
+                Assert.Equal("100,000", GameMaster.Header.lblCoin.text);
+
+                GameMaster.Instance.ConsumeCoinsAsync(2500, "test").Subscribe();
+                run.Until(() => GameMaster.Header.lblCoin.text == "97,500", "the spend is taken");
+                Assert.Equal(97500, run.Account(GameMaster.Instance.id).FreeCoins);
+            }
+        }
+
+        [Fact]
+        public void AchievementProgressAdvancesTheTypeTheClientSent()
+        {
+            using (var run = new GameRun())
+            {
+                run.Register();
+                var account = run.Account(GameMaster.Instance.id);
+                run.Until(() => account.Achievements.ContainsKey(1), "the tutorial's name achievement (type 99)");
+
+                GameMaster.Instance.UpdateAchievement(GameMaster.Achievement.WatchVideo, 1).Subscribe();
+                run.Until(() => account.Achievements.ContainsKey(5), "the video achievement (type 4)");
+                Assert.Equal(1, account.Achievements[5].Progress);
+                Assert.Equal(new[] { 1, 5 }, account.Achievements.Keys.OrderBy(k => k));
+            }
+        }
+
         [Fact]
         public void AServerErrorShowsTheRetryDialogAndTheRetrySendsAgain()
         {

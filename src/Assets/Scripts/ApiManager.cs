@@ -87,7 +87,7 @@ public class ApiManager
     private static string Encrypt(string data)
     {
         var file = Encoding.UTF8.GetBytes(data);
-        var sr = new StringReader(PUBLIC_KEY);
+        var sr = new StringReader(Common.ServerPublicKey ?? PUBLIC_KEY);
         var pemReader = new PemReader(sr);
         var keyParam = (AsymmetricKeyParameter)pemReader.ReadObject();
         var engine = new Pkcs1Encoding(new RsaEngine());

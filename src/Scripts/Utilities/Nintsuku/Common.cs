@@ -32,7 +32,13 @@ namespace Utilities.Nintsuku
         /// </summary>
         public const string AuthKeyEnvironmentName = "GAME_AUTH_KEY";
 
+        /// <summary>
+        /// 接続先サーバーの公開鍵の環境変数（PEM）
+        /// </summary>
+        public const string ServerPublicKeyEnvironmentName = "GAME_SERVER_PUBLIC_KEY";
+
         private static string hostaddress;
+        private static string serverPublicKey;
         private static string httpProtocol;
         private static string authKey;
 
@@ -50,6 +56,23 @@ namespace Utilities.Nintsuku
                 return Environment.GetEnvironmentVariable(HostaddressEnvironmentName) ?? string.Empty;
             }
             set { hostaddress = value; }
+        }
+
+        /// <summary>
+        /// 接続先サーバーの公開鍵（PEM）。起動側が設定する。未設定なら環境変数 GAME_SERVER_PUBLIC_KEY、それも無ければ null（ゲームが持つ鍵を使う）
+        /// </summary>
+        public static string ServerPublicKey
+        {
+            get
+            {
+                if (!string.IsNullOrEmpty(serverPublicKey))
+                {
+                    return serverPublicKey;
+                }
+                var env = Environment.GetEnvironmentVariable(ServerPublicKeyEnvironmentName);
+                return string.IsNullOrEmpty(env) ? null : env;
+            }
+            set { serverPublicKey = value; }
         }
 
         /// <summary>
