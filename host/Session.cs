@@ -68,6 +68,9 @@ namespace Host
                     case "call": Call(parts[1], parts.Length > 2 ? parts[2].Split(' ') : new string[0]); Wait(1); break;
                     case "set": Set(parts[1], parts.Length > 2 ? parts[2] : ""); Wait(1); break;
                     case "click": Click(line.Trim().Substring(5).Trim()); Wait(1); break;
+                    case "input": SetInput(parts[1], parts[2]); Wait(1); break;
+                    case "touch": Touch(float.Parse(parts[1], CultureInfo.InvariantCulture), float.Parse(parts[2], CultureInfo.InvariantCulture)); break;
+                    case "contact": Contact(parts[1], parts[2]); Wait(1); break;
                     default: output.WriteLine("unknown command: " + parts[0]); break;
                 }
             }
@@ -84,13 +87,18 @@ namespace Host
                 .FirstOrDefault(t => t.Name == name || t.FullName == name) ?? throw new ArgumentException("no type " + name);
         }
 
+        /// <summary>"Type.member" on the active object of that type, or "Object/Type.member" on the named object (a name or a path).</summary>
         static (Component target, string member) Target(string spec)
         {
-            int dot = spec.LastIndexOf('.');
-            var type = FindType(spec.Substring(0, dot));
-            var target = (Component)UnityEngine.Object.FindObjectOfType(type) ?? throw new ArgumentException("no active " + type.Name);
+            int dot = spec.LastIndexOf('.'), slash = spec.LastIndexOf('/', dot);
+            var type = FindType(spec.Substring(slash + 1, dot - slash - 1));
+            var target = (slash < 0 ? (Component)UnityEngine.Object.FindObjectOfType(type) : Named(spec.Substring(0, slash)).GetComponent(type))
+                ?? throw new ArgumentException("no active " + type.Name);
             return (target, spec.Substring(dot + 1));
         }
+
+        /// <summary>The active object of that name, or at that path from its root.</summary>
+        static GameObject Named(string name) { return GameObject.Find(name) ?? throw new ArgumentException("no object " + name); }
 
         /// <summary>An argument as a button would pass it; an object argument is the object of that name under the target, else in the scene.</summary>
         static object Convert(string text, Type type, Component target = null)
@@ -129,12 +137,37 @@ namespace Host
             value.SetValue(widget, Convert(text, value.PropertyType));
         }
 
-        /// <summary>A touch on the active button that shows this text (the newest one, on top): its OnClick, as NGUI sends it.</summary>
+        /// <summary>A touch on the active button that shows this text (the newest one, on top), else on the button of that name
+        /// or path: its OnClick, as NGUI sends it.</summary>
         public void Click(string text)
         {
-            var button = UnityEngine.Object.FindObjectsOfType<UIButton>().LastOrDefault(b => b.GetComponentsInChildren<UILabel>().Any(l => l.text == text))
-                ?? throw new ArgumentException("no button " + text);
+            var buttons = UnityEngine.Object.FindObjectsOfType<UIButton>();
+            var button = buttons.LastOrDefault(b => b.GetComponentsInChildren<UILabel>().Any(l => l.text == text))
+                ?? buttons.LastOrDefault(b => b.name == text || Path(b.transform) == text) ?? throw new ArgumentException("no button " + text);
             button.SendMessage("OnClick");
+        }
+
+        /// <summary>Holds an input axis at a value ("Horizontal 1") or a button down or up ("Fire1 true"), as a pad would.</summary>
+        public void SetInput(string name, string value)
+        {
+            if (bool.TryParse(value, out var down)) Input.SetButton(name, down);
+            else Input.SetAxis(name, float.Parse(value, CultureInfo.InvariantCulture));
+        }
+
+        /// <summary>A touch at a screen point: down for a frame, then up.</summary>
+        public void Touch(float x, float y)
+        {
+            Input.Touches.Add(new UnityEngine.Touch { position = new Vector2(x, y), phase = TouchPhase.Began });
+            Wait(1);
+            Input.Touches[0] = new UnityEngine.Touch { position = new Vector2(x, y), phase = TouchPhase.Ended };
+            Wait(1);
+            Input.Touches.Clear();
+        }
+
+        /// <summary>A contact between two objects (names or paths), as the physics engine would report it to both.</summary>
+        public void Contact(string a, string b)
+        {
+            if (!Physics2D.Contact(Named(a), Named(b))) throw new ArgumentException("no contact: a collider is missing or off");
         }
 
         /// <summary>The scene's name, the active panels, and the text of every active label.</summary>

@@ -3,6 +3,7 @@
 /// </summary>
 public enum ItemTag
 {
+    None,
     Shuriken,
     Dummy,
     Change,

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine: Resources and the asset types (text, sprites, textures, sounds, materials).
-// Art and sound are blank placeholders named after their path.
+// Art and sound are blank placeholders named after their path; no sprite ships, so a sprite answers null, as Unity's
+// Load does for a missing asset (the game tests its optional sprites for null).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -36,22 +37,10 @@ namespace UnityEngine
             var prefab = Path.Combine(Folder, path + ".prefab");
             if (File.Exists(prefab) && (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
             {
-                // One line a component type; "Type.field = a, b" gives that GameObject (array) field children named a, b.
-                var lines = File.ReadAllLines(prefab).Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")).ToArray();
-                var go = PlayerLoop.Fill(new GameObject(Path.GetFileName(path), true), lines.Where(l => !l.Contains("=")).Select(l =>
-                    FindType(l) ?? throw new InvalidOperationException("prefab " + path + ": no component type " + l)));
-                foreach (var line in lines.Where(l => l.Contains("=")))
-                {
-                    var spec = line.Split('=');
-                    var member = spec[0].Trim().Split('.');
-                    var component = go.GetComponent(FindType(member[0]));
-                    var field = component.GetType().GetField(member[1], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
-                    var children = spec[1].Split(',').Select(n => { var g = new GameObject(n.Trim()); g.transform.SetParent(go.transform, false); return g; }).ToArray();
-                    field.SetValue(component, field.FieldType.IsArray ? (object)children : children[0]);
-                }
+                var go = LoadPrefab(path, File.ReadAllLines(prefab));
                 return type == typeof(Object) || type == typeof(GameObject) ? go : (Object)go.GetComponent(type);
             }
-            if (type == typeof(TextAsset)) return null;
+            if (type == typeof(TextAsset) || type == typeof(Sprite)) return null;
             if (type == typeof(Object) || type == typeof(GameObject)) return new GameObject(Path.GetFileName(path), true);
             if (typeof(Component).IsAssignableFrom(type))
             {
@@ -64,6 +53,50 @@ namespace UnityEngine
             if (typeof(ScriptableObject).IsAssignableFrom(type)) return ScriptableObject.CreateInstance(type);
             if (type.IsAbstract) return null;
             return (Object)Activator.CreateInstance(type, true);
+        }
+
+        /// <summary>A prefab file: one line a component type; a leading "Child/" path puts the line on that child object (made
+        /// when first named); "tag = T" and "layer = L" set the object's tag and layer; "Type.field = a, b" points that field at
+        /// the children named a, b (a GameObject, an array of them, or the child's component of the field's type), and
+        /// "Type.field = 'text'" sets a string field (or property). Then the serialized fields still empty are filled.</summary>
+        static GameObject LoadPrefab(string path, string[] text)
+        {
+            var root = new GameObject(Path.GetFileName(path), true);
+            GameObject At(GameObject from, IEnumerable<string> names)
+            {
+                foreach (var n in names.Select(x => x.Trim()).Where(x => x.Length > 0))
+                {
+                    var t = from.transform.Find(n);
+                    if (t == null) { t = new GameObject(n).transform; t.SetParent(from.transform, false); }
+                    from = t.gameObject;
+                }
+                return from;
+            }
+            var added = new List<Component>();
+            var lines = text.Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")).Select(l =>
+            {
+                int eq = l.IndexOf('='), cut = (eq < 0 ? l : l.Substring(0, eq)).LastIndexOf('/');
+                return (go: At(root, l.Substring(0, cut + 1).Split('/')), spec: l.Substring(cut + 1).Trim());
+            }).ToArray();
+            foreach (var (go, spec) in lines.Where(l => !l.spec.Contains("=")))
+                added.Add(go.AddComponent(FindType(spec) ?? throw new InvalidOperationException("prefab " + path + ": no component type " + spec)));
+            foreach (var (go, spec) in lines.Where(l => l.spec.Contains("=")))
+            {
+                var pair = spec.Split(new[] { '=' }, 2);
+                var member = pair[0].Trim().Split('.');
+                var value = pair[1].Trim();
+                if (member[0] == "tag") { go.tag = value; continue; }
+                if (member[0] == "layer") { go.layer = LayerMask.NameToLayer(value); continue; }
+                var component = go.GetComponent(FindType(member[0]));
+                var field = component.GetType().GetField(member[1], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+                if (field == null) { component.GetType().GetProperty(member[1]).SetValue(component, value.Trim('\'')); continue; }
+                if (field.FieldType == typeof(string)) { field.SetValue(component, value.Trim('\'')); continue; }
+                var children = value.Split(',').Select(n => At(go, n.Split('/'))).ToArray();
+                field.SetValue(component, field.FieldType.IsArray ? children
+                    : typeof(Component).IsAssignableFrom(field.FieldType) ? children[0].GetComponent(field.FieldType) : (object)children[0]);
+            }
+            foreach (var c in added) PlayerLoop.FillFields(c, 0);
+            return root;
         }
 
         internal static Type FindType(string name)

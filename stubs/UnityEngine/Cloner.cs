@@ -20,7 +20,7 @@ namespace UnityEngine
 
         static bool CanSerialize(Type t)
         {
-            if (t.IsArray) return CanSerialize(t.GetElementType());
+            if (t.IsArray) return t.GetArrayRank() == 1 && CanSerialize(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return CanSerialize(t.GetGenericArguments()[0]);
             return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)
                 || (t.IsValueType && t.Namespace == "UnityEngine") || (t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t) && !t.IsGenericType);

@@ -131,6 +131,12 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int b) { return mouseDown[b]; }
         public static bool GetKeyDown(KeyCode k) { return keysDown.Contains(k); }
 
+        public static void SetAxis(string name, float value) { axes[name] = value; }
+        public static void SetButton(string name, bool down)
+        {
+            if (down && buttons.Add(name)) buttonsDown.Add(name);
+            if (!down && buttons.Remove(name)) buttonsUp.Add(name);
+        }
         public static void SetMouseButton(int b, bool down)
         {
             if (down && !mouse[b]) mouseDown[b] = true;

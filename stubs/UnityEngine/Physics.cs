@@ -1,7 +1,9 @@
-// Stand-in for UnityEngine 2D physics: state holders only, no simulation. Queries find nothing;
-// collisions and triggers reach a component only when the host or a test delivers them (Physics2D.Deliver).
+// Stand-in for UnityEngine 2D physics: state holders only, no simulation (nothing moves a body). Line, ray and point
+// queries answer from the active colliders' bounds and layers; collisions and triggers reach a component only when
+// the host or a test delivers them (Physics2D.Contact).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -95,15 +97,62 @@ namespace UnityEngine
     public static partial class Physics2D
     {
         public const int DefaultRaycastLayers = -5;
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { return new RaycastHit2D(); }
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask, float minDepth, float maxDepth) { return new RaycastHit2D(); }
-        public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers) { return new RaycastHit2D(); }
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers) { return null; }
-
-        /// <summary>Delivers a physics message (OnTriggerEnter2D, OnCollisionEnter2D, ...) to every component of the object, as the engine does.</summary>
-        public static void Deliver(GameObject target, string message, object argument)
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
-            if (target != null && target.activeInHierarchy) target.SendMessage(message, argument, SendMessageOptions.DontRequireReceiver);
+            return Linecast(origin, origin + direction.normalized * Math.Min(distance, 100000f), layerMask);
+        }
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask, float minDepth, float maxDepth) { return Raycast(origin, direction, distance, layerMask); }
+
+        /// <summary>The nearest active collider of the layers whose bounds the segment crosses (a collider it starts in, at distance 0).</summary>
+        public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers)
+        {
+            var best = new RaycastHit2D { distance = float.PositiveInfinity };
+            var d = end - start;
+            foreach (var c in Colliders(layerMask))
+            {
+                var b = c.bounds;
+                float enter = 0, exit = 1;
+                for (int axis = 0; axis < 2; axis++)
+                {
+                    float o = axis == 0 ? start.x : start.y, v = axis == 0 ? d.x : d.y;
+                    float min = axis == 0 ? b.min.x : b.min.y, max = axis == 0 ? b.max.x : b.max.y;
+                    if (Math.Abs(v) < 1e-6f) { if (o < min || o > max) exit = -1; continue; }
+                    float t0 = (min - o) / v, t1 = (max - o) / v;
+                    enter = Math.Max(enter, Math.Min(t0, t1)); exit = Math.Min(exit, Math.Max(t0, t1));
+                }
+                var distance = enter * d.magnitude;
+                if (enter <= exit && distance < best.distance)
+                    best = new RaycastHit2D { collider = c, point = start + d * enter, distance = distance, normal = -d.normalized };
+            }
+            return best;
+        }
+        public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers) { return Colliders(layerMask).FirstOrDefault(c => c.OverlapPoint(point)); }
+
+        static IEnumerable<Collider2D> Colliders(int layerMask) { return Object.FindObjectsOfType<Collider2D>().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0); }
+
+        /// <summary>A contact between two objects, as the engine reports one: when either collider is a trigger, OnTriggerEnter2D
+        /// then OnTriggerStay2D reach every component of each object (and of the body it is attached to) with the other's
+        /// collider; else OnCollisionEnter2D and OnCollisionStay2D with a Collision2D. False when a collider is missing or off.</summary>
+        public static bool Contact(GameObject a, GameObject b)
+        {
+            var ca = a.GetComponent<Collider2D>();
+            var cb = b.GetComponent<Collider2D>();
+            if (ca == null || cb == null || !ca.enabled || !cb.enabled || !a.activeInHierarchy || !b.activeInHierarchy) return false;
+            bool trigger = ca.isTrigger || cb.isTrigger;
+            foreach (var phase in new[] { "Enter", "Stay" })
+            {
+                Send(ca, trigger ? "OnTrigger" + phase + "2D" : "OnCollision" + phase + "2D", trigger ? (object)cb : new Collision2D { collider = cb, otherCollider = ca });
+                Send(cb, trigger ? "OnTrigger" + phase + "2D" : "OnCollision" + phase + "2D", trigger ? (object)ca : new Collision2D { collider = ca, otherCollider = cb });
+            }
+            return true;
+        }
+
+        static void Send(Collider2D own, string message, object argument)
+        {
+            if (!own.gameObject.activeInHierarchy) return;
+            own.gameObject.SendMessage(message, argument, SendMessageOptions.DontRequireReceiver);
+            var body = own.GetComponentInParent<Rigidbody2D>();
+            if (body != null && body.gameObject != own.gameObject) body.gameObject.SendMessage(message, argument, SendMessageOptions.DontRequireReceiver);
         }
     }
 

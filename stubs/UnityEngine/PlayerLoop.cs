@@ -16,7 +16,7 @@ namespace UnityEngine
         static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
         static readonly List<(Object obj, float time)> timedDestroys = new List<(Object, float)>();
         static readonly List<Object> frameEndDestroys = new List<Object>();
-        static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
+        static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>(StringComparer.OrdinalIgnoreCase);
         static List<GameObject> sceneBuild;
         static string pendingScene;
         internal static List<Action> frameStartActions = new List<Action>();
@@ -318,7 +318,7 @@ namespace UnityEngine
         internal static void RequestScene(string name)
         {
             if (!scenes.ContainsKey(name)) throw new ArgumentException("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
-            pendingScene = name;
+            pendingScene = SceneNames.First(n => string.Equals(n, name, StringComparison.OrdinalIgnoreCase));
         }
         public static void LoadSceneNow()
         {

@@ -25,7 +25,7 @@ namespace UnityEngine
 
     public partial class LineRenderer : Renderer
     {
-        readonly List<Vector3> points = new List<Vector3>();
+        readonly List<Vector3> points = new List<Vector3> { Vector3.zero, Vector3.zero };
         public void SetPosition(int index, Vector3 position) { points[index] = position; }
     }
 

@@ -38,7 +38,7 @@ public class WorldManager : SingletonMonoBehaviour<WorldManager>
 
     private static int[] CreateStageSizes(bool horizontal)
     {
-        var sizes = new int[Utilities.Nintsuku.Config.UnlockAreaMaxNo];
+        var sizes = new int[Utilities.Nintsuku.Config.BossAreaTypeNo];
         for (int i = 0; i < sizes.Length; i++)
         {
             var size = new StageSize(i + 1);
