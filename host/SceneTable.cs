@@ -69,7 +69,6 @@ namespace Host
             UnityEngine.Object.DestroyImmediate(body.footCollider.gameObject);
             body.bodyCollider = body.gameObject.AddComponent<CapsuleCollider2D>();
             body.footCollider = body.gameObject.AddComponent<CircleCollider2D>();
-            body.bodyCollider.isTrigger = true;
             body.tag = "PlayerBody";
             control.playerHead.AddComponent<BoxCollider2D>();
             control.playerHead.AddComponent<PlayerHead>().tag = "PlayerHead";

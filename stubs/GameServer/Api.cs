@@ -45,6 +45,7 @@ namespace GameServer
                     case "/achievements/get": return Readable(request, Achievements);
                     case "/boxes/all": return Readable(request, Presents);
                     case "/games/pickup": return Readable(request, Pickup);
+                    case "/games/play": return Readable(request, Play);
                     case "/user_items/add": return Readable(request, AddUserItems);
                     default: return Answer.Error(404, "unknown path " + request.Path);
                 }

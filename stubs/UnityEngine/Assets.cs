@@ -58,7 +58,7 @@ namespace UnityEngine
         /// <summary>A prefab file: one line a component type; a leading "Child/" path puts the line on that child object (made
         /// when first named); "tag = T" and "layer = L" set the object's tag and layer; "Type.field = a, b" points that field at
         /// the children named a, b (a GameObject, an array of them, or the child's component of the field's type), and
-        /// "Type.field = 'text'" sets a string field (or property). Then the serialized fields still empty are filled.</summary>
+        /// "Type.field = value" sets a value field or property ('text', a number, true, an enum's name). Then the serialized fields still empty are filled.</summary>
         static GameObject LoadPrefab(string path, string[] text)
         {
             var root = new GameObject(Path.GetFileName(path), true);
@@ -89,8 +89,15 @@ namespace UnityEngine
                 if (member[0] == "layer") { go.layer = LayerMask.NameToLayer(value); continue; }
                 var component = go.GetComponent(FindType(member[0]));
                 var field = component.GetType().GetField(member[1], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
-                if (field == null) { component.GetType().GetProperty(member[1]).SetValue(component, value.Trim('\'')); continue; }
-                if (field.FieldType == typeof(string)) { field.SetValue(component, value.Trim('\'')); continue; }
+                var property = field == null ? component.GetType().GetProperty(member[1]) : null;
+                var valueType = field?.FieldType ?? property.PropertyType;
+                if (valueType == typeof(string) || valueType.IsPrimitive || valueType.IsEnum)
+                {
+                    var v = valueType == typeof(string) ? value.Trim('\'') : valueType.IsEnum ? Enum.Parse(valueType, value)
+                        : Convert.ChangeType(value, valueType, System.Globalization.CultureInfo.InvariantCulture);
+                    if (field != null) field.SetValue(component, v); else property.SetValue(component, v);
+                    continue;
+                }
                 var children = value.Split(',').Select(n => At(go, n.Split('/'))).ToArray();
                 field.SetValue(component, field.FieldType.IsArray ? children
                     : typeof(Component).IsAssignableFrom(field.FieldType) ? children[0].GetComponent(field.FieldType) : (object)children[0]);

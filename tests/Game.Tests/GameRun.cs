@@ -74,17 +74,28 @@ namespace Game.Tests
             Call("SplashLogic.OnClickTermOK");
         }
 
-        /// <summary>A registered player: terms, then the home tutorial (as the tutorial stage leaves FirstStart = 1) closes.</summary>
+        /// <summary>A registered player: terms, the tutorial stage to its goal, then the home tutorial closes.</summary>
         public void Register()
         {
             AcceptTerms();
-            PlayerPrefs.SetInt("FirstStart", 1);
+            StartTutorialStage();
+            Contact("Player/playerBody", "GoalBlock");
             WaitForScene("MyPage");
             Until(() => Find<TutorialPrefab>() != null, "the home tutorial opens");
             Wait(2);
             Call("TutorialPrefab.Next");
             Until(() => GameMaster.IsLogin && GameMaster.Coin == 100000, "registered, logged in, start coins");
         }
+
+        /// <summary>The tutorial stage (after the terms), its guidance closed: the player can move.</summary>
+        public void StartTutorialStage()
+        {
+            WaitForScene("Level");
+            Until(() => Find<TutorialPrefab>() != null, "the stage guidance opens");
+            Call("TutorialPrefab.Next");
+        }
+
+        public void Contact(string a, string b) { Session.Contact(a, b); Session.Wait(1); }
 
         /// <summary>The next start of a registered player, logged in from the title.</summary>
         public void Login()

@@ -398,7 +398,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager> {
 	}
 
 	public static int TotalGetCoin() {
-		return SingletonMonoBehaviour<GameManager>.Instance.total_get_coin;
+		return TotalGetZeni();
 	}
 
 	//ゲームクリアタイム

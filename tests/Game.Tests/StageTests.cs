@@ -1,0 +1,168 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Stage play in the Level scene: the tutorial stage from MyPage, coins, enemies, death and retry, pause, moving.</summary>
+    public class StageTests
+    {
+        [Fact]
+        public void TutorialStageWaitsForItsGuidanceAndItsGoalLeavesFirstStartForMyPage()
+        {
+            using (var run = new GameRun())
+            {
+                run.AcceptTerms();
+                run.WaitForScene("Level");
+                run.Until(() => run.Find<TutorialPrefab>() != null, "the stage guidance opens");
+                var player = run.Find<PlayerControl>();
+                Assert.False(player.CheckPlayerInput);
+                Assert.Equal(new Vector3(3, 3, 0), player.transform.position);
+                Assert.Equal(3, Object.FindObjectsOfType<Coin>().Length);
+
+                run.Call("TutorialPrefab.Next");
+                Assert.True(player.CheckPlayerInput);
+                run.Contact("Player/playerBody", "GoalBlock");
+                run.WaitForScene("MyPage");
+
+                Assert.Equal(1, PlayerPrefs.GetInt("FirstStart"));
+                run.Until(() => run.Find<TutorialPrefab>() != null, "the home tutorial opens");
+            }
+        }
+
+        [Fact]
+        public void ACoinAndACoinBoxHitFromBelowRaiseTheCoinLabel()
+        {
+            using (var run = new GameRun())
+            {
+                run.AcceptTerms();
+                run.StartTutorialStage();
+                var label = run.Find<GameStatusHeader>().lblCoin;
+
+                run.Contact("Player/playerBody", "LevelView/8");
+                Assert.Equal("1", label.text);
+                run.Contact("Player/playerHead", "LevelView/2/Bottom");
+                Assert.Equal("2", label.text);
+                run.Wait(40);
+                Assert.Equal(2, Object.FindObjectsOfType<Coin>().Length);
+            }
+        }
+
+        [Fact]
+        public void StompingAnEnemyKillsIt()
+        {
+            using (var run = new GameRun())
+            {
+                run.AcceptTerms();
+                run.StartTutorialStage();
+                var enemy = GameObject.Find("LevelView/14").GetComponent<EnemyBase>();
+
+                run.Contact("Player/playerFoot", "LevelView/14/Stamp");
+
+                Assert.True(enemy.IsDead());
+                Assert.True(run.Find<PlayerControl>().GetComponent<Rigidbody2D>().velocity.y > 0);
+            }
+        }
+
+        [Fact]
+        public void TwoSideHitsKillThePlayerAndTheTutorialStageStartsAgainWithALifeLess()
+        {
+            using (var run = new GameRun())
+            {
+                run.AcceptTerms();
+                run.StartTutorialStage();
+                var header = run.Find<GameStatusHeader>();
+                run.Wait(50);
+                Assert.Equal(2, header.lifes.Count(l => l.gameObject.activeSelf));
+
+                run.Contact("Player/playerBody", "LevelView/14");
+                Assert.Equal(1, header.lifes.Count(l => l.gameObject.activeSelf));
+                run.Wait(50);
+                run.Contact("Player/playerBody", "LevelView/14");
+
+                Assert.True(run.Find<PlayerControl>().isDied);
+                run.Until(() => run.Find<StageLogic>() != null && run.Find<StageLogic>() != header.GetComponentInParent<StageLogic>(), "the stage loads again");
+                Assert.Equal(9999, GameManager.Instance.Lives);
+            }
+        }
+
+        [Fact]
+        public void InAPlayedWorldDeathOffersRetryWhichLoadsTheStageAgain()
+        {
+            using (var run = new GameRun())
+            {
+                run.Register();
+                var game = (IDictionary)((IList)((IDictionary)((IList)Json.Deserialize(Resources.Load<TextAsset>("Nobo/TutorialStage").text))[0])["games"])[0];
+                lock (run.Session.Server.Store) run.Session.Server.Store.Games["1"] = game.Keys.Cast<string>().ToDictionary(k => k, k => game[k]);
+                GameMaster.SetGameMode(GameMode.PlayUser);
+                GameMaster.Instance.GameDetail = new List<object> { game };
+                WorldDetailPanel.SetWorldInfomations(game);
+                GameManager.WorldStart();
+                UnityEngine.SceneManagement.SceneManager.LoadScene("Level");
+                run.WaitForScene("Level");
+                run.Wait(2);
+                run.Call("StageLoading.OnClickGameStart");
+                run.Until(() => run.Session.Server.PlayLogs.Count == 1 && GameMaster.Instance.PlayLogId == "1", "the play is logged");
+
+                run.Contact("Player/playerFoot", "LevelView/14/Stamp");
+                Assert.Equal(1, GameManager.GetKillerEnemyDatas()["14"]);
+                run.Find<PlayerControl>().Death();
+                run.Until(() => run.Find<StageFailurePanel>() != null, "the failure panel opens");
+                Assert.Equal(2, GameManager.Instance.Lives);
+                run.Session.Click("Retry");
+                run.Until(() => run.Find<StageLoading>() != null && GameManager.Instance.Retry, "the stage loads again");
+                run.Call("StageLoading.OnClickGameStart");
+                run.Until(() => run.Session.Server.PlayLogs.Count == 2, "the retry is logged");
+                Assert.True(run.Session.Server.PlayLogs[1].Retry);
+            }
+        }
+
+        [Fact]
+        public void ThePauseDialogStopsInputUntilItCloses()
+        {
+            using (var run = new GameRun())
+            {
+                run.AcceptTerms();
+                run.StartTutorialStage();
+                var player = run.Find<PlayerControl>();
+
+                run.Call("GameStatusHeader.OnPushedStopButton");
+                run.Wait(10);
+                Assert.False(player.CheckPlayerInput);
+                Assert.NotNull(run.Find<DefaultDialog>());
+                run.Session.Click(Localization.Get("game_play_screen_suspend_screen_4"));
+                run.Wait(20);
+
+                Assert.True(player.CheckPlayerInput);
+                Assert.Null(run.Find<DefaultDialog>());
+            }
+        }
+
+        [Fact]
+        public void TheAxisMovesThePlayerRightAndJumpLiftsItFromTheGround()
+        {
+            using (var run = new GameRun())
+            {
+                run.AcceptTerms();
+                run.StartTutorialStage();
+                var player = run.Find<PlayerControl>();
+                var body = player.GetComponent<Rigidbody2D>();
+
+                run.Session.SetInput("Horizontal", "-1");
+                run.Wait(2);
+                Assert.False(player.IsFacingRight);
+                run.Session.SetInput("Horizontal", "1");
+                run.Wait(2);
+                Assert.True(player.IsFacingRight);
+                Assert.True(body.velocity.x > 0);
+                Assert.True(player.playerGround.IsGround);
+
+                run.Session.SetInput("Fire1", "true");
+                run.Wait(1);
+                Assert.True(body.velocity.y > 0);
+            }
+        }
+    }
+}
