@@ -117,6 +117,12 @@ namespace Host
             }
             logic.loadingPanel.gameObject.SetActive(true);
             logic.loadingPanel.worldDetailPanel.gameObject.SetActive(true);
+            logic.loadingPanel.worldDetailPanel.gameObject.AddComponent<UIPanel>();
+            logic.loadingPanel.worldDetailPanel.gameObject.AddComponent<Jallerio.Remake.UI.UiChanger>();
+            var item = (WorldSelectItem)typeof(WorldDetailPanel).GetField("_selectItem", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(logic.loadingPanel.worldDetailPanel);
+            item.gameObject.SetActive(true);
+            item.clearFlag.AddComponent<UISprite>();
+            new GameObject("label", typeof(UILabel)).transform.SetParent(item.clearFlag.transform, false);
         }
 
         /// <summary>The stage failure panel: its buttons show their words (retry, cancel) and take a touch.</summary>

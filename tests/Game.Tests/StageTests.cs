@@ -89,7 +89,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void InAPlayedWorldDeathOffersRetryWhichLoadsTheStageAgain()
+        public void InAPlayedWorldDeathOffersRetryAndAtGameOverAVideoRestoresALifeOnce()
         {
             using (var run = new GameRun())
             {
@@ -97,26 +97,51 @@ namespace Game.Tests
                 var game = (IDictionary)((IList)((IDictionary)((IList)Json.Deserialize(Resources.Load<TextAsset>("Nobo/TutorialStage").text))[0])["games"])[0];
                 lock (run.Session.Server.Store) run.Session.Server.Store.Games["1"] = game.Keys.Cast<string>().ToDictionary(k => k, k => game[k]);
                 GameMaster.SetGameMode(GameMode.PlayUser);
-                GameMaster.Instance.GameDetail = new List<object> { game };
+                var detail = new Dictionary<string, object> { { "game_id", "1" }, { "name", "Tutorial" }, { "username", "creator" }, { "besttime", "" },
+                    { "besttime_user_id", "" }, { "besttime_username", "" }, { "user_besttime", "" }, { "like_count", "0" }, { "bad_count", "0" },
+                    { "clear_count", "0" }, { "play_count", "0" }, { "clear", "0" }, { "stage_count", "1" } };
+                GameMaster.Instance.GameDetail = new List<object> { detail };
+                GameMaster.Instance.GameDetailData = detail;
                 WorldDetailPanel.SetWorldInfomations(game);
                 GameManager.WorldStart();
                 UnityEngine.SceneManagement.SceneManager.LoadScene("Level");
-                run.WaitForScene("Level");
-                run.Wait(2);
-                run.Call("StageLoading.OnClickGameStart");
-                run.Until(() => run.Session.Server.PlayLogs.Count == 1 && GameMaster.Instance.PlayLogId == "1", "the play is logged");
-
+                StartPlay(run, 1);
                 run.Contact("Player/playerFoot", "LevelView/14/Stamp");
                 Assert.Equal(1, GameManager.GetKillerEnemyDatas()["14"]);
-                run.Find<PlayerControl>().Death();
-                run.Until(() => run.Find<StageFailurePanel>() != null, "the failure panel opens");
-                Assert.Equal(2, GameManager.Instance.Lives);
-                run.Session.Click("Retry");
-                run.Until(() => run.Find<StageLoading>() != null && GameManager.Instance.Retry, "the stage loads again");
-                run.Call("StageLoading.OnClickGameStart");
-                run.Until(() => run.Session.Server.PlayLogs.Count == 2, "the retry is logged");
+
+                for (int lives = 2; lives > 0; lives--)
+                {
+                    Die(run);
+                    Assert.Equal(lives, GameManager.Instance.Lives);
+                    run.Session.Click("Retry");
+                    StartPlay(run, 4 - lives);
+                }
                 Assert.True(run.Session.Server.PlayLogs[1].Retry);
+                Die(run);
+                Assert.Equal(0, GameManager.Instance.Lives);
+                run.Session.Click("Retry");
+                run.Until(() => run.Find<VideoRewardDialog>() != null, "the video offer opens");
+                run.Wait(40);
+                run.Session.Click("OK");
+                StartPlay(run, 4);
+                Assert.Equal(1, GameManager.Instance.Lives);
+                Die(run);
+                Assert.False(run.Find<StageFailurePanel>().okButton.gameObject.activeSelf);
             }
+        }
+
+        static void StartPlay(GameRun run, int plays)
+        {
+            run.Until(() => run.Find<StageLoading>() != null, "the stage loads");
+            run.Wait(2);
+            run.Call("StageLoading.OnClickGameStart");
+            run.Until(() => run.Session.Server.PlayLogs.Count == plays && GameManager.IsPlaying(), "the play is logged");
+        }
+
+        static void Die(GameRun run)
+        {
+            run.Find<PlayerControl>().Death();
+            run.Until(() => run.Find<StageFailurePanel>() != null, "the failure panel opens");
         }
 
         [Fact]
