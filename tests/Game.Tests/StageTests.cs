@@ -33,7 +33,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ACoinAndACoinBoxHitFromBelowRaiseTheCoinLabel()
+        public void ACoinAndACoinBoxRaiseTheCoinLabelAndItemsArmOrChangeThePlayer()
         {
             using (var run = new GameRun())
             {
@@ -47,6 +47,14 @@ namespace Game.Tests
                 Assert.Equal("2", label.text);
                 run.Wait(40);
                 Assert.Equal(2, Object.FindObjectsOfType<Coin>().Length);
+
+                var player = run.Find<PlayerControl>();
+                run.Contact("Player/playerBody", "LevelView/22");
+                Assert.Equal(PlayItem.State.StageGet, GameManager.PlayItemState1);
+                run.Contact("Player/playerBody", "LevelView/23");
+                Assert.Equal(PlayItem.State.StageGet, GameManager.PlayItemState3);
+                run.Contact("Player/playerBody", "LevelView/90001");
+                run.Until(() => player.state == PlayerControl.PlayerState.DASH && !player.isChanging, "the costume changes the player");
             }
         }
 
@@ -142,6 +150,29 @@ namespace Game.Tests
         {
             run.Find<PlayerControl>().Death();
             run.Until(() => run.Find<StageFailurePanel>() != null, "the failure panel opens");
+        }
+
+        [Fact]
+        public void AStageOfEveryPartKeyPlaysWithoutAnError()
+        {
+            using (var run = new GameRun())
+            {
+                run.AcceptTerms();
+                run.StartTutorialStage();
+                var keys = GameMaster.Instance.ItemList.Keys.Where(k => PartsManager.ItemMasterByPartsKey(k) is ItemMaster m && m.CategoryId >= 1 && m.CategoryId <= 4).ToList();
+                var rows = Enumerable.Range(0, 15).Select(y => Enumerable.Range(0, 100).Select(x => y >= 12 ? "1" : y == 11 && x >= 5 && (x - 5) % 3 == 0 && (x - 5) / 3 < keys.Count ? keys[(x - 5) / 3] : "0"));
+                var stage = WorldManager.GetStageData();
+                stage.data = string.Join("\n", rows.Select(r => string.Join(",", r)));
+                var errors = new List<string>();
+                Application.logMessageReceived += (text, trace, type) => { if (type == LogType.Error || type == LogType.Exception) errors.Add(text); };
+                UnityEngine.SceneManagement.SceneManager.LoadScene("Level");
+                run.StartTutorialStage();
+                run.Session.SetInput("Horizontal", "1");
+                run.Wait(90);
+
+                Assert.Equal(keys.Count, keys.Count(k => GameObject.Find("LevelView/" + k) != null));
+                Assert.Empty(errors);
+            }
         }
 
         [Fact]
