@@ -1,0 +1,224 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Stage play in the Level scene: the tutorial stage from MyPage, coins, enemies, death and retry, pause, moving.</summary>
+    public class StageTests
+    {
+        [Fact]
+        public void TutorialStageWaitsForItsGuidanceAndItsGoalLeavesFirstStartForMyPage()
+        {
+            using (var run = new GameRun())
+            {
+                run.AcceptTerms();
+                run.WaitForScene("Level");
+                run.Until(() => run.Find<TutorialPrefab>() != null, "the stage guidance opens");
+                var player = run.Find<PlayerControl>();
+                Assert.False(player.CheckPlayerInput);
+                Assert.Equal(new Vector3(3, 3, 0), player.transform.position);
+                Assert.Equal(3, Object.FindObjectsOfType<Coin>().Length);
+
+                run.Call("TutorialPrefab.Next");
+                Assert.True(player.CheckPlayerInput);
+                run.Contact("Player/playerBody", "GoalBlock");
+                run.WaitForScene("MyPage");
+
+                Assert.Equal(1, PlayerPrefs.GetInt("FirstStart"));
+                run.Until(() => run.Find<TutorialPrefab>() != null, "the home tutorial opens");
+            }
+        }
+
+        [Fact]
+        public void ACoinAndACoinBoxRaiseTheCoinLabelAndItemsArmOrChangeThePlayer()
+        {
+            using (var run = new GameRun())
+            {
+                run.AcceptTerms();
+                run.StartTutorialStage();
+                var label = run.Find<GameStatusHeader>().lblCoin;
+
+                run.Contact("Player/playerBody", "LevelView/8");
+                Assert.Equal("1", label.text);
+                run.Contact("Player/playerHead", "LevelView/2/Bottom");
+                Assert.Equal("2", label.text);
+                run.Wait(40);
+                Assert.Equal(2, Object.FindObjectsOfType<Coin>().Length);
+
+                var player = run.Find<PlayerControl>();
+                run.Contact("Player/playerBody", "LevelView/22");
+                Assert.Equal(PlayItem.State.StageGet, GameManager.PlayItemState1);
+                run.Contact("Player/playerBody", "LevelView/23");
+                Assert.Equal(PlayItem.State.StageGet, GameManager.PlayItemState3);
+                run.Contact("Player/playerBody", "LevelView/90001");
+                run.Until(() => player.state == PlayerControl.PlayerState.DASH && !player.isChanging, "the costume changes the player");
+            }
+        }
+
+        [Fact]
+        public void StompingAnEnemyKillsIt()
+        {
+            using (var run = new GameRun())
+            {
+                run.AcceptTerms();
+                run.StartTutorialStage();
+                var enemy = GameObject.Find("LevelView/14").GetComponent<EnemyBase>();
+
+                run.Contact("Player/playerFoot", "LevelView/14/Stamp");
+
+                Assert.True(enemy.IsDead());
+                Assert.True(run.Find<PlayerControl>().GetComponent<Rigidbody2D>().velocity.y > 0);
+            }
+        }
+
+        [Fact]
+        public void TwoSideHitsKillThePlayerAndTheTutorialStageStartsAgainWithALifeLess()
+        {
+            using (var run = new GameRun())
+            {
+                run.AcceptTerms();
+                run.StartTutorialStage();
+                var header = run.Find<GameStatusHeader>();
+                run.Wait(50);
+                Assert.Equal(2, header.lifes.Count(l => l.gameObject.activeSelf));
+
+                run.Contact("Player/playerBody", "LevelView/14");
+                Assert.Equal(1, header.lifes.Count(l => l.gameObject.activeSelf));
+                run.Wait(50);
+                run.Contact("Player/playerBody", "LevelView/14");
+
+                Assert.True(run.Find<PlayerControl>().isDied);
+                run.Until(() => run.Find<StageLogic>() != null && run.Find<StageLogic>() != header.GetComponentInParent<StageLogic>(), "the stage loads again");
+                Assert.Equal(9999, GameManager.Instance.Lives);
+            }
+        }
+
+        [Fact]
+        public void InAPlayedWorldDeathOffersRetryAndAtGameOverAVideoRestoresALifeOnce()
+        {
+            using (var run = new GameRun())
+            {
+                run.Register();
+                var game = (IDictionary)((IList)((IDictionary)((IList)Json.Deserialize(Resources.Load<TextAsset>("Nobo/TutorialStage").text))[0])["games"])[0];
+                lock (run.Session.Server.Store) run.Session.Server.Store.Games["1"] = game.Keys.Cast<string>().ToDictionary(k => k, k => game[k]);
+                GameMaster.SetGameMode(GameMode.PlayUser);
+                var detail = new Dictionary<string, object> { { "game_id", "1" }, { "name", "Tutorial" }, { "username", "creator" }, { "besttime", "" },
+                    { "besttime_user_id", "" }, { "besttime_username", "" }, { "user_besttime", "" }, { "like_count", "0" }, { "bad_count", "0" },
+                    { "clear_count", "0" }, { "play_count", "0" }, { "clear", "0" }, { "stage_count", "1" } };
+                GameMaster.Instance.GameDetail = new List<object> { detail };
+                GameMaster.Instance.GameDetailData = detail;
+                WorldDetailPanel.SetWorldInfomations(game);
+                GameManager.WorldStart();
+                UnityEngine.SceneManagement.SceneManager.LoadScene("Level");
+                StartPlay(run, 1);
+                run.Contact("Player/playerFoot", "LevelView/14/Stamp");
+                Assert.Equal(1, GameManager.GetKillerEnemyDatas()["14"]);
+
+                for (int lives = 2; lives > 0; lives--)
+                {
+                    Die(run);
+                    Assert.Equal(lives, GameManager.Instance.Lives);
+                    run.Session.Click("Retry");
+                    StartPlay(run, 4 - lives);
+                }
+                Assert.True(run.Session.Server.PlayLogs[1].Retry);
+                Die(run);
+                Assert.Equal(0, GameManager.Instance.Lives);
+                run.Session.Click("Retry");
+                run.Until(() => run.Find<VideoRewardDialog>() != null, "the video offer opens");
+                run.Wait(40);
+                run.Session.Click("OK");
+                StartPlay(run, 4);
+                Assert.Equal(1, GameManager.Instance.Lives);
+                Die(run);
+                Assert.False(run.Find<StageFailurePanel>().okButton.gameObject.activeSelf);
+            }
+        }
+
+        static void StartPlay(GameRun run, int plays)
+        {
+            run.Until(() => run.Find<StageLoading>() != null, "the stage loads");
+            run.Wait(2);
+            run.Call("StageLoading.OnClickGameStart");
+            run.Until(() => run.Session.Server.PlayLogs.Count == plays && GameManager.IsPlaying(), "the play is logged");
+        }
+
+        static void Die(GameRun run)
+        {
+            run.Find<PlayerControl>().Death();
+            run.Until(() => run.Find<StageFailurePanel>() != null, "the failure panel opens");
+        }
+
+        [Fact]
+        public void AStageOfEveryPartKeyPlaysWithoutAnError()
+        {
+            using (var run = new GameRun())
+            {
+                run.AcceptTerms();
+                run.StartTutorialStage();
+                var keys = GameMaster.Instance.ItemList.Keys.Where(k => PartsManager.ItemMasterByPartsKey(k) is ItemMaster m && m.CategoryId >= 1 && m.CategoryId <= 4).ToList();
+                var rows = Enumerable.Range(0, 15).Select(y => Enumerable.Range(0, 100).Select(x => y >= 12 ? "1" : y == 11 && x >= 5 && (x - 5) % 3 == 0 && (x - 5) / 3 < keys.Count ? keys[(x - 5) / 3] : "0"));
+                var stage = WorldManager.GetStageData();
+                stage.data = string.Join("\n", rows.Select(r => string.Join(",", r)));
+                var errors = new List<string>();
+                Application.logMessageReceived += (text, trace, type) => { if (type == LogType.Error || type == LogType.Exception) errors.Add(text); };
+                UnityEngine.SceneManagement.SceneManager.LoadScene("Level");
+                run.StartTutorialStage();
+                run.Session.SetInput("Horizontal", "1");
+                run.Wait(90);
+
+                Assert.Equal(keys.Count, keys.Count(k => GameObject.Find("LevelView/" + k) != null));
+                Assert.Empty(errors);
+            }
+        }
+
+        [Fact]
+        public void ThePauseDialogStopsInputUntilItCloses()
+        {
+            using (var run = new GameRun())
+            {
+                run.AcceptTerms();
+                run.StartTutorialStage();
+                var player = run.Find<PlayerControl>();
+
+                run.Call("GameStatusHeader.OnPushedStopButton");
+                run.Wait(10);
+                Assert.False(player.CheckPlayerInput);
+                Assert.NotNull(run.Find<DefaultDialog>());
+                run.Session.Click(Localization.Get("game_play_screen_suspend_screen_4"));
+                run.Wait(20);
+
+                Assert.True(player.CheckPlayerInput);
+                Assert.Null(run.Find<DefaultDialog>());
+            }
+        }
+
+        [Fact]
+        public void TheAxisMovesThePlayerRightAndJumpLiftsItFromTheGround()
+        {
+            using (var run = new GameRun())
+            {
+                run.AcceptTerms();
+                run.StartTutorialStage();
+                var player = run.Find<PlayerControl>();
+                var body = player.GetComponent<Rigidbody2D>();
+
+                run.Session.SetInput("Horizontal", "-1");
+                run.Wait(2);
+                Assert.False(player.IsFacingRight);
+                run.Session.SetInput("Horizontal", "1");
+                run.Wait(2);
+                Assert.True(player.IsFacingRight);
+                Assert.True(body.velocity.x > 0);
+                Assert.True(player.playerGround.IsGround);
+
+                run.Session.SetInput("Fire1", "true");
+                run.Wait(1);
+                Assert.True(body.velocity.y > 0);
+            }
+        }
+    }
+}
