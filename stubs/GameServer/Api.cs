@@ -47,6 +47,11 @@ namespace GameServer
                     case "/achievements/get": return Readable(request, Achievements);
                     case "/boxes/all": return Readable(request, Presents);
                     case "/games/pickup": return Readable(request, Pickup);
+                    case "/games/upload": return Readable(request, Upload);
+                    case "/games/public_game": return Readable(request, PublicGames);
+                    case "/games/search": return Readable(request, Search);
+                    case "/games/stop": return Readable(request, Stop);
+                    case "/games/detail": return Readable(request, Detail);
                     case "/user_items/add": return Readable(request, AddUserItems);
                     default: return Answer.Error(404, "unknown path " + request.Path);
                 }
