@@ -15,6 +15,8 @@ namespace Host
             PlayerLoop.RegisterScene("MyPage", MyPage);
             PlayerLoop.RegisterScene("Tutorial", () => { Camera(); Logic<GotoFirestStage>(); });
             PlayerLoop.RegisterScene("Level", Level);
+            PlayerLoop.RegisterScene("Main", StageMaker);
+            PlayerLoop.RegisterScene("StageEdit", StageEdit);
         }
 
         /// <summary>The first scene: the game's managers (kept across scenes by initLogic) and the init logic.</summary>
@@ -218,6 +220,169 @@ namespace Host
             options.sliderSE.onChange.Add(new EventDelegate(options, "OnValueChangeSE"));
             foreach (var button in new[] { options.Japanese, options.English, options.spanish, options.portuguese, options.korean })
                 new GameObject("label", typeof(UILabel)).transform.SetParent(button.transform, false);
+        }
+
+        /// <summary>The stage maker's home (MainLogic): the stage and world tabs' grids, the row prefabs, the area list with its ten
+        /// areas ("AreaType1".."AreaType10"), the world's stage slots "0".."3", and the dialogs, closed until the logic opens them.</summary>
+        static void StageMaker()
+        {
+            Camera();
+            var logic = Logic<MainLogic>();
+            foreach (var tab in new[] { "stageGrid", "worldGrid" })
+                logic.contents.Add(Child(logic.mainScrollView.gameObject, tab, typeof(UIGrid)));
+            logic.StageItem = Template(logic.StageItem, typeof(UIButton), typeof(ClickStage), typeof(UIDragScrollView));
+            Wire(logic.StageItem.GetComponent<ClickStage>(), "OnClickStage");
+            logic.StageAddItem = Template(logic.StageAddItem, typeof(UIButton));
+            logic.WorldAddItem = Template(logic.WorldAddItem, typeof(UIButton));
+            logic.PublicWorldItem = Template(logic.PublicWorldItem, typeof(UIButton), typeof(WorldSelectItem));
+            Flag(logic.PublicWorldItem.GetComponent<WorldSelectItem>().clearFlag);
+            logic.StageSetItem = Template(logic.StageSetItem, typeof(UIButton), typeof(ClickSetStage));
+            Wire(logic.StageSetItem.GetComponent<ClickSetStage>(), "OnClickStage");
+            logic.deleteSprite.gameObject.AddComponent<UIButton>();
+
+            var areas = logic.stageScrollView;
+            areas.gameObject.AddComponent<UIScrollView>();
+            areas.Prefab = Template(areas.Prefab, typeof(Jallerio.Remake.Shop.StageItemUi));
+            for (int i = 1; i <= Utilities.Nintsuku.Config.UnlockAreaMaxNo; i++)
+                areas.List.Add(new Jallerio.Remake.Shop.Item.StageItem { StageId = i, ImageName = "Stage" + i, VideoReward = GameMaster.StageReleaseCoin[i - 1] == -1 });
+            Under(logic.AreaSelectDialog, areas);
+            areas.gameObject.SetActive(true);
+
+            Under(logic.AreaSelectConfirmDialog, logic.imgStageConfirmArea, logic.lblAreaName, logic.lblAreaDescription, logic.lblAreaSizeVerticalValue,
+                logic.lblAreaSizeHorizontalValue, logic.lblAreaHasCeiling, TextBox(logic.inputStageName));
+            for (int i = 1; i <= Utilities.Nintsuku.Config.UnlockAreaMaxNo; i++)
+                logic.imgAreaSizeList.Add(Child(logic.AreaSelectConfirmDialog, i.ToString()));
+            Child(logic.AreaSelectConfirmDialog, "btnStageEditStart", typeof(UIButton), typeof(BoxCollider));
+
+            Flag(logic.clearFlag);
+            for (int i = 0; i < 4; i++) logic.stageDetailInfoLabels.Add(Child(logic.StageDetailDialog, "info" + i, typeof(UILabel)).GetComponent<UILabel>());
+            Under(logic.StageDetailDialog, TextBox(logic.inputDetailStageName), logic.detailSgtageItem, logic.clearFlag.transform);
+            logic.detailSgtageItem.gameObject.SetActive(true);
+
+            Under(logic.WorldSetDialog, logic.MyStageParent.transform, logic.lblWorldCostValue, TextBox(logic.inputWorldName), logic.btnUpload);
+            logic.btnUpload.gameObject.AddComponent<BoxCollider>();
+            for (int i = 0; i < Utilities.Nintsuku.Config.MaxStageCount - 1; i++)
+            {
+                var slot = Child(logic.MyStageParent, i.ToString(), typeof(UISprite), typeof(BoxCollider), typeof(UIButton), typeof(ClickMyStage));
+                Wire(slot.GetComponent<ClickMyStage>(), "OnClickStage");
+            }
+            Under(logic.StageSelectDialog, logic.lblClearNothing, logic.StageDialogParent.transform);
+            logic.StageDialogParent.AddComponent<UIGrid>();
+            foreach (var dialog in new[] { logic.AreaSelectDialog, logic.AreaSelectConfirmDialog, logic.StageDetailDialog, logic.WorldSetDialog, logic.StageSelectDialog, logic.deleteBackground })
+                dialog.SetActive(false);
+        }
+
+        /// <summary>The stage editor: the map (one MapGenerator that the logic, EditItem and the camera share) built into "LevelView",
+        /// the player standing in "StagePlayerPos", "MainCamera" with its edge marks, the extra-item manager, and under "2D UI" the
+        /// logic ("Logic") with its four palettes (scroll view, bar and grid each; the grids are named as the code finds them), the
+        /// part button prefab, the eraser ("0") and scroll ("-1") tools, the time panel with its drums and the trash.</summary>
+        static void StageEdit()
+        {
+            var map = PlayerLoop.CreateSceneObject("MapGenerator", typeof(MapGenerator)).GetComponent<MapGenerator>();
+            map.isEditStage = true;
+            PlayerLoop.CreateSceneObject("LevelView");
+            var player = PlayerLoop.CreateSceneObject("Player", typeof(Rigidbody2D), typeof(PlayerControl));
+            player.tag = "Player";
+            player.transform.SetParent(PlayerLoop.CreateSceneObject("StagePlayerPos").transform, false);
+            var control = player.GetComponent<PlayerControl>();
+            foreach (var part in new Component[] { control.playerBody, control.playerGround, control.playerAttack, control.playerFront })
+                part.gameObject.SetActive(true);
+            var camera = PlayerLoop.CreateSceneObject("MainCamera", typeof(Camera), typeof(StageEditCamera));
+            camera.tag = "MainCamera";
+            var edges = camera.GetComponent<StageEditCamera>();
+            edges.mapGenerator = map;
+            foreach (var edge in new[] { edges.Left, edges.Bottom, edges.Right, edges.Top }) edge.SetParent(null, false);
+            edges.Left.position = new Vector3(10.7f, 0, 0);
+            edges.Bottom.position = new Vector3(0, 3.95f, 0);
+            PlayerLoop.CreateSceneObject("StageEditExtraItemManager", typeof(StageEditExtraItemManager));
+
+            var ui = PlayerLoop.CreateSceneObject("2D UI", typeof(UIRoot));
+            var logic = PlayerLoop.CreateSceneObject("Logic", typeof(StageEditLogic)).GetComponent<StageEditLogic>();
+            logic.transform.SetParent(ui.transform, false);
+            foreach (var placeholder in new Component[] { logic.mapGenerator, logic.playerControl, logic.currentParts })
+                UnityEngine.Object.DestroyImmediate(placeholder.gameObject);
+            logic.mapGenerator = map;
+            logic.playerControl = control;
+            logic.currentParts = null;
+            var edit = logic.mEditItem;
+            edit.stage = map.gameObject;
+            edit.mainCamera = camera;
+            edit.gameObject.SetActive(true);
+            logic.StartPosButton.gameObject.AddComponent<UISprite>();
+            logic.btnRec.gameObject.AddComponent<BoxCollider>();
+
+            logic.BasePartsPref.AddComponent<UIButton>();
+            Wire(PlayerLoop.FillComponent<ClickParts>(logic.BasePartsPref), "OnClickParts");
+            foreach (var (tool, key) in new[] { (logic.eraserParts, "0"), (Child(logic.gameObject, "-1", typeof(ClickParts)).GetComponent<ClickParts>(), "-1") })
+            {
+                tool.name = tool.partsKey = key;
+                tool.gameObject.AddComponent<UIButton>();
+                Wire(tool, "OnClickParts");
+                tool.gameObject.SetActive(true);
+            }
+            foreach (var shown in new[] { logic.selectParts, logic.mClickParts }) shown.gameObject.SetActive(true);
+            foreach (var grid in new[] { "grid_block", "gird_enemy", "grid_gimmick", "grid_seal" })
+            {
+                var view = Child(logic.partsPanel, grid.Substring(grid.IndexOf('_') + 1), typeof(UIScrollView));
+                logic.scrollViews.Add(view.GetComponent<UIScrollView>());
+                logic.scrollBars.Add(Child(view, "bar", typeof(UIScrollBar)).GetComponent<UIScrollBar>());
+                logic.gridContents.Add(Child(view, grid, typeof(UIGrid)).GetComponent<UIGrid>());
+            }
+
+            var time = logic.TimeEditPanel;
+            UnityEngine.Object.DestroyImmediate(time.logic.gameObject);
+            time.logic = logic;
+            time.gameObject.SetActive(true);
+            foreach (var (drum, count) in new[] { (time.minuts, 9), (time.seconds, 59), (time.period, 0) })
+            {
+                Field(drum, "timeNum", count);
+                var items = (GameObject)drum.GetType().GetField("_EmptyGameObject", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(drum);
+                items.name = drum.name + "Items";
+                items.transform.SetParent(time.transform, false);
+                items.AddComponent<UICenterOnChild>();
+                items.AddComponent<UIWrapContent>();
+                Field(drum, "_timeItemPrefab", PlayerLoop.CreatePrefab("time", typeof(UILabel)));
+                drum.gameObject.SetActive(true);
+            }
+        }
+
+        /// <summary>A prefab in place of the empty object that stood for it: the components a row carries, their fields filled.</summary>
+        static GameObject Template(GameObject placeholder, params Type[] components)
+        {
+            UnityEngine.Object.DestroyImmediate(placeholder);
+            return PlayerLoop.CreatePrefab(placeholder.name, components);
+        }
+
+        /// <summary>A row's button calls the row's handler.</summary>
+        static void Wire(MonoBehaviour row, string method)
+        {
+            row.GetComponent<UIButton>().onClick.Add(new EventDelegate(row, method));
+        }
+
+        /// <summary>A clear flag: a coloured sprite with its word on it.</summary>
+        static void Flag(GameObject flag)
+        {
+            flag.AddComponent<UISprite>();
+            Child(flag, "label", typeof(UILabel));
+        }
+
+        /// <summary>A text box that shows its value in its label.</summary>
+        static UIInput TextBox(UIInput input)
+        {
+            input.label = Child(input.gameObject, "label", typeof(UILabel)).GetComponent<UILabel>();
+            return input;
+        }
+
+        static GameObject Child(GameObject parent, string name, params Type[] components)
+        {
+            var child = PlayerLoop.CreateSceneObject(name, components);
+            child.transform.SetParent(parent.transform, false);
+            return child;
+        }
+
+        static void Under(GameObject parent, params Component[] children)
+        {
+            foreach (var child in children) child.transform.SetParent(parent.transform, false);
         }
 
         static void Field(Component target, string name, object value)

@@ -70,7 +70,7 @@ namespace Host
                     case "set": Set(parts[1], parts.Length > 2 ? parts[2] : ""); Wait(1); break;
                     case "click": Click(line.Trim().Substring(5).Trim()); Wait(1); break;
                     case "input": SetInput(parts[1], parts[2]); Wait(1); break;
-                    case "touch": Touch(float.Parse(parts[1], CultureInfo.InvariantCulture), float.Parse(parts[2], CultureInfo.InvariantCulture)); break;
+                    case "touch": Touch(line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Skip(1).ToArray()); break;
                     case "contact": Contact(parts[1], parts[2]); Wait(1); break;
                     default: output.WriteLine("unknown command: " + parts[0]); break;
                 }
@@ -155,12 +155,22 @@ namespace Host
             else Input.SetAxis(name, float.Parse(value, CultureInfo.InvariantCulture));
         }
 
-        /// <summary>A touch at a screen point: down for a frame, then up.</summary>
-        public void Touch(float x, float y)
+        /// <summary>A touch at a screen point ("X Y [FRAMES [OBJECT]]"): down for a frame, held FRAMES frames more, then up. As on a
+        /// device, the mouse (and so "Fire1") follows the touch. Released over the named object, NGUI hands that object the drop (OnDrop).</summary>
+        public void Touch(params string[] args)
         {
-            Input.Touches.Add(new UnityEngine.Touch { position = new Vector2(x, y), phase = TouchPhase.Began });
+            var point = new Vector2(float.Parse(args[0], CultureInfo.InvariantCulture), float.Parse(args[1], CultureInfo.InvariantCulture));
+            Input.mousePosition = point;
+            Input.Touches.Add(new UnityEngine.Touch { position = point, phase = TouchPhase.Began });
+            Input.SetMouseButton(0, true);
+            Input.SetButton("Fire1", true);
             Wait(1);
-            Input.Touches[0] = new UnityEngine.Touch { position = new Vector2(x, y), phase = TouchPhase.Ended };
+            Input.Touches[0] = new UnityEngine.Touch { position = point, phase = TouchPhase.Stationary };
+            Wait(args.Length > 2 ? int.Parse(args[2]) : 0);
+            Input.Touches[0] = new UnityEngine.Touch { position = point, phase = TouchPhase.Ended };
+            Input.SetMouseButton(0, false);
+            Input.SetButton("Fire1", false);
+            if (args.Length > 3) Named(args[3]).SendMessage("OnDrop", null);
             Wait(1);
             Input.Touches.Clear();
         }

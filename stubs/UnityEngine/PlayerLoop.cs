@@ -165,10 +165,11 @@ namespace UnityEngine
                 {
                     if (!Cloner.IsSerialized(f) || f.GetValue(c) != null) continue;
                     var ft = f.FieldType;
-                    // A field named ...Pref / ...Prefab refers to a prefab (an asset outside the scene); any other to a child object.
+                    // A field named ...Pref / ...Prefab refers to a prefab (an asset outside the scene); any other to a sibling component
+                    // of its type, else to a child object (a Transform field always to a child: every object has its own transform).
                     bool prefab = f.Name.EndsWith("pref", StringComparison.OrdinalIgnoreCase) || f.Name.EndsWith("prefab", StringComparison.OrdinalIgnoreCase);
                     if (ft == typeof(GameObject)) f.SetValue(c, prefab ? new GameObject(f.Name, true) : Child(c, f.Name, true));
-                    else if (typeof(Component).IsAssignableFrom(ft) && c.GetComponent(ft) is Component sibling && sibling != c) f.SetValue(c, sibling);
+                    else if (typeof(Component).IsAssignableFrom(ft) && ft != typeof(Transform) && c.GetComponent(ft) is Component sibling && sibling != c) f.SetValue(c, sibling);
                     else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)
                     {
                         // A game component that a field refers to waits, inactive, until the game's code turns it on.
