@@ -17,6 +17,7 @@ namespace Host
             PlayerLoop.RegisterScene("Level", Level);
             PlayerLoop.RegisterScene("Main", StageMaker);
             PlayerLoop.RegisterScene("StageEdit", StageEdit);
+            PlayerLoop.RegisterScene("Dictionary", Dictionary);
         }
 
         /// <summary>The first scene: the game's managers (kept across scenes by initLogic) and the init logic.</summary>
@@ -235,7 +236,10 @@ namespace Host
             logic.StageAddItem = Template(logic.StageAddItem, typeof(UIButton));
             logic.WorldAddItem = Template(logic.WorldAddItem, typeof(UIButton));
             logic.PublicWorldItem = Template(logic.PublicWorldItem, typeof(UIButton), typeof(WorldSelectItem));
-            Flag(logic.PublicWorldItem.GetComponent<WorldSelectItem>().clearFlag);
+            var world = logic.PublicWorldItem.GetComponent<WorldSelectItem>();
+            Flag(world.clearFlag);
+            world.lblCreatorName.transform.SetParent(Child(world.gameObject, "creator", typeof(UISprite)).transform, false);
+            world.playButton = Child(world.gameObject, "playButton", typeof(UIButton)).GetComponent<UIButton>();
             logic.StageSetItem = Template(logic.StageSetItem, typeof(UIButton), typeof(ClickSetStage));
             Wire(logic.StageSetItem.GetComponent<ClickSetStage>(), "OnClickStage");
             logic.deleteSprite.gameObject.AddComponent<UIButton>();
@@ -256,7 +260,7 @@ namespace Host
 
             Flag(logic.clearFlag);
             for (int i = 0; i < 4; i++) logic.stageDetailInfoLabels.Add(Child(logic.StageDetailDialog, "info" + i, typeof(UILabel)).GetComponent<UILabel>());
-            Under(logic.StageDetailDialog, TextBox(logic.inputDetailStageName), logic.detailSgtageItem, logic.clearFlag.transform);
+            Under(logic.StageDetailDialog, TextBox(logic.inputDetailStageName), logic.detailSgtageItem);
             logic.detailSgtageItem.gameObject.SetActive(true);
 
             Under(logic.WorldSetDialog, logic.MyStageParent.transform, logic.lblWorldCostValue, TextBox(logic.inputWorldName), logic.btnUpload);
@@ -344,6 +348,24 @@ namespace Host
                 Field(drum, "_timeItemPrefab", PlayerLoop.CreatePrefab("time", typeof(UILabel)));
                 drum.gameObject.SetActive(true);
             }
+        }
+
+        /// <summary>The item dictionary: under a UI root on the UI layer (5, where the dictionary dialog opens), the logic with its
+        /// grid, the icon prefab (its NEW mark a label) and the close button.</summary>
+        static void Dictionary()
+        {
+            Camera();
+            var root = PlayerLoop.CreateSceneObject("UI Root", typeof(UIRoot));
+            root.layer = 5;
+            var logic = Logic<Jallerio.Remake.Logic.DictionaryLogic>();
+            logic.transform.SetParent(root.transform, false);
+            var grid = (Transform)logic.GetType().GetField("parentGrid", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(logic);
+            grid.gameObject.AddComponent<UIGrid>();
+            var placeholder = (Component)logic.GetType().GetField("uiItem", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(logic);
+            var icon = Template(placeholder.gameObject, typeof(ItemDictionaryScrollUi)).GetComponent<ItemDictionaryScrollUi>();
+            var mark = (GameObject)icon.GetType().GetField("_newLabel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(icon);
+            mark.AddComponent<UILabel>().text = "NEW";
+            Field(logic, "uiItem", icon);
         }
 
         /// <summary>A prefab in place of the empty object that stood for it: the components a row carries, their fields filled.</summary>

@@ -401,7 +401,7 @@ public class MainLogic : BaseLogic
 
 			foreach(IDictionary sdk in jsonList)
 			{
-				count++;
+				count += ((IList)sdk["games"]).Count;
 			}
 			
 			publishedWorld = count;
