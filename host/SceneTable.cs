@@ -15,6 +15,7 @@ namespace Host
             PlayerLoop.RegisterScene("MyPage", MyPage);
             PlayerLoop.RegisterScene("Tutorial", () => { Camera(); Logic<GotoFirestStage>(); });
             PlayerLoop.RegisterScene("Level", Level);
+            PlayerLoop.RegisterScene("Shop", Shop);
         }
 
         /// <summary>The first scene: the game's managers (kept across scenes by initLogic) and the init logic.</summary>
@@ -52,6 +53,70 @@ namespace Host
             Camera();
             Logic<MyPageLogic>();
             PlayerLoop.CreateSceneObject("HomeKaburinManager", typeof(HomeKaburinManager));
+        }
+
+        /// <summary>The shop: ShopLogic's tab buttons each show one panel of the main UiChangeManager and hide the others: the top,
+        /// the candies (the store's products and the movie item), the ornaments, stamina, and the stage slot with the 10 areas.
+        /// PaymentManager brings the store up before the candy panel first shows.</summary>
+        static void Shop()
+        {
+            Camera();
+            PlayerLoop.CreateSceneObject("PaymentManager", typeof(Jallerio.Remake.Payment.PaymentManager));
+            var main = PlayerLoop.CreateSceneObject("ShopPanels", typeof(Jallerio.Remake.UI.UiChangeManager)).GetComponent<Jallerio.Remake.UI.UiChangeManager>();
+            var top = ShopPanel<Jallerio.Remake.UI.UiChanger>(main, "TopPanel", false);
+            var money = ShopPanel<Jallerio.Remake.UI.MoneyPanel>(main, "MoneyPanel", true);
+            var candies = ScrollView<Jallerio.Remake.Shop.MoneyScrollView, Jallerio.Remake.Shop.MoneyItemUi>(money, "MoneyItem", "OnClickCallBack");
+            foreach (var (key, count) in new[] { (1, 1200), (2, 4920), (3, 7560), (4, 12900), (5, 26400), (6, 40500), (7, 55200), (8, 115150) })
+                candies.List.Add(new Jallerio.Remake.Shop.MoneyItem { ConsumableKey = "com.miveno.kaburincreator.products.candy_" + key, DisplayCount = count, SpriteName = "candy_" + key });
+            candies.List.Add(new Jallerio.Remake.Shop.MoneyItem { ConsumableKey = "", IsMovieReward = true, SpriteName = "candy_movie" });
+            ScrollView<Jallerio.Remake.Shop.OrnamentScrollView, Jallerio.Remake.Shop.OrnamentItemUi>(ShopPanel<Jallerio.Remake.UI.UiChanger>(main, "OrnamentPanel", true), "OrnamentItem", null);
+            var stamina = ShopPanel<Jallerio.Remake.UI.StaminaPanel>(main, "StaminaPanel", true);
+            stamina._mainPanel = main;
+            stamina._topPanel = top;
+            foreach (var button in new[] { stamina.videoButton, stamina.coinButton, stamina._cancelButton })
+                new GameObject("label", typeof(UILabel)).transform.SetParent(button.transform, false);
+            var stage = ShopPanel<Jallerio.Remake.UI.StagePanel>(main, "StagePanel", true);
+            Field(stage, "_mainPanel", main);
+            Field(stage, "_topPanel", top);
+            Field(stage, "_changeManager", main);
+            Field(stage, "_moneyChanger", money);
+            var areas = ScrollView<Jallerio.Remake.Shop.StageScrollView, Jallerio.Remake.Shop.StageItemUi>(stage, "StageItem", null);
+            var item = areas.Prefab.GetComponent<Jallerio.Remake.Shop.StageItemUi>();
+            foreach (var button in new[] { item.selectButton, item.coinButton, item.videoButton })
+                button.onClick.Add(new EventDelegate(item, "OnClickEvent"));
+            for (int i = 1; i <= Utilities.Nintsuku.Config.UnlockAreaMaxNo; i++)
+                areas.List.Add(new Jallerio.Remake.Shop.Item.StageItem { StageId = i, ImageName = "area_" + i });
+            var logic = Logic<ShopLogic>();
+            foreach (var (button, panel) in new (string, Jallerio.Remake.UI.UiChanger)[] { ("_topButton", top), ("_gameCurrencyButton", money),
+                ("_ornamentButton", main.transform.Find("OrnamentPanel").GetComponent<Jallerio.Remake.UI.UiChanger>()), ("_staminaButton", stamina), ("_stageButton", stage) })
+            {
+                var show = new EventDelegate(main, "ShowPanel");
+                show.parameters[0].obj = panel;
+                ((UIButton)typeof(ShopLogic).GetField(button, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(logic)).onClick.Add(show);
+            }
+        }
+
+        /// <summary>A panel of the shop's UiChangeManager (in its list); all but the top one hide themselves when they wake.</summary>
+        static T ShopPanel<T>(Jallerio.Remake.UI.UiChangeManager main, string name, bool hidden) where T : Jallerio.Remake.UI.UiChanger
+        {
+            var panel = PlayerLoop.CreateSceneObject(name, typeof(UIPanel), typeof(T)).GetComponent<T>();
+            panel.transform.SetParent(main.transform, false);
+            typeof(Jallerio.Remake.UI.UiChanger).GetField("_defaultHide", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(panel, hidden);
+            ((System.Collections.Generic.List<Jallerio.Remake.UI.UiChanger>)typeof(Jallerio.Remake.UI.UiChangeManager)
+                .GetField("_uiList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(main)).Add(panel);
+            return panel;
+        }
+
+        /// <summary>A scroll view in a panel (UIScrollView beside it, its grid a child) and its item prefab; a touch on the item
+        /// calls the item's method, when it names one.</summary>
+        static TView ScrollView<TView, TItem>(Component panel, string itemName, string onClick) where TView : Component where TItem : MonoBehaviour
+        {
+            var view = PlayerLoop.CreateSceneObject(typeof(TView).Name, typeof(UIScrollView), typeof(TView)).GetComponent<TView>();
+            view.transform.SetParent(panel.transform, false);
+            var prefab = PlayerLoop.CreatePrefab(itemName, typeof(UIButton), typeof(BoxCollider), typeof(TItem));
+            if (onClick != null) prefab.GetComponent<UIButton>().onClick.Add(new EventDelegate(prefab.GetComponent<TItem>(), onClick));
+            typeof(TView).GetField("Prefab").SetValue(view, prefab);
+            return view;
         }
 
         /// <summary>The stage scene of every mode: the player with its parts (tagged children, an animation root under its own

@@ -73,6 +73,7 @@ public class ShopLogic : MonoBehaviour
             case ShopLineupEnum.None:
                 EventDelegate.Execute(_topButton.onClick);
                 break;
+            case ShopLineupEnum.Money:
             case ShopLineupEnum.GameCurrency:
                 EventDelegate.Execute(_gameCurrencyButton.onClick);
                 break;
