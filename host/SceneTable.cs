@@ -113,7 +113,7 @@ namespace Host
         {
             var view = PlayerLoop.CreateSceneObject(typeof(TView).Name, typeof(UIScrollView), typeof(TView)).GetComponent<TView>();
             view.transform.SetParent(panel.transform, false);
-            var prefab = PlayerLoop.CreatePrefab(itemName, typeof(UIButton), typeof(BoxCollider), typeof(TItem));
+            var prefab = onClick == null ? PlayerLoop.CreatePrefab(itemName, typeof(TItem)) : PlayerLoop.CreatePrefab(itemName, typeof(UIButton), typeof(BoxCollider), typeof(TItem));
             if (onClick != null) prefab.GetComponent<UIButton>().onClick.Add(new EventDelegate(prefab.GetComponent<TItem>(), onClick));
             typeof(TView).GetField("Prefab").SetValue(view, prefab);
             return view;
