@@ -32,9 +32,43 @@ namespace Host
             dialogs.maintenanceDialog = DialogPrefab("MaintenanceDialog");
             dialogs.DownloadingPref = PlayerLoop.CreatePrefab("ResourceDownloaderDialog", typeof(UIPanel), typeof(Jallerio.Remake.UI.Dialog.ResourceDownloaderDialog));
             dialogs.WebViewPanelPref = PlayerLoop.CreatePrefab("WebViewPanel", typeof(UIPanel), typeof(WebViewPanel));
+            HeaderParts(master.GetComponent<GameMaster>().header, dialogs);
             PlayerLoop.CreateSceneObject("SoundManager", typeof(SoundManager));
             Camera();
             Logic<initLogic>();
+        }
+
+        /// <summary>What the header's buttons open: six stamina icons, the present and notice badges each under its own badge object,
+        /// the present panel in its frame (rows with an icon of either kind and a get button), the notice panel in its frame (rows that
+        /// take a touch), the help web view; the dialogs' UI camera, and their root on the UI layer.</summary>
+        static void HeaderParts(Header header, DialogManager dialogs)
+        {
+            for (int i = 0; i < Utilities.Nintsuku.Config.MaxStamina; i++)
+                new GameObject("stamina" + i, typeof(UISprite)).transform.SetParent(header.Staminas.transform, false);
+            Parent(header.lblPresentCount.transform, "PresentBadge", header.transform);
+            var notice = header.Notice;
+            notice.gameObject.SetActive(true);
+            notice.NoticeCountLabel.transform.SetParent(notice.NoticeBadgeFrame.transform, false);
+            var presents = header.presentPanel;
+            presents.gameObject.AddComponent<UIPanel>();
+            presents.transform.SetParent(header.presentFrame.transform, false);
+            presents.frame = header.presentFrame;
+            presents.presentPref.imgItem.gameObject.AddComponent<UISprite>();
+            presents.presentPref.btnGet.onClick.Add(new EventDelegate(presents.presentPref, "OnClickGet"));
+            var news = notice.NoticePanel;
+            news.gameObject.AddComponent<UIPanel>();
+            news.transform.SetParent(notice.NoticeFrame.transform, false);
+            news.noticePref = PlayerLoop.CreatePrefab("NoticeItem", typeof(UIButton), typeof(NoticeItem)).GetComponent<NoticeItem>();
+            news.noticePref.GetComponent<UIButton>().onClick.Add(new EventDelegate(news.noticePref, "OnClickNotice"));
+            news.noticeDetailPanel.scrollView = new GameObject("scrollView", typeof(UIScrollView)).GetComponent<UIScrollView>();
+            news.noticeDetailPanel.scrollView.transform.SetParent(news.noticeDetailPanel.transform, false);
+            news.noticeDetailPanel.gameObject.AddComponent<UIPanel>();
+            news.logPref = PlayerLoop.CreatePrefab("LogItem", typeof(LogItem)).GetComponent<LogItem>();
+            dialogs.gameObject.layer = 5;
+            var camera = new GameObject("DefaultUICamera", typeof(Camera));
+            camera.tag = "DefaultUICamera";
+            camera.transform.SetParent(dialogs.transform, false);
+            dialogs.HelpWebViewPanelPref = PlayerLoop.CreatePrefab("HelpWebViewPanel", typeof(UIPanel), typeof(UniWebView), typeof(WebViewPanel)).GetComponent<WebViewPanel>();
         }
 
         /// <summary>The splash: logo, then the message and the terms panels, which the logic opens in turn.</summary>
@@ -51,8 +85,41 @@ namespace Host
         static void MyPage()
         {
             Camera();
-            Logic<MyPageLogic>();
+            var logic = Logic<MyPageLogic>();
             PlayerLoop.CreateSceneObject("HomeKaburinManager", typeof(HomeKaburinManager));
+            PlayerLoop.CreateSceneObject("OverPanel", typeof(UIPanel));
+            PlayerLoop.CreateSceneObject("MyPagePickUpCamera", typeof(Camera));
+            logic.GachaPanelPref = GachaPrefab();
+            Kanban(logic.kanbanKaburin);
+        }
+
+        /// <summary>The gacha panel (MyPage's popup): its buy dialog, the draw animation, and the result panel with the drawn parts'
+        /// scroll view, whose items show a NEW mark.</summary>
+        static GameObject GachaPrefab()
+        {
+            var prefab = PlayerLoop.CreatePrefab("GachaPanel", typeof(UIPanel), typeof(GachaPanel));
+            var gacha = prefab.GetComponent<GachaPanel>();
+            Field(gacha, "_buyConfirmDialog", ExtendedDialogPrefab<Jallerio.Remake.Gacha.BuyConfirmDialog>());
+            var result = (GameObject)typeof(GachaPanel).GetField("_resultPanel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(gacha);
+            result.AddComponent<UIPanel>();
+            var view = PlayerLoop.CreatePrefab("ResultScrollView", typeof(UIScrollView), typeof(Jallerio.Remake.ItemDictionary.ItemDictionaryScrollView)).GetComponent<Jallerio.Remake.ItemDictionary.ItemDictionaryScrollView>();
+            view.transform.SetParent(result.transform, false);
+            Field(gacha, "_dictionaryScrollView", view);
+            view.Prefab = PlayerLoop.CreatePrefab("ResultItem", typeof(ItemDictionaryScrollUi));
+            var mark = (GameObject)typeof(ItemDictionaryScrollUi).GetField("_newLabel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(view.Prefab.GetComponent<ItemDictionaryScrollUi>());
+            mark.AddComponent<UILabel>().text = "NEW";
+            return prefab;
+        }
+
+        /// <summary>The kanban kaburin: its SpriteStudio root, and the "KanbanView" collider (layer 17) that a touch at the screen's
+        /// middle hits through its camera.</summary>
+        static void Kanban(KanbanKaburin kanban)
+        {
+            kanban.gameObject.SetActive(true);
+            new GameObject("kaburinView", typeof(Script_SpriteStudio_Root)).transform.SetParent(kanban.kaburin.transform, false);
+            var view = new GameObject("KanbanView", typeof(BoxCollider2D));
+            view.layer = 17;
+            view.transform.SetParent(kanban.transform, false);
         }
 
         /// <summary>The shop: ShopLogic's tab buttons each show one panel of the main UiChangeManager and hide the others: the top,

@@ -48,6 +48,11 @@ namespace GameServer
                     case "/boxes/all": return Readable(request, Presents);
                     case "/games/pickup": return Readable(request, Pickup);
                     case "/user_items/add": return Readable(request, AddUserItems);
+                    case "/gachas/get": return Readable(request, Gachas);
+                    case "/gachas/can_exec": return Readable(request, CanExecGacha);
+                    case "/gachas/lottery": return Sealed(request, Lottery);
+                    case "/boxes/get": return Readable(request, TakePresents);
+                    case "/boxes/history": return Readable(request, PresentHistory);
                     default: return Answer.Error(404, "unknown path " + request.Path);
                 }
             }

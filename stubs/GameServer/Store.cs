@@ -163,6 +163,9 @@ namespace GameServer
         /// <summary>Presents not yet received (the gift box).</summary>
         public readonly List<Present> Presents = new List<Present>();
 
+        /// <summary>Presents received (/boxes/get), which /boxes/history lists.</summary>
+        public readonly List<Present> Received = new List<Present>();
+
         /// <summary>Achievement id -> progress.</summary>
         public readonly Dictionary<int, AchievementProgress> Achievements = new Dictionary<int, AchievementProgress>();
 
