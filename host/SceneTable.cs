@@ -18,6 +18,7 @@ namespace Host
             PlayerLoop.RegisterScene("Main", StageMaker);
             PlayerLoop.RegisterScene("StageEdit", StageEdit);
             PlayerLoop.RegisterScene("Dictionary", Dictionary);
+            PlayerLoop.RegisterScene("Shop", Shop);
         }
 
         /// <summary>The first scene: the game's managers (kept across scenes by initLogic) and the init logic.</summary>
@@ -34,9 +35,43 @@ namespace Host
             dialogs.maintenanceDialog = DialogPrefab("MaintenanceDialog");
             dialogs.DownloadingPref = PlayerLoop.CreatePrefab("ResourceDownloaderDialog", typeof(UIPanel), typeof(Jallerio.Remake.UI.Dialog.ResourceDownloaderDialog));
             dialogs.WebViewPanelPref = PlayerLoop.CreatePrefab("WebViewPanel", typeof(UIPanel), typeof(WebViewPanel));
+            HeaderParts(master.GetComponent<GameMaster>().header, dialogs);
             PlayerLoop.CreateSceneObject("SoundManager", typeof(SoundManager));
             Camera();
             Logic<initLogic>();
+        }
+
+        /// <summary>What the header's buttons open: six stamina icons, the present and notice badges each under its own badge object,
+        /// the present panel in its frame (rows with an icon of either kind and a get button), the notice panel in its frame (rows that
+        /// take a touch), the help web view; the dialogs' UI camera, and their root on the UI layer.</summary>
+        static void HeaderParts(Header header, DialogManager dialogs)
+        {
+            for (int i = 0; i < Utilities.Nintsuku.Config.MaxStamina; i++)
+                new GameObject("stamina" + i, typeof(UISprite)).transform.SetParent(header.Staminas.transform, false);
+            Parent(header.lblPresentCount.transform, "PresentBadge", header.transform);
+            var notice = header.Notice;
+            notice.gameObject.SetActive(true);
+            notice.NoticeCountLabel.transform.SetParent(notice.NoticeBadgeFrame.transform, false);
+            var presents = header.presentPanel;
+            presents.gameObject.AddComponent<UIPanel>();
+            presents.transform.SetParent(header.presentFrame.transform, false);
+            presents.frame = header.presentFrame;
+            presents.presentPref.imgItem.gameObject.AddComponent<UISprite>();
+            presents.presentPref.btnGet.onClick.Add(new EventDelegate(presents.presentPref, "OnClickGet"));
+            var news = notice.NoticePanel;
+            news.gameObject.AddComponent<UIPanel>();
+            news.transform.SetParent(notice.NoticeFrame.transform, false);
+            news.noticePref = PlayerLoop.CreatePrefab("NoticeItem", typeof(UIButton), typeof(NoticeItem)).GetComponent<NoticeItem>();
+            news.noticePref.GetComponent<UIButton>().onClick.Add(new EventDelegate(news.noticePref, "OnClickNotice"));
+            news.noticeDetailPanel.scrollView = new GameObject("scrollView", typeof(UIScrollView)).GetComponent<UIScrollView>();
+            news.noticeDetailPanel.scrollView.transform.SetParent(news.noticeDetailPanel.transform, false);
+            news.noticeDetailPanel.gameObject.AddComponent<UIPanel>();
+            news.logPref = PlayerLoop.CreatePrefab("LogItem", typeof(LogItem)).GetComponent<LogItem>();
+            dialogs.gameObject.layer = 5;
+            var camera = new GameObject("DefaultUICamera", typeof(Camera));
+            camera.tag = "DefaultUICamera";
+            camera.transform.SetParent(dialogs.transform, false);
+            dialogs.HelpWebViewPanelPref = PlayerLoop.CreatePrefab("HelpWebViewPanel", typeof(UIPanel), typeof(UniWebView), typeof(WebViewPanel)).GetComponent<WebViewPanel>();
         }
 
         /// <summary>The splash: logo, then the message and the terms panels, which the logic opens in turn.</summary>
@@ -53,8 +88,105 @@ namespace Host
         static void MyPage()
         {
             Camera();
-            Logic<MyPageLogic>();
+            var logic = Logic<MyPageLogic>();
             PlayerLoop.CreateSceneObject("HomeKaburinManager", typeof(HomeKaburinManager));
+            PlayerLoop.CreateSceneObject("OverPanel", typeof(UIPanel));
+            PlayerLoop.CreateSceneObject("MyPagePickUpCamera", typeof(Camera));
+            logic.GachaPanelPref = GachaPrefab();
+            Kanban(logic.kanbanKaburin);
+        }
+
+        /// <summary>The gacha panel (MyPage's popup): its buy dialog, the draw animation, and the result panel with the drawn parts'
+        /// scroll view, whose items show a NEW mark.</summary>
+        static GameObject GachaPrefab()
+        {
+            var prefab = PlayerLoop.CreatePrefab("GachaPanel", typeof(UIPanel), typeof(GachaPanel));
+            var gacha = prefab.GetComponent<GachaPanel>();
+            Field(gacha, "_buyConfirmDialog", ExtendedDialogPrefab<Jallerio.Remake.Gacha.BuyConfirmDialog>());
+            var result = (GameObject)typeof(GachaPanel).GetField("_resultPanel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(gacha);
+            result.AddComponent<UIPanel>();
+            var view = PlayerLoop.CreatePrefab("ResultScrollView", typeof(UIScrollView), typeof(Jallerio.Remake.ItemDictionary.ItemDictionaryScrollView)).GetComponent<Jallerio.Remake.ItemDictionary.ItemDictionaryScrollView>();
+            view.transform.SetParent(result.transform, false);
+            Field(gacha, "_dictionaryScrollView", view);
+            view.Prefab = PlayerLoop.CreatePrefab("ResultItem", typeof(ItemDictionaryScrollUi));
+            var mark = (GameObject)typeof(ItemDictionaryScrollUi).GetField("_newLabel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(view.Prefab.GetComponent<ItemDictionaryScrollUi>());
+            mark.AddComponent<UILabel>().text = "NEW";
+            return prefab;
+        }
+
+        /// <summary>The kanban kaburin: its SpriteStudio root, and the "KanbanView" collider (layer 17) that a touch at the screen's
+        /// middle hits through its camera.</summary>
+        static void Kanban(KanbanKaburin kanban)
+        {
+            kanban.gameObject.SetActive(true);
+            new GameObject("kaburinView", typeof(Script_SpriteStudio_Root)).transform.SetParent(kanban.kaburin.transform, false);
+            var view = new GameObject("KanbanView", typeof(BoxCollider2D));
+            view.layer = 17;
+            view.transform.SetParent(kanban.transform, false);
+        }
+
+        /// <summary>The shop: ShopLogic's tab buttons each show one panel of the main UiChangeManager and hide the others: the top,
+        /// the candies (the store's products and the movie item), the ornaments, stamina, and the stage slot with the 10 areas.
+        /// PaymentManager brings the store up before the candy panel first shows.</summary>
+        static void Shop()
+        {
+            Camera();
+            PlayerLoop.CreateSceneObject("PaymentManager", typeof(Jallerio.Remake.Payment.PaymentManager));
+            var main = PlayerLoop.CreateSceneObject("ShopPanels", typeof(Jallerio.Remake.UI.UiChangeManager)).GetComponent<Jallerio.Remake.UI.UiChangeManager>();
+            var top = ShopPanel<Jallerio.Remake.UI.UiChanger>(main, "TopPanel", false);
+            var money = ShopPanel<Jallerio.Remake.UI.MoneyPanel>(main, "MoneyPanel", true);
+            var candies = ScrollView<Jallerio.Remake.Shop.MoneyScrollView, Jallerio.Remake.Shop.MoneyItemUi>(money, "MoneyItem", "OnClickCallBack");
+            foreach (var (key, count) in new[] { (1, 1200), (2, 4920), (3, 7560), (4, 12900), (5, 26400), (6, 40500), (7, 55200), (8, 115150) })
+                candies.List.Add(new Jallerio.Remake.Shop.MoneyItem { ConsumableKey = "com.miveno.kaburincreator.products.candy_" + key, DisplayCount = count, SpriteName = "candy_" + key });
+            candies.List.Add(new Jallerio.Remake.Shop.MoneyItem { ConsumableKey = "", IsMovieReward = true, SpriteName = "candy_movie" });
+            ScrollView<Jallerio.Remake.Shop.OrnamentScrollView, Jallerio.Remake.Shop.OrnamentItemUi>(ShopPanel<Jallerio.Remake.UI.UiChanger>(main, "OrnamentPanel", true), "OrnamentItem", null);
+            var stamina = ShopPanel<Jallerio.Remake.UI.StaminaPanel>(main, "StaminaPanel", true);
+            stamina._mainPanel = main;
+            stamina._topPanel = top;
+            foreach (var button in new[] { stamina.videoButton, stamina.coinButton, stamina._cancelButton })
+                new GameObject("label", typeof(UILabel)).transform.SetParent(button.transform, false);
+            var stage = ShopPanel<Jallerio.Remake.UI.StagePanel>(main, "StagePanel", true);
+            Field(stage, "_mainPanel", main);
+            Field(stage, "_topPanel", top);
+            Field(stage, "_changeManager", main);
+            Field(stage, "_moneyChanger", money);
+            var areas = ScrollView<Jallerio.Remake.Shop.StageScrollView, Jallerio.Remake.Shop.StageItemUi>(stage, "StageItem", null);
+            var item = areas.Prefab.GetComponent<Jallerio.Remake.Shop.StageItemUi>();
+            foreach (var button in new[] { item.selectButton, item.coinButton, item.videoButton })
+                button.onClick.Add(new EventDelegate(item, "OnClickEvent"));
+            for (int i = 1; i <= Utilities.Nintsuku.Config.UnlockAreaMaxNo; i++)
+                areas.List.Add(new Jallerio.Remake.Shop.Item.StageItem { StageId = i, ImageName = "area_" + i });
+            var logic = Logic<ShopLogic>();
+            foreach (var (button, panel) in new (string, Jallerio.Remake.UI.UiChanger)[] { ("_topButton", top), ("_gameCurrencyButton", money),
+                ("_ornamentButton", main.transform.Find("OrnamentPanel").GetComponent<Jallerio.Remake.UI.UiChanger>()), ("_staminaButton", stamina), ("_stageButton", stage) })
+            {
+                var show = new EventDelegate(main, "ShowPanel");
+                show.parameters[0].obj = panel;
+                ((UIButton)typeof(ShopLogic).GetField(button, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(logic)).onClick.Add(show);
+            }
+        }
+
+        /// <summary>A panel of the shop's UiChangeManager (in its list); all but the top one hide themselves when they wake.</summary>
+        static T ShopPanel<T>(Jallerio.Remake.UI.UiChangeManager main, string name, bool hidden) where T : Jallerio.Remake.UI.UiChanger
+        {
+            var panel = PlayerLoop.CreateSceneObject(name, typeof(UIPanel), typeof(T)).GetComponent<T>();
+            panel.transform.SetParent(main.transform, false);
+            typeof(Jallerio.Remake.UI.UiChanger).GetField("_defaultHide", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(panel, hidden);
+            ((System.Collections.Generic.List<Jallerio.Remake.UI.UiChanger>)typeof(Jallerio.Remake.UI.UiChangeManager)
+                .GetField("_uiList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(main)).Add(panel);
+            return panel;
+        }
+
+        /// <summary>A scroll view in a panel (UIScrollView beside it, its grid a child) and its item prefab; a touch on the item
+        /// calls the item's method, when it names one.</summary>
+        static TView ScrollView<TView, TItem>(Component panel, string itemName, string onClick) where TView : Component where TItem : MonoBehaviour
+        {
+            var view = PlayerLoop.CreateSceneObject(typeof(TView).Name, typeof(UIScrollView), typeof(TView)).GetComponent<TView>();
+            view.transform.SetParent(panel.transform, false);
+            var prefab = onClick == null ? PlayerLoop.CreatePrefab(itemName, typeof(TItem)) : PlayerLoop.CreatePrefab(itemName, typeof(UIButton), typeof(BoxCollider), typeof(TItem));
+            if (onClick != null) prefab.GetComponent<UIButton>().onClick.Add(new EventDelegate(prefab.GetComponent<TItem>(), onClick));
+            typeof(TView).GetField("Prefab").SetValue(view, prefab);
+            return view;
         }
 
         /// <summary>The stage scene of every mode: the player with its parts (tagged children, an animation root under its own

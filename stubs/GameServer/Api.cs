@@ -54,6 +54,11 @@ namespace GameServer
                     case "/games/detail": return Readable(request, Detail);
                     case "/games/play": return Readable(request, Play);
                     case "/user_items/add": return Readable(request, AddUserItems);
+                    case "/gachas/get": return Readable(request, Gachas);
+                    case "/gachas/can_exec": return Readable(request, CanExecGacha);
+                    case "/gachas/lottery": return Sealed(request, Lottery);
+                    case "/boxes/get": return Readable(request, TakePresents);
+                    case "/boxes/history": return Readable(request, PresentHistory);
                     default: return Answer.Error(404, "unknown path " + request.Path);
                 }
             }
