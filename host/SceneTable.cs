@@ -13,6 +13,9 @@ namespace Host
             PlayerLoop.RegisterScene("Splash", Splash);
             PlayerLoop.RegisterScene("MyPage", MyPage);
             PlayerLoop.RegisterScene("Tutorial", () => Camera());
+            // Loaded by SelectLogic (a player not yet registered) and StageLogic (story and event stages); no logic of the game runs in them.
+            PlayerLoop.RegisterScene("Profile", () => Camera());
+            PlayerLoop.RegisterScene("Journey", () => Camera());
         }
 
         /// <summary>The first scene: the game's managers (kept across scenes by initLogic) and the init logic.</summary>
@@ -22,6 +25,7 @@ namespace Host
                 typeof(EffectObjectManager), typeof(AssetBundleManager), typeof(PartsManager), typeof(FirebaseManager), typeof(AdbrixManager));
             PlayerLoop.CreateSceneObject("RemoteConfig", typeof(RemoteConfig));
             master.GetComponent<GameMaster>().header.menuPanelPrefab = MenuPrefab();
+            MyProfile(master.GetComponent<GameMaster>().header);
             var dialogs = PlayerLoop.CreateSceneObject("DefaultUI", typeof(UIRoot), typeof(DialogManager)).GetComponent<DialogManager>();
             dialogs.defaultDialogPref = DialogPrefab("DefaultDialog");
             dialogs.maintenanceDialog = DialogPrefab("MaintenanceDialog");
@@ -105,6 +109,38 @@ namespace Host
             return prefab;
         }
 
+        /// <summary>The header's profile panel (Header.OnClickNewMyPage): in its frame, which opens it; the name editor
+        /// (a UiChanger that hides itself at start, carrying ChangeUserName, which refreshes this panel); the follow and
+        /// like-ranking popups and the achievement rows and progress panel it opens.</summary>
+        static void MyProfile(Header header)
+        {
+            var panel = header.NewMyPagePanelRef;
+            header.NewMyPageFrame.SetActive(false);
+            panel.transform.SetParent(header.NewMyPageFrame.transform, false);
+            panel.gameObject.SetActive(true);
+            var changer = (Jallerio.Remake.UI.UiChanger)Get(panel, "_userNameEditorChanger");
+            Field(changer, "_defaultHide", true);
+            changer.gameObject.SetActive(true);
+            var rename = PlayerLoop.FillComponent<Jallerio.Remake.Profile.UserName.ChangeUserName>(changer.gameObject);
+            UnityEngine.Object.Destroy(((Component)Get(rename, "_myPagePanel")).gameObject);
+            Field(rename, "_myPagePanel", panel);
+
+            var follows = PlayerLoop.CreatePrefab("FollowFollowerPopUp", typeof(UIPanel), typeof(UIScrollView), typeof(FollowFollowerPopUp), typeof(MyPageWorldListPanel)).GetComponent<FollowFollowerPopUp>();
+            follows.FollowSelectItemPrefab = PlayerLoop.CreatePrefab("FollowSelectItem", typeof(MyPageFollowingSelectItem));
+            follows.PublicStagePanelPrefab = PlayerLoop.CreatePrefab("PublicStagePanel", typeof(UIPanel), typeof(PublicStagePopUp), typeof(MyPageWorldListPanel));
+            Field(panel, "_followFollowerPanelPrefab", follows.gameObject);
+            var likes = PlayerLoop.CreatePrefab("LikeRankingPanel", typeof(UIPanel), typeof(Jallerio.Remake.Profile.LikeRankingPanel));
+            Field(likes.GetComponent<Jallerio.Remake.Profile.LikeRankingPanel>(), "_itemPrefab", PlayerLoop.CreatePrefab("LikeRankingItem", typeof(Jallerio.Remake.Profile.LikeRankingItem)));
+            Field(panel, "_likeRankingPanelPrefab", likes);
+            Field(panel, "_achievementProgressPanelPrefab", PlayerLoop.CreatePrefab("AchievementProgressPanel", typeof(UIPanel), typeof(AchievementProgressPanel)).GetComponent<AchievementProgressPanel>());
+            var achievements = (Jallerio.Remake.Profile.AchievementScrollView)Get(panel, "_achievementScrollView");
+            achievements.gameObject.SetActive(true);
+            achievements.gameObject.AddComponent<UIScrollView>();
+            achievements.UiGrid = new GameObject("UiGrid", typeof(UIGrid)).GetComponent<UIGrid>();
+            achievements.UiGrid.transform.SetParent(achievements.transform, false);
+            achievements.Prefab = PlayerLoop.CreatePrefab("AchievementItem", typeof(UISprite), typeof(Jallerio.Remake.Profile.AchievementItemUi));
+        }
+
         /// <summary>The options: the sliders call their handlers; each language button shows a label.</summary>
         static void Options(OptionsSettingPanel options)
         {
@@ -117,6 +153,11 @@ namespace Host
         static void Field(Component target, string name, object value)
         {
             target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(target, value);
+        }
+
+        static object Get(Component target, string name)
+        {
+            return target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(target);
         }
 
         static GameObject Camera()

@@ -48,6 +48,15 @@ namespace GameServer
                     case "/boxes/all": return Readable(request, Presents);
                     case "/games/pickup": return Readable(request, Pickup);
                     case "/user_items/add": return Readable(request, AddUserItems);
+                    case "/users/search": return Readable(request, SearchUser);
+                    case "/users/follow_list": return Readable(request, (account, r) => FollowList(account, r, false));
+                    case "/users/follower_list": return Readable(request, (account, r) => FollowList(account, r, true));
+                    case "/users/follow": return Readable(request, Follow);
+                    case "/users/weekly_likes_ranking": return Readable(request, WeeklyLikesRanking);
+                    case "/rankings/follow": return Readable(request, (account, r) => CreatorRanking(account, r, false));
+                    case "/rankings/play": return Readable(request, (account, r) => CreatorRanking(account, r, true));
+                    case "/achievements/get_item": return Readable(request, ClaimAchievement);
+                    case "/games/search": return Readable(request, UserGames);
                     default: return Answer.Error(404, "unknown path " + request.Path);
                 }
             }

@@ -49,6 +49,9 @@ namespace GameServer
         public readonly Dictionary<string, Dictionary<string, object>> Games = new Dictionary<string, Dictionary<string, object>>();
         public readonly List<string> PickupGameIds = new List<string>();
 
+        /// <summary>Who follows whom (/users/follow).</summary>
+        public readonly List<Follow> Follows = new List<Follow>();
+
         /// <summary>Title of the pickup list; the client looks up a label for it only when it is not empty.</summary>
         public string PickupTitle = string.Empty;
 
@@ -62,6 +65,7 @@ namespace GameServer
             public Dictionary<string, long> Tokens;
             public Dictionary<string, Dictionary<string, object>> Games;
             public List<string> PickupGameIds;
+            public List<Follow> Follows;
             public long NextAccountId, NextPresentId;
         }
 
@@ -70,7 +74,7 @@ namespace GameServer
             return Newtonsoft.Json.JsonConvert.SerializeObject(new Snapshot
             {
                 Accounts = Accounts, Tokens = Tokens, Games = Games,
-                PickupGameIds = PickupGameIds, NextAccountId = nextAccountId, NextPresentId = nextPresentId
+                PickupGameIds = PickupGameIds, Follows = Follows, NextAccountId = nextAccountId, NextPresentId = nextPresentId
             });
         }
 
@@ -81,6 +85,7 @@ namespace GameServer
             foreach (var t in snapshot.Tokens) Tokens[t.Key] = t.Value;
             foreach (var g in snapshot.Games) Games[g.Key] = g.Value;
             PickupGameIds.AddRange(snapshot.PickupGameIds);
+            if (snapshot.Follows != null) Follows.AddRange(snapshot.Follows);
             nextAccountId = snapshot.NextAccountId;
             nextPresentId = snapshot.NextPresentId;
         }
@@ -220,6 +225,12 @@ namespace GameServer
         public int RewardNum;
         public int Order;
         public string ClosedTime = string.Empty;
+    }
+
+    public sealed class Follow
+    {
+        public long From;
+        public long To;
     }
 
     public sealed class AchievementProgress

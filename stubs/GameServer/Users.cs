@@ -1,0 +1,159 @@
+// Stand-in for the game's server: in memory, on 127.0.0.1. This file holds the answers about players: profiles,
+// follows, the weekly likes and creator rankings (from the accounts, the follows and the worlds' play and like
+// counts), and the achievement rewards.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+
+namespace GameServer
+{
+    public sealed partial class Server
+    {
+        /// <summary>The account that user_id names; none named: the asking player.</summary>
+        Account UserOf(Request request, Account account)
+        {
+            long id;
+            if (!long.TryParse(request["user_id"], out id)) return account;
+            Account user;
+            return Store.Accounts.TryGetValue(id, out user) ? user : null;
+        }
+
+        IEnumerable<Dictionary<string, object>> GamesOf(Account user)
+        {
+            return Store.Games.Values.Where(g => g.TryGetValue("user_id", out var id) && Convert.ToString(id, CultureInfo.InvariantCulture) == S(user.Id));
+        }
+
+        /// <summary>The sum of a count ("play_count", "like_count") over the player's worlds.</summary>
+        int Sum(Account user, string field)
+        {
+            return GamesOf(user).Sum(g => g.TryGetValue(field, out var v) && int.TryParse(Convert.ToString(v, CultureInfo.InvariantCulture), out var n) ? n : 0);
+        }
+
+        int Followers(Account user) { return Store.Follows.Count(f => f.To == user.Id); }
+
+        bool Follows(Account from, Account to) { return Store.Follows.Any(f => f.From == from.Id && f.To == to.Id); }
+
+        /// <summary>A player as the follow lists and the rankings show one to the viewer; "follow" says whether the viewer follows them.</summary>
+        Dictionary<string, object> UserRow(Account viewer, Account user)
+        {
+            return new Dictionary<string, object>
+            {
+                { "user_id", S(user.Id) },
+                { "username", user.Nickname },
+                { "nickname", user.Nickname },
+                { "game_count", S(GamesOf(user).Count()) },
+                { "follow_count", S(Followers(user)) },
+                { "total_play_count", S(Sum(user, "play_count")) },
+                { "superplayer_id", "0" },
+                { "follow", Follows(viewer, user) ? "1" : "0" },
+            };
+        }
+
+        /// <summary>The players with a count above 0, highest first (the older account first on a tie), ranked from 1; the top 100.</summary>
+        List<Tuple<Account, int>> Ranked(Func<Account, int> count)
+        {
+            return Store.Accounts.Values.Select(a => Tuple.Create(a, count(a))).Where(x => x.Item2 > 0)
+                .OrderByDescending(x => x.Item2).ThenBy(x => x.Item1.Id).Take(100)
+                .Select((x, i) => Tuple.Create(x.Item1, i + 1)).ToList();
+        }
+
+        static int RankOf(List<Tuple<Account, int>> ranked, Account account)
+        {
+            return ranked.Where(r => r.Item1 == account).Select(r => r.Item2).FirstOrDefault();
+        }
+
+        Answer SearchUser(Account account, Request request)
+        {
+            var user = UserOf(request, account);
+            if (user == null) return Answer.Error(404, "/users/search: no such user");
+            var root = WithToken(account);
+            root["user_data"] = UserData(user);
+            return Answer.Json(root);
+        }
+
+        /// <summary>The players user_id follows ("follows"), or who follow user_id ("followers").</summary>
+        Answer FollowList(Account account, Request request, bool followers)
+        {
+            var user = UserOf(request, account);
+            if (user == null) return Answer.Error(404, request.Path + ": no such user");
+            var ids = followers ? Store.Follows.Where(f => f.To == user.Id).Select(f => f.From) : Store.Follows.Where(f => f.From == user.Id).Select(f => f.To);
+            var root = WithToken(account);
+            root[followers ? "followers" : "follows"] = ids.Where(Store.Accounts.ContainsKey).Select(id => (object)UserRow(account, Store.Accounts[id])).ToList();
+            return Answer.Json(root);
+        }
+
+        /// <summary>follow "1": the player follows follow_user_id; otherwise stops following them.</summary>
+        Answer Follow(Account account, Request request)
+        {
+            long id;
+            if (!long.TryParse(request["follow_user_id"], out id) || !Store.Accounts.ContainsKey(id) || id == account.Id)
+            {
+                return Answer.Error(400, "/users/follow: no such user to follow");
+            }
+            Store.Follows.RemoveAll(f => f.From == account.Id && f.To == id);
+            if (request["follow"] == "1") Store.Follows.Add(new Follow { From = account.Id, To = id });
+            return Answer.Json(WithToken(account));
+        }
+
+        /// <summary>The likes of each player's worlds, this week (from Monday). The store keeps a world's like count, not when
+        /// each like came, so the week's count is that count.</summary>
+        Answer WeeklyLikesRanking(Account account, Request request)
+        {
+            var ranked = Ranked(a => Sum(a, "like_count"));
+            var today = DateTime.Today;
+            var root = WithToken(account);
+            root["begin"] = today.AddDays(-(((int)today.DayOfWeek + 6) % 7)).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+            root["rankings"] = ranked.Select(r => (object)new Dictionary<string, object>
+            {
+                { "user_id", S(r.Item1.Id) }, { "nickname", r.Item1.Nickname }, { "rank", S(r.Item2) }, { "weekly_likes", S(Sum(r.Item1, "like_count")) },
+            }).ToList();
+            root["my_ranking"] = new List<object>
+            {
+                new Dictionary<string, object> { { "rank", S(RankOf(ranked, account)) }, { "weekly_likes", S(Sum(account, "like_count")) } },
+            };
+            return Answer.Json(root);
+        }
+
+        /// <summary>Creators by followers (/rankings/follow) or by the plays of their worlds (/rankings/play); my rank "0" is out of the ranking.</summary>
+        Answer CreatorRanking(Account account, Request request, bool byPlays)
+        {
+            var ranked = Ranked(a => byPlays ? Sum(a, "play_count") : Followers(a));
+            var mine = UserRow(account, account);
+            mine["rank"] = S(RankOf(ranked, account));
+            var root = WithToken(account);
+            root["my_ranking"] = mine;
+            root["rankings"] = ranked.Select(r =>
+            {
+                var row = UserRow(account, r.Item1);
+                row["rank"] = S(r.Item2);
+                return (object)row;
+            }).ToList();
+            return Answer.Json(root);
+        }
+
+        /// <summary>The worlds of user_id (the follow popup asks for them before it lists the follows).</summary>
+        Answer UserGames(Account account, Request request)
+        {
+            var user = UserOf(request, account);
+            var root = WithToken(account);
+            root["games"] = user == null ? new List<object>() : GamesOf(user).Cast<object>().ToList();
+            return Answer.Json(root);
+        }
+
+        /// <summary>The reward of a reached achievement (status 1) goes to the present box, once.</summary>
+        Answer ClaimAchievement(Account account, Request request)
+        {
+            var definition = Store.AchievementDefinitions.FirstOrDefault(d => S(d.Id) == request["achievement_id"] && !Closed(d));
+            if (definition == null) return Answer.Error(404, "/achievements/get_item: no such achievement");
+            var progress = ProgressOf(account, definition);
+            if (progress.Received || progress.Progress < definition.Num)
+            {
+                return Answer.Error(400, "/achievements/get_item: not reached, or already taken");
+            }
+            progress.Received = true;
+            Store.Give(account, definition.Reward, definition.RewardNum, definition.Name);
+            return Answer.Json(WithToken(account));
+        }
+    }
+}
