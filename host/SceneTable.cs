@@ -109,15 +109,15 @@ namespace Host
             return prefab;
         }
 
-        /// <summary>The header's profile panel (Header.OnClickNewMyPage): in its frame, which opens it; the name editor
+        /// <summary>The header's profile panel (Header.OnClickNewMyPage): its frame is the panel itself, which both the header
+        /// (DissmissNewMyPage) and the panel (Close) turn off and OnClickNewMyPage turns on again; the name editor
         /// (a UiChanger that hides itself at start, carrying ChangeUserName, which refreshes this panel); the follow and
         /// like-ranking popups and the achievement rows and progress panel it opens.</summary>
         static void MyProfile(Header header)
         {
             var panel = header.NewMyPagePanelRef;
-            header.NewMyPageFrame.SetActive(false);
-            panel.transform.SetParent(header.NewMyPageFrame.transform, false);
-            panel.gameObject.SetActive(true);
+            UnityEngine.Object.Destroy(header.NewMyPageFrame);
+            header.NewMyPageFrame = panel.gameObject;
             var changer = (Jallerio.Remake.UI.UiChanger)Get(panel, "_userNameEditorChanger");
             Field(changer, "_defaultHide", true);
             changer.gameObject.SetActive(true);

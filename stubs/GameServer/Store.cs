@@ -1,4 +1,4 @@
-// Stand-in for the game's server: in memory, on 127.0.0.1. This file holds its store (accounts, presents, achievements, games).
+// Stand-in for the game's server: in memory, on 127.0.0.1. This file holds its store (accounts, presents, achievements, games, follows).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -58,7 +58,7 @@ namespace GameServer
         long nextAccountId = 100001;
         long nextPresentId = 1;
 
-        /// <summary>What lasts from one start to the next: accounts, tokens, worlds.</summary>
+        /// <summary>What lasts from one start to the next: accounts, tokens, worlds, follows.</summary>
         sealed class Snapshot
         {
             public Dictionary<long, Account> Accounts;
