@@ -57,7 +57,8 @@ namespace UnityEngine
 
         /// <summary>A prefab file: one line a component type; a leading "Child/" path puts the line on that child object (made
         /// when first named); "tag = T" and "layer = L" set the object's tag and layer; "Type.field = a, b" points that field at
-        /// the children named a, b (a GameObject, an array of them, or the child's component of the field's type), and
+        /// the children named a, b (a GameObject, an array of them, or the child's component of the field's type; "@Path" names another
+        /// prefab under Resources, an asset outside the object), and
         /// "Type.field = value" sets a value field or property ('text', a number, true, an enum's name). Then the serialized fields still empty are filled.</summary>
         static GameObject LoadPrefab(string path, string[] text)
         {
@@ -98,7 +99,7 @@ namespace UnityEngine
                     if (field != null) field.SetValue(component, v); else property.SetValue(component, v);
                     continue;
                 }
-                var children = value.Split(',').Select(n => At(go, n.Split('/'))).ToArray();
+                var children = value.Split(',').Select(n => n.Trim().StartsWith("@") ? Load<GameObject>(n.Trim().Substring(1)) : At(go, n.Split('/'))).ToArray();
                 field.SetValue(component, field.FieldType.IsArray ? children
                     : typeof(Component).IsAssignableFrom(field.FieldType) ? children[0].GetComponent(field.FieldType) : (object)children[0]);
             }
