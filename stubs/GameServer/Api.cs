@@ -52,6 +52,7 @@ namespace GameServer
                     case "/games/search": return Readable(request, Search);
                     case "/games/stop": return Readable(request, Stop);
                     case "/games/detail": return Readable(request, Detail);
+                    case "/games/play": return Readable(request, Play);
                     case "/user_items/add": return Readable(request, AddUserItems);
                     default: return Answer.Error(404, "unknown path " + request.Path);
                 }
