@@ -18,6 +18,9 @@ namespace Host
             PlayerLoop.RegisterScene("Main", StageMaker);
             PlayerLoop.RegisterScene("StageEdit", StageEdit);
             PlayerLoop.RegisterScene("Dictionary", Dictionary);
+            // Loaded by SelectLogic (a player not yet registered) and StageLogic (story and event stages); no logic of the game runs in them.
+            PlayerLoop.RegisterScene("Profile", () => Camera());
+            PlayerLoop.RegisterScene("Journey", () => Camera());
         }
 
         /// <summary>The first scene: the game's managers (kept across scenes by initLogic) and the init logic.</summary>
@@ -29,6 +32,7 @@ namespace Host
             StagePrefabs(master.GetComponent<GameManager>());
             PlayerLoop.CreateSceneObject("RemoteConfig", typeof(RemoteConfig));
             master.GetComponent<GameMaster>().header.menuPanelPrefab = MenuPrefab();
+            MyProfile(master.GetComponent<GameMaster>().header);
             var dialogs = PlayerLoop.CreateSceneObject("DefaultUI", typeof(UIRoot), typeof(DialogManager)).GetComponent<DialogManager>();
             dialogs.defaultDialogPref = DialogPrefab("DefaultDialog");
             dialogs.maintenanceDialog = DialogPrefab("MaintenanceDialog");
@@ -217,6 +221,38 @@ namespace Host
             code.label.transform.SetParent(code.transform, false);
             Field(menu, "_publishInputDialog", publish);
             return prefab;
+        }
+
+        /// <summary>The header's profile panel (Header.OnClickNewMyPage): its frame is the panel itself, which both the header
+        /// (DissmissNewMyPage) and the panel (Close) turn off and OnClickNewMyPage turns on again; the name editor
+        /// (a UiChanger that hides itself at start, carrying ChangeUserName, which refreshes this panel); the follow and
+        /// like-ranking popups and the achievement rows and progress panel it opens.</summary>
+        static void MyProfile(Header header)
+        {
+            var panel = header.NewMyPagePanelRef;
+            UnityEngine.Object.Destroy(header.NewMyPageFrame);
+            header.NewMyPageFrame = panel.gameObject;
+            var changer = (Jallerio.Remake.UI.UiChanger)Get(panel, "_userNameEditorChanger");
+            Field(changer, "_defaultHide", true);
+            changer.gameObject.SetActive(true);
+            var rename = PlayerLoop.FillComponent<Jallerio.Remake.Profile.UserName.ChangeUserName>(changer.gameObject);
+            UnityEngine.Object.Destroy(((Component)Get(rename, "_myPagePanel")).gameObject);
+            Field(rename, "_myPagePanel", panel);
+
+            var follows = PlayerLoop.CreatePrefab("FollowFollowerPopUp", typeof(UIPanel), typeof(UIScrollView), typeof(FollowFollowerPopUp), typeof(MyPageWorldListPanel)).GetComponent<FollowFollowerPopUp>();
+            follows.FollowSelectItemPrefab = PlayerLoop.CreatePrefab("FollowSelectItem", typeof(MyPageFollowingSelectItem));
+            follows.PublicStagePanelPrefab = PlayerLoop.CreatePrefab("PublicStagePanel", typeof(UIPanel), typeof(PublicStagePopUp), typeof(MyPageWorldListPanel));
+            Field(panel, "_followFollowerPanelPrefab", follows.gameObject);
+            var likes = PlayerLoop.CreatePrefab("LikeRankingPanel", typeof(UIPanel), typeof(Jallerio.Remake.Profile.LikeRankingPanel));
+            Field(likes.GetComponent<Jallerio.Remake.Profile.LikeRankingPanel>(), "_itemPrefab", PlayerLoop.CreatePrefab("LikeRankingItem", typeof(Jallerio.Remake.Profile.LikeRankingItem)));
+            Field(panel, "_likeRankingPanelPrefab", likes);
+            Field(panel, "_achievementProgressPanelPrefab", PlayerLoop.CreatePrefab("AchievementProgressPanel", typeof(UIPanel), typeof(AchievementProgressPanel)).GetComponent<AchievementProgressPanel>());
+            var achievements = (Jallerio.Remake.Profile.AchievementScrollView)Get(panel, "_achievementScrollView");
+            achievements.gameObject.SetActive(true);
+            achievements.gameObject.AddComponent<UIScrollView>();
+            achievements.UiGrid = new GameObject("UiGrid", typeof(UIGrid)).GetComponent<UIGrid>();
+            achievements.UiGrid.transform.SetParent(achievements.transform, false);
+            achievements.Prefab = PlayerLoop.CreatePrefab("AchievementItem", typeof(UISprite), typeof(Jallerio.Remake.Profile.AchievementItemUi));
         }
 
         /// <summary>The options: the sliders call their handlers; each language button shows a label.</summary>
@@ -415,6 +451,11 @@ namespace Host
         static void Field(Component target, string name, object value)
         {
             target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(target, value);
+        }
+
+        static object Get(Component target, string name)
+        {
+            return target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(target);
         }
 
         static GameObject Camera()

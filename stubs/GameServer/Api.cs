@@ -54,6 +54,14 @@ namespace GameServer
                     case "/games/detail": return Readable(request, Detail);
                     case "/games/play": return Readable(request, Play);
                     case "/user_items/add": return Readable(request, AddUserItems);
+                    case "/users/search": return Readable(request, SearchUser);
+                    case "/users/follow_list": return Readable(request, (account, r) => FollowList(account, r, false));
+                    case "/users/follower_list": return Readable(request, (account, r) => FollowList(account, r, true));
+                    case "/users/follow": return Readable(request, Follow);
+                    case "/users/weekly_likes_ranking": return Readable(request, WeeklyLikesRanking);
+                    case "/rankings/follow": return Readable(request, (account, r) => CreatorRanking(account, r, false));
+                    case "/rankings/play": return Readable(request, (account, r) => CreatorRanking(account, r, true));
+                    case "/achievements/get_item": return Readable(request, ClaimAchievement);
                     default: return Answer.Error(404, "unknown path " + request.Path);
                 }
             }
