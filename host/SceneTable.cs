@@ -21,6 +21,8 @@ namespace Host
             // Loaded by SelectLogic (a player not yet registered) and StageLogic (story and event stages); no logic of the game runs in them.
             PlayerLoop.RegisterScene("Profile", () => Camera());
             PlayerLoop.RegisterScene("Journey", () => Camera());
+            PlayerLoop.RegisterScene("Select", Select);
+            PlayerLoop.RegisterScene("WorldClear", WorldClear);
         }
 
         /// <summary>The first scene: the game's managers (kept across scenes by initLogic) and the init logic.</summary>
@@ -36,6 +38,7 @@ namespace Host
             var dialogs = PlayerLoop.CreateSceneObject("DefaultUI", typeof(UIRoot), typeof(DialogManager)).GetComponent<DialogManager>();
             dialogs.defaultDialogPref = DialogPrefab("DefaultDialog");
             dialogs.maintenanceDialog = DialogPrefab("MaintenanceDialog");
+            dialogs.reviewDialogPref = DialogPrefab("ReviewDialog");
             dialogs.DownloadingPref = PlayerLoop.CreatePrefab("ResourceDownloaderDialog", typeof(UIPanel), typeof(Jallerio.Remake.UI.Dialog.ResourceDownloaderDialog));
             dialogs.WebViewPanelPref = PlayerLoop.CreatePrefab("WebViewPanel", typeof(UIPanel), typeof(WebViewPanel));
             PlayerLoop.CreateSceneObject("SoundManager", typeof(SoundManager));
@@ -407,6 +410,70 @@ namespace Host
             var mark = (GameObject)icon.GetType().GetField("_newLabel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(icon);
             mark.AddComponent<UILabel>().text = "NEW";
             Field(logic, "uiItem", icon);
+        }
+
+        /// <summary>World search (SearchManagement): the user and official tabs (a sprite each), the list buttons, the ID box (an input
+        /// that shows in idsearchLabel), the search dialog (a UiChanger hidden until the search button shows it), the offline logo (off
+        /// until an offline start), and the list: its grids, the scroll bar paging the DataScroller, and the row prefabs (world,
+        /// official stage, creator), each dragging the scroll view and taking a touch on its play or follow button.</summary>
+        static void Select()
+        {
+            Camera();
+            var logic = Logic<Jallerio.Remake.StageSelect.SearchManagement>();
+            foreach (var tab in new[] { logic.userTab, logic.officialTab }) tab.gameObject.AddComponent<UISprite>();
+            logic.idsearchLabel.gameObject.AddComponent<UIInput>().label = logic.idsearchLabel;
+            logic.offlineLogo.SetActive(false);
+            var dialog = logic.searchDialog;
+            UnityEngine.Object.DestroyImmediate(dialog.uiChanger.gameObject);
+            dialog.uiChanger = dialog.gameObject.AddComponent<Jallerio.Remake.UI.UiChanger>();
+            Field(dialog.uiChanger, "_defaultHide", true);
+            dialog.gameObject.SetActive(true);
+            logic.searchButton.onClick.Add(new EventDelegate(dialog.uiChanger, "Show"));
+            var list = logic.scrollView;
+            list.gameObject.SetActive(true);
+            list.dataScroller.gameObject.SetActive(true);
+            list.scrollBar.onChange.Add(new EventDelegate(list.dataScroller, "OnChangeScrollEvent"));
+            var world = PlayerLoop.CreatePrefab("WorldSelectItem", typeof(WorldSelectItem), typeof(UIDragScrollView)).GetComponent<WorldSelectItem>();
+            Flag(world.clearFlag);
+            world.lblCreatorName.transform.SetParent(Child(world.gameObject, "creator", typeof(UISprite)).transform, false);
+            world.playButton.onClick.Add(new EventDelegate(world, "OnClickPlayButton"));
+            list.userItemPrefab = world.gameObject;
+            list.officialItemPrefab = PlayerLoop.CreatePrefab("OfficialSelectItem", typeof(Jallerio.Remake.StageSelect.Official.OfficialSelectItem), typeof(UIDragScrollView), typeof(UIButton));
+            Wire(list.officialItemPrefab.GetComponent<Jallerio.Remake.StageSelect.Official.OfficialSelectItem>(), "OnClickPlayButton");
+            list.creatorRankingItemPrefab = PlayerLoop.CreatePrefab("CreatorRankingItem", typeof(CreatorRankingItem), typeof(UIDragScrollView), typeof(UIButton));
+            Wire(list.creatorRankingItemPrefab.GetComponent<CreatorRankingItem>(), "OnClickRanking");
+        }
+
+        /// <summary>World clear (WorldClearLogic): the result animation, then (under UIParent) the world's name, the times, the coin count
+        /// (a tweened label), the bonus marks (first play, best time, first clear: each off until earned, its label on it), the return
+        /// button (its collider off until the coins are counted), the kanban (its button offers the video) and the creator's frame: name,
+        /// like count, like (a sprite with its word), bad (a collider) and follow (a label) buttons; the offline panel with its two
+        /// titles, each off under its own holder.</summary>
+        static void WorldClear()
+        {
+            Camera();
+            var logic = Logic<WorldClearLogic>();
+            var ui = logic.UIParent;
+            ui.SetActive(false);
+            Under(ui, logic.lblWorldName, logic.StageLabel, logic.lblClearTime, logic.lblBestTime, logic.lblCoinCount, logic.gridDropItems, logic.btnReturn, logic.kanbanKaburin);
+            logic.lblCoinCount.gameObject.SetActive(true);
+            logic.btnReturn.gameObject.AddComponent<BoxCollider>().enabled = false;
+            foreach (var (mark, label) in new[] { (logic.firstPlay, logic.globalFirstPlayLabel), (logic.bestTime, logic.bestTimeLabel), (logic.firstClear, logic.localFirstPlayLabel) })
+            {
+                mark.transform.SetParent(ui.transform, false);
+                mark.SetActive(false);
+                label.transform.SetParent(mark.transform, false);
+            }
+            var frame = logic.userFollowFrame;
+            frame.transform.SetParent(ui.transform, false);
+            Under(frame, logic.lblCreaterName, logic.lblFollow, logic.imgIcon, logic.btnLike, logic.btnBad, logic.btnFollow);
+            logic.btnLike.gameObject.AddComponent<UISprite>();
+            Child(logic.btnLike.gameObject, "label", typeof(UILabel));
+            logic.btnBad.gameObject.AddComponent<BoxCollider>();
+            Child(logic.btnFollow.gameObject, "label", typeof(UILabel));
+            logic.Offline.SetActive(false);
+            foreach (var title in new[] { logic.lblTitle, logic.lblOfflineTitle })
+                Parent(title.transform, title.name + "Frame", logic.Offline.transform).gameObject.SetActive(false);
         }
 
         /// <summary>A prefab in place of the empty object that stood for it: the components a row carries, their fields filled.</summary>

@@ -53,6 +53,16 @@ namespace GameServer
                     case "/games/stop": return Readable(request, Stop);
                     case "/games/detail": return Readable(request, Detail);
                     case "/games/play": return Readable(request, Play);
+                    case "/games/ranking": return Readable(request, Ranking);
+                    case "/games/recommend": return Readable(request, Recommend);
+                    case "/games/random": return Readable(request, RandomWorlds);
+                    case "/games/likes_worlds": return Readable(request, LikedWorlds);
+                    case "/games/history": return Readable(request, History);
+                    case "/games/follow": return Readable(request, (account, r) => FollowWorlds(account, r, false));
+                    case "/games/follower": return Readable(request, (account, r) => FollowWorlds(account, r, true));
+                    case "/games/clear": return Readable(request, Clear);
+                    case "/games/like": return Readable(request, Like);
+                    case "/games/bad": return Readable(request, Bad);
                     case "/user_items/add": return Readable(request, AddUserItems);
                     case "/users/search": return Readable(request, SearchUser);
                     case "/users/follow_list": return Readable(request, (account, r) => FollowList(account, r, false));

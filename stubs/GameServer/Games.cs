@@ -14,6 +14,7 @@ namespace GameServer
             var gameId = request["game_id"];
             if (gameId == null || !Store.Games.ContainsKey(gameId)) return Answer.Error(404, request.Path + ": no game " + gameId);
             PlayLogs.Add((account.Id, gameId, Int(request.Fields, "stage_no"), request["retry"] == "1"));
+            Played(account, gameId, Int(request.Fields, "stage_no"), request["retry"] == "1");
             var root = WithToken(account);
             root["playlog_id"] = S(PlayLogs.Count);
             return Answer.Json(root);

@@ -155,6 +155,9 @@ namespace GameServer
         /// <summary>Game ids, comma separated, as user_data.favorites.</summary>
         public string Favorites = string.Empty;
 
+        /// <summary>Game id -> this player's marks on that world.</summary>
+        public readonly Dictionary<string, WorldMarks> Worlds = new Dictionary<string, WorldMarks>();
+
         public int LoginSerialDays;
         public DateTime? LastLoginDay;
 
@@ -225,6 +228,15 @@ namespace GameServer
         public int RewardNum;
         public int Order;
         public string ClosedTime = string.Empty;
+    }
+
+    /// <summary>A player's marks on a world: the last play, a clear, a bad report, the best time ("" none).</summary>
+    public sealed class WorldMarks
+    {
+        public DateTime Played;
+        public bool Clear;
+        public bool Bad;
+        public string BestTime = string.Empty;
     }
 
     public sealed class Follow

@@ -74,17 +74,14 @@ namespace GameServer
         }
 
         /// <summary>A world as the lists show it to this account: its fields, the owner's and best-time holder's names,
-        /// and this player's own marks (favorite from the account; clear, bad, follow and own best time not kept yet).</summary>
+        /// and this player's own marks (favorite from the account; clear, bad, follow and own best time from Marks).</summary>
         Dictionary<string, object> WorldRow(Account account, Dictionary<string, object> world, bool withStages)
         {
             var row = world.Where(f => withStages || f.Key != "games").ToDictionary(f => f.Key, f => f.Value);
             row["username"] = NameOf((string)world["user_id"]);
             row["besttime_username"] = NameOf((string)world["besttime_user_id"]);
             row["favorite"] = account.Favorites.Split(',').Contains((string)world["game_id"]) ? "1" : "0";
-            row["clear"] = "0";
-            row["bad"] = "0";
-            row["follow"] = "0";
-            row["user_besttime"] = string.Empty;
+            Marks(account, world, row);
             return row;
         }
 
