@@ -64,7 +64,7 @@ public class NumberLabelTweener : MonoBehaviour
                 .Subscribe(x =>
                 {
                     parent.label.text = string.Format(format, x);
-                });
+                }, observer.OnError, observer.OnCompleted);
             parent.tweenDisposable = tweenDisposable;
             return tweenDisposable;
         }
