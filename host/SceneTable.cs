@@ -98,6 +98,18 @@ namespace Host
             PlayerLoop.CreateSceneObject("MyPagePickUpCamera", typeof(Camera));
             logic.GachaPanelPref = GachaPrefab();
             Kanban(logic.kanbanKaburin);
+            SlideBanner();
+        }
+
+        /// <summary>The slide banner: GameMaster's, in this scene; it waits, off, for its banners, a point each (its mark on or
+        /// off), and pages with ToLeft and ToRight.</summary>
+        static void SlideBanner()
+        {
+            var banner = Logic<Jallerio.Remake.UI.SlideBanner>();
+            banner.gameObject.SetActive(false);
+            banner.gameObject.AddComponent<UIScrollView>();
+            banner.Prefab = PlayerLoop.CreatePrefab("SlidePoint", typeof(Jallerio.Remake.UI.SlidePoint));
+            GameMaster.Instance.slideBanner = banner;
         }
 
         /// <summary>The gacha panel (MyPage's popup): its buy dialog, the draw animation, and the result panel with the drawn parts'

@@ -225,7 +225,7 @@ namespace UnityEngine
 
             foreach (var (obj, time) in timedDestroys.ToArray())
                 if (time <= Time.time) { timedDestroys.Remove((obj, time)); DestroyNow(obj); }
-            foreach (var o in frameEndDestroys.ToArray()) DestroyNow(o);
+            for (int i = 0; i < frameEndDestroys.Count; i++) DestroyNow(frameEndDestroys[i]);
             frameEndDestroys.Clear();
             Input.EndFrame();
         }

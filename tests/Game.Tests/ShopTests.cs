@@ -148,5 +148,29 @@ namespace Game.Tests
                 Assert.True(run.Find<NoticeDetailPanel>() != null);
             }
         }
+
+        [Fact]
+        public void HelpClosesWithItsWebViewAndTheBannersPageLeftAndRight()
+        {
+            using (var run = Registered())
+            {
+                run.Login();
+                run.Call("MyPageLogic.OnClickHelpButton");
+                run.Until(() => run.Find<WebViewPanel>() != null, "the help web view");
+                Click(run, "closeButton");
+                run.Wait(2);
+                Assert.Null(run.Find<WebViewPanel>());
+                Assert.Null(run.Find<HelpDialog>());
+
+                var banner = GameMaster.Instance.slideBanner;
+                run.Until(() => banner.gameObject.activeInHierarchy && banner.HasItems.Count == 2, "two banners");
+                bool On(int i) => ((GameObject)typeof(Jallerio.Remake.UI.SlidePoint).GetField("_enableGameObject", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(banner.GetHasItem(i))).activeSelf;
+                run.Until(() => On(0) && !On(1), "the first banner");
+                run.Call("SlideBanner.ToRight");
+                Assert.True(!On(0) && On(1));
+                run.Call("SlideBanner.ToLeft");
+                Assert.True(On(0) && !On(1));
+            }
+        }
     }
 }

@@ -245,6 +245,7 @@ public class MyPageLogic : BaseLogic
 					GameMaster.Instance.slideBanner.List.Add(banner);
 				}
 			}
+			GameMaster.Instance.slideBanner.gameObject.SetActive(true);
 		});
 	}
 
