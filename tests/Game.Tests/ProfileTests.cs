@@ -98,6 +98,10 @@ namespace Game.Tests
                 row.OnclickEvent();
                 run.Until(() => Object.FindObjectsOfType<UILabel>().Any(l => l.text == "exception_screen_1"), "the second claim is refused");
                 Assert.Single(account.Presents, p => p.ItemId == "148" && p.Num == 10);
+
+                Object.FindObjectsOfType<AchievementItemUi>().First(r => r.Item.Id != 1).OnclickEvent();
+                run.Until(() => run.Find<AchievementProgressPanel>() != null, "an unreached row shows its progress");
+                Assert.Equal("x 3", run.Find<AchievementProgressPanel>().rewardNum.text);
             }
         }
 
