@@ -73,7 +73,7 @@ namespace Host
             news.noticeDetailPanel.scrollView = new GameObject("scrollView", typeof(UIScrollView)).GetComponent<UIScrollView>();
             news.noticeDetailPanel.scrollView.transform.SetParent(news.noticeDetailPanel.transform, false);
             news.noticeDetailPanel.gameObject.AddComponent<UIPanel>();
-            news.logPref = PlayerLoop.CreatePrefab("LogItem", typeof(LogItem)).GetComponent<LogItem>();
+            news.logPref = PlayerLoop.CreatePrefab("LogItem", typeof(UISprite), typeof(LogItem)).GetComponent<LogItem>();
             dialogs.gameObject.layer = 5;
             var camera = new GameObject("DefaultUICamera", typeof(Camera));
             camera.tag = "DefaultUICamera";

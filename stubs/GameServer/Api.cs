@@ -54,6 +54,7 @@ namespace GameServer
                     case "/games/detail": return Readable(request, Detail);
                     case "/games/play": return Readable(request, Play);
                     case "/games/ranking": return Readable(request, Ranking);
+                    case "/logs/trial": return Readable(request, Trials);
                     case "/games/recommend": return Readable(request, Recommend);
                     case "/games/random": return Readable(request, RandomWorlds);
                     case "/games/likes_worlds": return Readable(request, LikedWorlds);

@@ -1,6 +1,6 @@
 // Stand-in for the game's server: in memory, on 127.0.0.1. This file holds the paths of playing others' worlds: the world
 // lists of the search screen (newest, most liked, recommended, random, liked, played, of the followed players and of the
-// followers), a clear, a like and a bad report. Each player's marks on a world (last play, clear, bad report, best time)
+// followers), a clear, a like and a bad report, and the first clears of a player's worlds (/logs/trial). Each player's marks on a world (last play, clear, bad report, best time)
 // are kept in Account.Worlds; a like is a favorite (Account.Favorites).
 using System;
 using System.Collections.Generic;
@@ -68,6 +68,16 @@ namespace GameServer
             return WorldList(account, PublishedWorlds().Where(w => users.Contains((string)w["user_id"])), "follow", "ranking");
         }
 
+        // The first clears of this player's worlds by other players: who, which world, when.
+        Answer Trials(Account account, Request request)
+        {
+            var trials = GamesOf(account).SelectMany(w => Store.Accounts.Values.Where(a => a != account && a.Worlds.TryGetValue((string)w["game_id"], out var m) && m.Clear)
+                .Select(a => (object)new Dictionary<string, object> { { "username", a.Nickname }, { "name", w["name"] }, { "created", Time(a.Worlds[(string)w["game_id"]].Cleared) } })).ToList();
+            var root = WithToken(account);
+            root["trials"] = trials;
+            return Answer.Json(root);
+        }
+
         WorldMarks MarksOf(Account account, string gameId)
         {
             WorldMarks marks;
@@ -125,6 +135,7 @@ namespace GameServer
                 world["besttime_user_id"] = S(account.Id);
             }
             var marks = MarksOf(account, (string)world["game_id"]);
+            if (!marks.Clear) marks.Cleared = DateTime.Now;
             marks.Clear = true;
             if (Faster(time, marks.BestTime)) marks.BestTime = time;
             var root = WithToken(account);

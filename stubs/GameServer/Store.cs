@@ -238,6 +238,7 @@ namespace GameServer
     {
         public DateTime Played;
         public bool Clear;
+        public DateTime Cleared;
         public bool Bad;
         public string BestTime = string.Empty;
     }
@@ -246,6 +247,7 @@ namespace GameServer
     {
         public long From;
         public long To;
+        public DateTime Created;
     }
 
     public sealed class AchievementProgress

@@ -72,14 +72,19 @@ namespace GameServer
             return Answer.Json(root);
         }
 
-        /// <summary>The players user_id follows ("follows"), or who follow user_id ("followers").</summary>
+        /// <summary>The players user_id follows ("follows"), or who follow user_id ("followers"), each with the time of the follow.</summary>
         Answer FollowList(Account account, Request request, bool followers)
         {
             var user = UserOf(request, account);
             if (user == null) return Answer.Error(404, request.Path + ": no such user");
-            var ids = followers ? Store.Follows.Where(f => f.To == user.Id).Select(f => f.From) : Store.Follows.Where(f => f.From == user.Id).Select(f => f.To);
+            var follows = Store.Follows.Where(f => (followers ? f.To : f.From) == user.Id).Select(f => Tuple.Create(followers ? f.From : f.To, f.Created));
             var root = WithToken(account);
-            root[followers ? "followers" : "follows"] = ids.Where(Store.Accounts.ContainsKey).Select(id => (object)UserRow(account, Store.Accounts[id])).ToList();
+            root[followers ? "followers" : "follows"] = follows.Where(f => Store.Accounts.ContainsKey(f.Item1)).Select(f =>
+            {
+                var row = UserRow(account, Store.Accounts[f.Item1]);
+                row["created"] = Time(f.Item2);
+                return (object)row;
+            }).ToList();
             return Answer.Json(root);
         }
 
@@ -92,7 +97,7 @@ namespace GameServer
                 return Answer.Error(400, "/users/follow: no such user to follow");
             }
             Store.Follows.RemoveAll(f => f.From == account.Id && f.To == id);
-            if (request["follow"] == "1") Store.Follows.Add(new Follow { From = account.Id, To = id });
+            if (request["follow"] == "1") Store.Follows.Add(new Follow { From = account.Id, To = id, Created = DateTime.Now });
             return Answer.Json(WithToken(account));
         }
 

@@ -135,7 +135,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ReadingANoticeDropsTheBadge()
+        public void ReadingANoticeDropsTheBadgeAndTheLogListsTheWeek()
         {
             using (var run = Registered())
             {
@@ -146,6 +146,16 @@ namespace Game.Tests
                 run.Call("NoticeItem.OnClickNotice");
                 run.Until(() => badge.text == "1", "one unread");
                 Assert.True(run.Find<NoticeDetailPanel>() != null);
+
+                var server = run.Session.Server.Store;
+                lock (server)
+                {
+                    server.Follows.Add(new GameServer.Follow { From = server.Create().Id, To = GameMaster.Instance.id, Created = System.DateTime.Now.AddDays(-1) });
+                    server.Follows.Add(new GameServer.Follow { From = server.Create().Id, To = GameMaster.Instance.id, Created = System.DateTime.Now.AddDays(-9) });
+                }
+                run.Call("NoticePanel.ShowLog");
+                run.Until(() => run.Find<NoticePanel>().gridContents.GetComponentsInChildren<LogItem>().Length == 1, "the week's follower in the log");
+                Assert.Equal("Log_Follower_Done", run.Find<NoticePanel>().gridContents.GetComponentInChildren<LogItem>().lblValue.text);
             }
         }
 
