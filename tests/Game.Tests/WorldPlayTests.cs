@@ -107,6 +107,12 @@ namespace Game.Tests
                 run.Wait(30);
                 Assert.Equal("Select", PlayerLoop.ActiveScene);
                 Assert.Empty(run.Session.Server.PlayLogs);
+
+                run.Session.Click("generic_button_5");
+                run.WaitForScene("Shop");
+                run.Until(() => GameObject.Find("ShopPanels/StaminaPanel") != null, "the stamina tab");
+                run.Session.Click("closeButton");
+                run.WaitForScene("Select");
             }
         }
 
