@@ -275,8 +275,7 @@ namespace Host
             logic.loadingPanel.worldDetailPanel.gameObject.AddComponent<Jallerio.Remake.UI.UiChanger>();
             var item = (WorldSelectItem)typeof(WorldDetailPanel).GetField("_selectItem", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(logic.loadingPanel.worldDetailPanel);
             item.gameObject.SetActive(true);
-            item.clearFlag.AddComponent<UISprite>();
-            new GameObject("label", typeof(UILabel)).transform.SetParent(item.clearFlag.transform, false);
+            WorldRow(item);
         }
 
         /// <summary>The stage failure panel: its buttons show their words (retry, cancel) and take a touch.</summary>
@@ -425,8 +424,7 @@ namespace Host
             logic.WorldAddItem = Template(logic.WorldAddItem, typeof(UIButton));
             logic.PublicWorldItem = Template(logic.PublicWorldItem, typeof(UIButton), typeof(WorldSelectItem));
             var world = logic.PublicWorldItem.GetComponent<WorldSelectItem>();
-            Flag(world.clearFlag);
-            world.lblCreatorName.transform.SetParent(Child(world.gameObject, "creator", typeof(UISprite)).transform, false);
+            WorldRow(world);
             world.playButton = Child(world.gameObject, "playButton", typeof(UIButton)).GetComponent<UIButton>();
             logic.StageSetItem = Template(logic.StageSetItem, typeof(UIButton), typeof(ClickSetStage));
             Wire(logic.StageSetItem.GetComponent<ClickSetStage>(), "OnClickStage");
@@ -578,8 +576,7 @@ namespace Host
             list.dataScroller.gameObject.SetActive(true);
             list.scrollBar.onChange.Add(new EventDelegate(list.dataScroller, "OnChangeScrollEvent"));
             var world = PlayerLoop.CreatePrefab("WorldSelectItem", typeof(WorldSelectItem), typeof(UIDragScrollView)).GetComponent<WorldSelectItem>();
-            Flag(world.clearFlag);
-            world.lblCreatorName.transform.SetParent(Child(world.gameObject, "creator", typeof(UISprite)).transform, false);
+            WorldRow(world);
             world.playButton.onClick.Add(new EventDelegate(world, "OnClickPlayButton"));
             list.userItemPrefab = world.gameObject;
             list.officialItemPrefab = PlayerLoop.CreatePrefab("OfficialSelectItem", typeof(Jallerio.Remake.StageSelect.Official.OfficialSelectItem), typeof(UIDragScrollView), typeof(UIButton));
@@ -634,6 +631,14 @@ namespace Host
         }
 
         /// <summary>A clear flag: a coloured sprite with its word on it.</summary>
+        /// <summary>A world row: its cleared flag, and its creator's name under a sprite of its own (the row hides the name's
+        /// parent widget when the creator has no name).</summary>
+        static void WorldRow(WorldSelectItem row)
+        {
+            Flag(row.clearFlag);
+            row.lblCreatorName.transform.SetParent(Child(row.gameObject, "creator", typeof(UISprite)).transform, false);
+        }
+
         static void Flag(GameObject flag)
         {
             flag.AddComponent<UISprite>();

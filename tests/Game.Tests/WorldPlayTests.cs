@@ -50,6 +50,7 @@ namespace Game.Tests
                 run.Until(() => run.Find<StageLoading>() != null && run.Find<StageLogic>() != logic && !FadeManager.IsFading, "the stage loads");
                 logic = run.Find<StageLogic>();
                 Assert.Equal(stage, WorldManager.GetStageIndex());
+                Assert.Equal("ID:1", run.Find<WorldDetailPanel>().GetComponentInChildren<WorldSelectItem>().lblStageId.text);
                 run.Call("StageLoading.OnClickGameStart");
                 run.Until(() => GameManager.IsPlaying(), "the stage starts");
                 run.Contact("Player/playerBody", "GoalBlock");
