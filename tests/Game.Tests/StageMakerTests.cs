@@ -118,6 +118,33 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AStageIsCopiedDeletedAndRenamedFromItsDetail()
+        {
+            using (var run = new GameRun())
+            {
+                ToMain(run);
+                WorldManager.CreateNewStage();
+                WorldManager.SaveMyStage(WorldManager.Instance.GetDefaultStage(1), WorldManager.Instance.GetDefaultStage(1, 2), 300, "first", true);
+                run.Call("MainLogic.OnSelectedStageData", "0");
+                run.Call("MainLogic.OnClickStageCopy");
+                run.Session.Click("generic_button_1");
+                run.Until(() => WorldManager.GetMyStageDatas().Count == 2, "the copy is added");
+                run.Call("MainLogic.OnSelectedStageData", "1");
+                run.Call("MainLogic.OnClickStageDelete");
+                run.Session.Click("generic_button_1");
+                run.Until(() => WorldManager.GetMyStageDatas().Count == 1, "the copy is deleted");
+                run.Call("MainLogic.OnSelectedStageData", "0");
+                run.Set("MainLogic.inputDetailStageName", "Renamed");
+                run.Call("MainLogic.OnClickStageEdit");
+                Enter(run, "StageEdit");
+
+                GameMaster.LoadingSaveData();
+                WorldManager.SelectMyStageData(0);
+                Assert.Equal("Renamed", WorldManager.GetStageName());
+            }
+        }
+
+        [Fact]
         public void ATestPlayReachingTheGoalMarksTheStageCleared()
         {
             using (var run = new GameRun())
