@@ -57,7 +57,7 @@ namespace UnityEngine
 
         /// <summary>A prefab file: one line a component type; a leading "Child/" path puts the line on that child object (made
         /// when first named); "tag = T" and "layer = L" set the object's tag and layer; "Type.field = a, b" points that field at
-        /// the children named a, b (a GameObject, an array of them, or the child's component of the field's type; "@Path" names another
+        /// the children named a, b (".." the parent; a GameObject, an array of them, or the child's component of the field's type; "@Path" names another
         /// prefab under Resources, an asset outside the object), and
         /// "Type.field = value" sets a value field or property ('text', a number, true, an enum's name). Then the serialized fields still empty are filled.</summary>
         static GameObject LoadPrefab(string path, string[] text)
@@ -67,7 +67,7 @@ namespace UnityEngine
             {
                 foreach (var n in names.Select(x => x.Trim()).Where(x => x.Length > 0))
                 {
-                    var t = from.transform.Find(n);
+                    var t = n == ".." ? from.transform.parent : from.transform.Find(n);
                     if (t == null) { t = new GameObject(n).transform; t.SetParent(from.transform, false); }
                     from = t.gameObject;
                 }
