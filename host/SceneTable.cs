@@ -174,7 +174,7 @@ namespace Host
             foreach (var button in new[] { item.selectButton, item.coinButton, item.videoButton })
                 button.onClick.Add(new EventDelegate(item, "OnClickEvent"));
             for (int i = 1; i <= Utilities.Nintsuku.Config.UnlockAreaMaxNo; i++)
-                areas.List.Add(new Jallerio.Remake.Shop.Item.StageItem { StageId = i, ImageName = "area_" + i });
+                areas.List.Add(new Jallerio.Remake.Shop.Item.StageItem { StageId = i, ImageName = "area_" + i, VideoReward = GameMaster.StageReleaseCoin[i - 1] == -1 });
             var logic = Logic<ShopLogic>();
             foreach (var (button, panel) in new (string, Jallerio.Remake.UI.UiChanger)[] { ("_topButton", top), ("_gameCurrencyButton", money),
                 ("_ornamentButton", main.transform.Find("OrnamentPanel").GetComponent<Jallerio.Remake.UI.UiChanger>()), ("_staminaButton", stamina), ("_stageButton", stage) })
