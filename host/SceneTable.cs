@@ -122,13 +122,13 @@ namespace Host
             var prefab = PlayerLoop.CreatePrefab("GachaPanel", typeof(UIPanel), typeof(GachaPanel));
             var gacha = prefab.GetComponent<GachaPanel>();
             Field(gacha, "_buyConfirmDialog", ExtendedDialogPrefab<Jallerio.Remake.Gacha.BuyConfirmDialog>());
-            var result = (GameObject)typeof(GachaPanel).GetField("_resultPanel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(gacha);
+            var result = (GameObject)Get(gacha, "_resultPanel");
             result.AddComponent<UIPanel>();
             var view = PlayerLoop.CreatePrefab("ResultScrollView", typeof(UIScrollView), typeof(Jallerio.Remake.ItemDictionary.ItemDictionaryScrollView)).GetComponent<Jallerio.Remake.ItemDictionary.ItemDictionaryScrollView>();
             view.transform.SetParent(result.transform, false);
             Field(gacha, "_dictionaryScrollView", view);
             view.Prefab = PlayerLoop.CreatePrefab("ResultItem", typeof(ItemDictionaryScrollUi));
-            var mark = (GameObject)typeof(ItemDictionaryScrollUi).GetField("_newLabel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(view.Prefab.GetComponent<ItemDictionaryScrollUi>());
+            var mark = (GameObject)Get(view.Prefab.GetComponent<ItemDictionaryScrollUi>(), "_newLabel");
             mark.AddComponent<UILabel>().text = "NEW";
             return prefab;
         }
@@ -181,7 +181,7 @@ namespace Host
             {
                 var show = new EventDelegate(main, "ShowPanel");
                 show.parameters[0].obj = panel;
-                ((UIButton)typeof(ShopLogic).GetField(button, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(logic)).onClick.Add(show);
+                ((UIButton)Get(logic, button)).onClick.Add(show);
             }
         }
 
@@ -190,9 +190,8 @@ namespace Host
         {
             var panel = PlayerLoop.CreateSceneObject(name, typeof(UIPanel), typeof(T)).GetComponent<T>();
             panel.transform.SetParent(main.transform, false);
-            typeof(Jallerio.Remake.UI.UiChanger).GetField("_defaultHide", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(panel, hidden);
-            ((System.Collections.Generic.List<Jallerio.Remake.UI.UiChanger>)typeof(Jallerio.Remake.UI.UiChangeManager)
-                .GetField("_uiList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(main)).Add(panel);
+            Field(panel, "_defaultHide", hidden);
+            ((System.Collections.Generic.List<Jallerio.Remake.UI.UiChanger>)Get(main, "_uiList")).Add(panel);
             return panel;
         }
 
@@ -273,7 +272,7 @@ namespace Host
             logic.loadingPanel.worldDetailPanel.gameObject.SetActive(true);
             logic.loadingPanel.worldDetailPanel.gameObject.AddComponent<UIPanel>();
             logic.loadingPanel.worldDetailPanel.gameObject.AddComponent<Jallerio.Remake.UI.UiChanger>();
-            var item = (WorldSelectItem)typeof(WorldDetailPanel).GetField("_selectItem", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(logic.loadingPanel.worldDetailPanel);
+            var item = (WorldSelectItem)Get(logic.loadingPanel.worldDetailPanel, "_selectItem");
             item.gameObject.SetActive(true);
             WorldRow(item);
         }
@@ -362,7 +361,7 @@ namespace Host
             new GameObject("input_takeoverPassword", typeof(UIInput)).transform.SetParent(caution.transform, false);
             Field(menu, "_cautionDialog", caution);
             var publish = ExtendedDialogPrefab<Jallerio.Remake.MenuPanel.TakeOverPublishInputDialog>();
-            var code = (UIInput)publish.GetType().GetField("_codeInput", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(publish);
+            var code = (UIInput)Get(publish, "_codeInput");
             code.label = new GameObject("code", typeof(UILabel)).GetComponent<UILabel>();
             code.label.transform.SetParent(code.transform, false);
             Field(menu, "_publishInputDialog", publish);
@@ -526,7 +525,7 @@ namespace Host
             foreach (var (drum, count) in new[] { (time.minuts, 9), (time.seconds, 59), (time.period, 0) })
             {
                 Field(drum, "timeNum", count);
-                var items = (GameObject)drum.GetType().GetField("_EmptyGameObject", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(drum);
+                var items = (GameObject)Get(drum, "_EmptyGameObject");
                 items.name = drum.name + "Items";
                 items.transform.SetParent(time.transform, false);
                 items.AddComponent<UICenterOnChild>();
@@ -545,11 +544,11 @@ namespace Host
             root.layer = 5;
             var logic = Logic<Jallerio.Remake.Logic.DictionaryLogic>();
             logic.transform.SetParent(root.transform, false);
-            var grid = (Transform)logic.GetType().GetField("parentGrid", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(logic);
+            var grid = (Transform)Get(logic, "parentGrid");
             grid.gameObject.AddComponent<UIGrid>();
-            var placeholder = (Component)logic.GetType().GetField("uiItem", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(logic);
+            var placeholder = (Component)Get(logic, "uiItem");
             var icon = Template(placeholder.gameObject, typeof(ItemDictionaryScrollUi)).GetComponent<ItemDictionaryScrollUi>();
-            var mark = (GameObject)icon.GetType().GetField("_newLabel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(icon);
+            var mark = (GameObject)Get(icon, "_newLabel");
             mark.AddComponent<UILabel>().text = "NEW";
             Field(logic, "uiItem", icon);
         }
@@ -664,14 +663,18 @@ namespace Host
             foreach (var child in children) child.transform.SetParent(parent.transform, false);
         }
 
-        static void Field(Component target, string name, object value)
-        {
-            target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(target, value);
-        }
+        static void Field(Component target, string name, object value) { FieldOf(target, name).SetValue(target, value); }
 
-        static object Get(Component target, string name)
+        static object Get(Component target, string name) { return FieldOf(target, name).GetValue(target); }
+
+        /// <summary>A field of the target's class or of a class it derives from (private fields of a base class included).</summary>
+        static System.Reflection.FieldInfo FieldOf(Component target, string name)
         {
-            return target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(target);
+            for (var type = target.GetType(); ; type = type.BaseType)
+            {
+                var field = type.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public);
+                if (field != null) return field;
+            }
         }
 
         static GameObject Camera()
