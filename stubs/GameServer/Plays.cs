@@ -103,8 +103,7 @@ namespace GameServer
         {
             WorldMarks marks;
             account.Worlds.TryGetValue((string)world["game_id"], out marks);
-            Account owner;
-            Store.Accounts.TryGetValue(long.TryParse((string)world["user_id"], out var id) ? id : 0, out owner);
+            var owner = AccountOf((string)world["user_id"]);
             row["clear"] = marks != null && marks.Clear ? "1" : "0";
             row["bad"] = marks != null && marks.Bad ? "1" : "0";
             row["follow"] = owner != null && Follows(account, owner) ? "1" : "0";

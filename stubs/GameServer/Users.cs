@@ -13,10 +13,7 @@ namespace GameServer
         /// <summary>The account that user_id names; none named: the asking player.</summary>
         Account UserOf(Request request, Account account)
         {
-            long id;
-            if (!long.TryParse(request["user_id"], out id)) return account;
-            Account user;
-            return Store.Accounts.TryGetValue(id, out user) ? user : null;
+            return long.TryParse(request["user_id"], out _) ? AccountOf(request["user_id"]) : account;
         }
 
         IEnumerable<Dictionary<string, object>> GamesOf(Account user)
@@ -27,7 +24,7 @@ namespace GameServer
         /// <summary>The sum of a count ("play_count", "like_count") over the player's worlds.</summary>
         int Sum(Account user, string field)
         {
-            return GamesOf(user).Sum(g => g.TryGetValue(field, out var v) && int.TryParse(Convert.ToString(v, CultureInfo.InvariantCulture), out var n) ? n : 0);
+            return (int)GamesOf(user).Sum(g => Count(g, field));
         }
 
         int Followers(Account user) { return Store.Follows.Count(f => f.To == user.Id); }

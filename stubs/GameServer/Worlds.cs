@@ -85,10 +85,12 @@ namespace GameServer
             return row;
         }
 
-        string NameOf(string userId)
+        Account AccountOf(string userId)
         {
-            Account owner;
-            return long.TryParse(userId, out var id) && Store.Accounts.TryGetValue(id, out owner) ? owner.Nickname : string.Empty;
+            Account user;
+            return long.TryParse(userId, out var id) && Store.Accounts.TryGetValue(id, out user) ? user : null;
         }
+
+        string NameOf(string userId) { return AccountOf(userId)?.Nickname ?? string.Empty; }
     }
 }
