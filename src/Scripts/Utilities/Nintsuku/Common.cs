@@ -47,14 +47,7 @@ namespace Utilities.Nintsuku
         /// </summary>
         public static string Hostaddress
         {
-            get
-            {
-                if (!string.IsNullOrEmpty(hostaddress))
-                {
-                    return hostaddress;
-                }
-                return Environment.GetEnvironmentVariable(HostaddressEnvironmentName) ?? string.Empty;
-            }
+            get { return Setting(hostaddress, HostaddressEnvironmentName) ?? string.Empty; }
             set { hostaddress = value; }
         }
 
@@ -63,15 +56,7 @@ namespace Utilities.Nintsuku
         /// </summary>
         public static string ServerPublicKey
         {
-            get
-            {
-                if (!string.IsNullOrEmpty(serverPublicKey))
-                {
-                    return serverPublicKey;
-                }
-                var env = Environment.GetEnvironmentVariable(ServerPublicKeyEnvironmentName);
-                return string.IsNullOrEmpty(env) ? null : env;
-            }
+            get { return Setting(serverPublicKey, ServerPublicKeyEnvironmentName); }
             set { serverPublicKey = value; }
         }
 
@@ -80,15 +65,7 @@ namespace Utilities.Nintsuku
         /// </summary>
         public static string HttpProtocol
         {
-            get
-            {
-                if (!string.IsNullOrEmpty(httpProtocol))
-                {
-                    return httpProtocol;
-                }
-                var env = Environment.GetEnvironmentVariable(HttpProtocolEnvironmentName);
-                return string.IsNullOrEmpty(env) ? "http://" : env;
-            }
+            get { return Setting(httpProtocol, HttpProtocolEnvironmentName) ?? "http://"; }
             set { httpProtocol = value; }
         }
 
@@ -97,16 +74,21 @@ namespace Utilities.Nintsuku
         /// </summary>
         public static string AuthKey
         {
-            get
-            {
-                if (!string.IsNullOrEmpty(authKey))
-                {
-                    return authKey;
-                }
-                var env = Environment.GetEnvironmentVariable(AuthKeyEnvironmentName);
-                return string.IsNullOrEmpty(env) ? Convert.ToBase64String(Encoding.UTF8.GetBytes("nintsuku:nintsuku")) : env;
-            }
+            get { return Setting(authKey, AuthKeyEnvironmentName) ?? Convert.ToBase64String(Encoding.UTF8.GetBytes("nintsuku:nintsuku")); }
             set { authKey = value; }
+        }
+
+        /// <summary>
+        /// 起動側が設定した値、無ければ環境変数の値、どちらも空なら null
+        /// </summary>
+        private static string Setting(string value, string environmentName)
+        {
+            if (!string.IsNullOrEmpty(value))
+            {
+                return value;
+            }
+            var env = Environment.GetEnvironmentVariable(environmentName);
+            return string.IsNullOrEmpty(env) ? null : env;
         }
 
         public static string GetHostaddress()
