@@ -1,6 +1,6 @@
 // The start: does Unity's part and no more. It registers the scene table, starts the game server stand-in,
 // loads the first scene ("initGame") and runs the player loop, reading commands from standard input:
-//   wait N | call [Object/]Type.Method [args] | set Type.field value | tap | click TEXT | input NAME VALUE | touch X Y | contact A B | show | quit
+//   wait N | call [Object/]Type.Method [args] | set Type.field value | tap | click TEXT | input NAME VALUE | touch X Y | contact A B | uncontact A B | press OBJECT [FRAMES] | show | quit
 using System;
 using System.IO;
 using UnityEngine;

@@ -208,13 +208,15 @@ namespace Host
         }
 
         /// <summary>The stage scene of every mode: the player with its parts (tagged children, an animation root under its own
-        /// parent for each look, a shuriken weapon), the camera, the views the map is built into, the goal, the boss walls,
-        /// the input buttons, and the stage logic with its header, result panels and loading panel.</summary>
+        /// parent for each look, a shuriken weapon) that dies at time-up, the camera, the views the map is built into, the goal, the boss walls,
+        /// the out-of-stage trigger below the stage, the input buttons (a press on the jump button jumps), and the stage logic with its header
+        /// (each medal label in its own frame), result panels and loading panel (its world detail with the video life button).</summary>
         static void Level()
         {
             var player = PlayerLoop.CreateSceneObject("Player", typeof(Rigidbody2D), typeof(PlayerControl));
             player.tag = "Player";
             var control = player.GetComponent<PlayerControl>();
+            control.isUseTimeCount = true;
             foreach (var part in new Component[] { control.playerBody, control.playerGround, control.playerAttack, control.playerFront })
                 part.gameObject.SetActive(true);
             var body = control.playerBody;
@@ -240,6 +242,9 @@ namespace Host
             PlayerLoop.CreateSceneObject("LevelView");
             PlayerLoop.CreateSceneObject("FrontView");
             PlayerLoop.CreateSceneObject("GameWallLeft", typeof(BoxCollider2D));
+            var remover = PlayerLoop.CreateSceneObject("Remover", typeof(BoxCollider2D), typeof(Remover));
+            remover.GetComponent<BoxCollider2D>().isTrigger = true;
+            remover.transform.position = new Vector3(0, -5, 0);
             foreach (var wall in new[] { "BossWall", "BossWall2" })
                 PlayerLoop.CreateSceneObject(wall, typeof(BoxCollider2D)).GetComponent<BoxCollider2D>().enabled = false;
             PlayerLoop.CreateSceneObject("MapGenerator", typeof(MapGenerator));
@@ -248,6 +253,9 @@ namespace Host
             Parent(new GameObject("GoalCaburin", typeof(Script_SpriteStudio_Root)).transform, "GoalCaburinView", goal.transform);
             var input = PlayerLoop.CreateSceneObject("InputController", typeof(InputController)).GetComponent<InputController>();
             foreach (var button in new[] { input.leftButton, input.rightButton, input.attackButton, input.jumpButton }) button.AddComponent<UISprite>();
+            var jump = input.jumpButton.AddComponent<UIEventTrigger>();
+            jump.onPress.Add(new EventDelegate(input, "OnJumpButtonPressed"));
+            jump.onRelease.Add(new EventDelegate(input, "OnJumpButtonReleased"));
 
             var logic = Logic<StageLogic>();
             foreach (var button in new[] { logic.attackButton, logic.dashButton, logic.jumpButton })
@@ -259,6 +267,7 @@ namespace Host
             for (int i = 0; i < header.lifes.Length; i++)
                 (header.lifes[i] = new GameObject("life" + i, typeof(UISprite)).GetComponent<UISprite>()).transform.SetParent(header.transform, false);
             Parent(header.lblTime.transform, "timeFrame", header.transform).gameObject.AddComponent<UISprite>();
+            foreach (var label in new[] { header.lblBronze, header.lblSilver, header.lblGold }) Parent(label.transform, label.name + "Frame", header.transform);
             var results = logic.resultPanel;
             results.gameObject.SetActive(true);
             for (int i = 0; i < 3; i++)
@@ -272,6 +281,7 @@ namespace Host
             logic.loadingPanel.worldDetailPanel.gameObject.SetActive(true);
             logic.loadingPanel.worldDetailPanel.gameObject.AddComponent<UIPanel>();
             logic.loadingPanel.worldDetailPanel.gameObject.AddComponent<Jallerio.Remake.UI.UiChanger>();
+            PlayerLoop.FillComponent<WorldDetailPanelVideoButton>(logic.loadingPanel.worldDetailPanel.gameObject);
             var item = (WorldSelectItem)Get(logic.loadingPanel.worldDetailPanel, "_selectItem");
             item.gameObject.SetActive(true);
             WorldRow(item);

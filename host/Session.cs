@@ -72,6 +72,8 @@ namespace Host
                     case "input": SetInput(parts[1], parts[2]); Wait(1); break;
                     case "touch": Touch(line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Skip(1).ToArray()); break;
                     case "contact": Contact(parts[1], parts[2]); Wait(1); break;
+                    case "uncontact": Uncontact(parts[1], parts[2]); Wait(1); break;
+                    case "press": Press(parts[1], parts.Length > 2 ? int.Parse(parts[2]) : 1); break;
                     default: output.WriteLine("unknown command: " + parts[0]); break;
                 }
             }
@@ -179,6 +181,24 @@ namespace Host
         public void Contact(string a, string b)
         {
             if (!Physics2D.Contact(Named(a), Named(b))) throw new ArgumentException("no contact: a collider is missing or off");
+        }
+
+        /// <summary>The end of a contact between two objects, as the physics engine reports it to both when they part.</summary>
+        public void Uncontact(string a, string b)
+        {
+            if (!Physics2D.Contact(Named(a), Named(b), true)) throw new ArgumentException("no contact: a collider is missing or off");
+        }
+
+        /// <summary>A touch held on the object of that name or path for FRAMES frames: NGUI sends it OnPress(true), then OnPress(false) at the release.</summary>
+        public void Press(string name, int frames)
+        {
+            var target = Named(name);
+            Input.Touches.Add(new UnityEngine.Touch { phase = TouchPhase.Began });
+            target.SendMessage("OnPress", true);
+            Wait(frames);
+            target.SendMessage("OnPress", false);
+            Input.Touches.Clear();
+            Wait(1);
         }
 
         /// <summary>The scene's name, the active panels, and the text of every active label.</summary>

@@ -132,14 +132,15 @@ namespace UnityEngine
 
         /// <summary>A contact between two objects, as the engine reports one: when either collider is a trigger, OnTriggerEnter2D
         /// then OnTriggerStay2D reach every component of each object (and of the body it is attached to) with the other's
-        /// collider; else OnCollisionEnter2D and OnCollisionStay2D with a Collision2D. False when a collider is missing or off.</summary>
-        public static bool Contact(GameObject a, GameObject b)
+        /// collider; else OnCollisionEnter2D and OnCollisionStay2D with a Collision2D. Its end (end true) sends OnTriggerExit2D or
+        /// OnCollisionExit2D the same way. False when a collider is missing or off.</summary>
+        public static bool Contact(GameObject a, GameObject b, bool end = false)
         {
             var ca = a.GetComponent<Collider2D>();
             var cb = b.GetComponent<Collider2D>();
             if (ca == null || cb == null || !ca.enabled || !cb.enabled || !a.activeInHierarchy || !b.activeInHierarchy) return false;
             bool trigger = ca.isTrigger || cb.isTrigger;
-            foreach (var phase in new[] { "Enter", "Stay" })
+            foreach (var phase in end ? new[] { "Exit" } : new[] { "Enter", "Stay" })
             {
                 Send(ca, trigger ? "OnTrigger" + phase + "2D" : "OnCollision" + phase + "2D", trigger ? (object)cb : new Collision2D { collider = cb, otherCollider = ca });
                 Send(cb, trigger ? "OnTrigger" + phase + "2D" : "OnCollision" + phase + "2D", trigger ? (object)ca : new Collision2D { collider = ca, otherCollider = cb });

@@ -165,6 +165,41 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void InATestPlayARiderOfTheFallingBlockFallsOutAndDiesAndTimeUpKillsToo()
+        {
+            using (var run = new GameRun())
+            {
+                ToMain(run);
+                WorldManager.CreateNewStage();
+                WorldManager.GetStageData().area_type_no = 1;
+                var rows = WorldManager.Instance.GetDefaultStage(1).Split('\n');
+                rows[12] = "0,0,0,0,64" + rows[12].Substring(9);
+                WorldManager.SaveMyStage(string.Join("\n", rows), WorldManager.Instance.GetDefaultStage(1, 2), 12, "short", true);
+                run.Call("MainLogic.OnSelectedStageData", "0");
+                run.Call("MainLogic.OnClickStageEdit");
+                Enter(run, "StageEdit");
+                run.Call("StageEditLogic.clickPlayButton");
+                Enter(run, "Level");
+                Assert.True(run.Find<GameStatusHeader>().btnPause.gameObject.activeInHierarchy);
+                var player = run.Find<PlayerControl>();
+
+                run.Contact("Player/playerFoot", "LevelView/64/Top");
+                Assert.Equal("64", player.transform.parent.name);
+                run.Session.Uncontact("playerFoot", "LevelView/64/Top");
+                Assert.Null(player.transform.parent);
+                run.Contact("Player/playerFoot", "LevelView/64/Top");
+                run.Until(() => player.transform.position.y < 0, "the block takes the player down");
+                run.Contact("playerBody", "Remover");
+                run.Until(() => DialogTitle() == "game_play_screen_game_over_1", "falling out ends the play");
+
+                run.Session.Click("edit_screen_test_play_suspend_screen_2");
+                run.Until(() => run.Find<PlayerControl>() != player && GameManager.IsPlaying(), "the play starts again");
+                run.Until(() => DialogTitle() == "game_play_screen_game_over_1", "time-up ends the play");
+                Assert.True(run.Find<PlayerControl>().isDied);
+            }
+        }
+
+        [Fact]
         public void AWorldOfAClearedStageIsUploadedListedAndStopped()
         {
             using (var run = new GameRun())

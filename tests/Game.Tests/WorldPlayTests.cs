@@ -98,6 +98,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AVideoOnTheWorldDetailAddsALifeForThePlay()
+        {
+            using (var run = ToSelect())
+            {
+                run.Session.Click("playButton");
+                run.Until(() => run.Find<WorldDetailPanelVideoButton>() != null && !FadeManager.IsFading, "the world detail opens");
+                Assert.Equal(3, GameManager.Instance.Lives);
+
+                run.Call("StageLogic/loadingPanel/worldDetailPanel/button/UIEventTrigger.OnClick");
+                run.Until(() => run.Find<VideoRewardDialog>() != null, "the video offer opens");
+                run.Wait(40);
+                run.Session.Click("OK");
+                run.Until(() => run.Find<DefaultDialog>()?.lblTitle.text == "ad_007", "the extra life is told");
+                Assert.Equal(4, GameManager.Instance.Lives);
+                run.Call("StageLoading.OnClickGameStart");
+                run.Until(() => GameManager.IsPlaying(), "the stage starts");
+                Assert.Equal(3, run.Find<GameStatusHeader>().lifes.Count(l => l.gameObject.activeSelf));
+            }
+        }
+
+        [Fact]
         public void WithNoStaminaTheWorldIsNotPlayedAndTheShopIsOffered()
         {
             using (var run = ToSelect())
