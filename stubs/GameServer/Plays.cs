@@ -151,6 +151,7 @@ namespace GameServer
             var id = (string)world["game_id"];
             var undo = liked.Remove(id);
             if (!undo) liked.Add(id);
+            if (!undo) MarksOf(account, id).Liked = DateTime.Now;
             account.Favorites = string.Join(",", liked);
             Add(world, "like_count", undo ? -1 : 1);
             return Answer.Json(WithToken(account));

@@ -233,13 +233,14 @@ namespace GameServer
         public string ClosedTime = string.Empty;
     }
 
-    /// <summary>A player's marks on a world: the last play, a clear, a bad report, the best time ("" none).</summary>
+    /// <summary>A player's marks on a world: the last play, a clear, a bad report, the time of the like, the best time ("" none).</summary>
     public sealed class WorldMarks
     {
         public DateTime Played;
         public bool Clear;
         public DateTime Cleared;
         public bool Bad;
+        public DateTime Liked;
         public string BestTime = string.Empty;
     }
 

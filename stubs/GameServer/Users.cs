@@ -1,6 +1,6 @@
 // Stand-in for the game's server: in memory, on 127.0.0.1. This file holds the answers about players: profiles,
-// follows, the weekly likes and creator rankings (from the accounts, the follows and the worlds' play and like
-// counts), and the achievement rewards.
+// follows, the weekly likes and creator rankings (from the accounts, the follows, the worlds' play counts and the
+// players' likes with their times), and the achievement rewards.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -98,21 +98,28 @@ namespace GameServer
             return Answer.Json(WithToken(account));
         }
 
-        /// <summary>The likes of each player's worlds, this week (from Monday). The store keeps a world's like count, not when
-        /// each like came, so the week's count is that count.</summary>
+        /// <summary>The likes of a player's worlds set since monday: the players who like one and marked it liked since then.</summary>
+        int WeeklyLikes(Account user, DateTime monday)
+        {
+            var games = GamesOf(user).Select(g => (string)g["game_id"]).ToList();
+            return Store.Accounts.Values.Sum(a => a.Favorites.Split(',').Count(id => games.Contains(id) && a.Worlds.TryGetValue(id, out var marks) && marks.Liked >= monday));
+        }
+
+        /// <summary>The likes of each player's worlds, this week (from Monday, the "begin" the profile shows).</summary>
         Answer WeeklyLikesRanking(Account account, Request request)
         {
-            var ranked = Ranked(a => Sum(a, "like_count"));
             var today = DateTime.Today;
+            var monday = today.AddDays(-(((int)today.DayOfWeek + 6) % 7));
+            var ranked = Ranked(a => WeeklyLikes(a, monday));
             var root = WithToken(account);
-            root["begin"] = today.AddDays(-(((int)today.DayOfWeek + 6) % 7)).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+            root["begin"] = monday.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
             root["rankings"] = ranked.Select(r => (object)new Dictionary<string, object>
             {
-                { "user_id", S(r.Item1.Id) }, { "nickname", r.Item1.Nickname }, { "rank", S(r.Item2) }, { "weekly_likes", S(Sum(r.Item1, "like_count")) },
+                { "user_id", S(r.Item1.Id) }, { "nickname", r.Item1.Nickname }, { "rank", S(r.Item2) }, { "weekly_likes", S(WeeklyLikes(r.Item1, monday)) },
             }).ToList();
             root["my_ranking"] = new List<object>
             {
-                new Dictionary<string, object> { { "rank", S(RankOf(ranked, account)) }, { "weekly_likes", S(Sum(account, "like_count")) } },
+                new Dictionary<string, object> { { "rank", S(RankOf(ranked, account)) }, { "weekly_likes", S(WeeklyLikes(account, monday)) } },
             };
             return Answer.Json(root);
         }
