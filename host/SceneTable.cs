@@ -464,7 +464,7 @@ namespace Host
         /// <summary>The stage editor: the map (one MapGenerator that the logic, EditItem and the camera share) built into "LevelView",
         /// the player standing in "StagePlayerPos", "MainCamera" with its edge marks, the extra-item manager, and under "2D UI" the
         /// logic ("Logic") with its four palettes (scroll view, bar and grid each; the grids are named as the code finds them), the
-        /// part button prefab, the eraser ("0") and scroll ("-1") tools, the time panel with its drums and the trash.</summary>
+        /// part button prefab, the eraser ("0") and scroll ("-1") tools, the time panel with its drums and the trash; the extra-parts video offer.</summary>
         static void StageEdit()
         {
             var map = PlayerLoop.CreateSceneObject("MapGenerator", typeof(MapGenerator)).GetComponent<MapGenerator>();
@@ -497,6 +497,7 @@ namespace Host
             edit.stage = map.gameObject;
             edit.mainCamera = camera;
             edit.gameObject.SetActive(true);
+            edit.VideoRewardDialogPrefab = Resources.Load<VideoRewardDialog>("Dialogs/VideoRewardDialog");
             logic.StartPosButton.gameObject.AddComponent<UISprite>();
             logic.btnRec.gameObject.AddComponent<BoxCollider>();
 

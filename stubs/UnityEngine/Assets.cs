@@ -56,9 +56,10 @@ namespace UnityEngine
         }
 
         /// <summary>A prefab file: one line a component type; a leading "Child/" path puts the line on that child object (made
-        /// when first named); "tag = T" and "layer = L" set the object's tag and layer; "Type.field = a, b" points that field at
+        /// when first named); "tag = T" and "layer = L" set the object's tag and layer, "active = false" hides it; "Type.field = a, b" points that field at
         /// the children named a, b (".." the parent; a GameObject, an array of them, or the child's component of the field's type; "@Path" names another
-        /// prefab under Resources, an asset outside the object), and
+        /// prefab under Resources, an asset outside the object), "Type.list = path:Type.Method" adds to an NGUI call list (a button's onClick)
+        /// the call of that method of the component at that path, and
         /// "Type.field = value" sets a value field or property ('text', a number, true, an enum's name). Then the serialized fields still empty are filled.</summary>
         static GameObject LoadPrefab(string path, string[] text)
         {
@@ -88,10 +89,18 @@ namespace UnityEngine
                 var value = pair[1].Trim();
                 if (member[0] == "tag") { go.tag = value; continue; }
                 if (member[0] == "layer") { go.layer = LayerMask.NameToLayer(value); continue; }
+                if (member[0] == "active") { go.SetActive(bool.Parse(value)); continue; }
                 var component = go.GetComponent(FindType(member[0]));
                 var field = component.GetType().GetField(member[1], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
                 var property = field == null ? component.GetType().GetProperty(member[1]) : null;
                 var valueType = field?.FieldType ?? property.PropertyType;
+                if (valueType == typeof(List<EventDelegate>))
+                {
+                    var call = value.Split(':');
+                    var method = call[1].Split('.');
+                    ((List<EventDelegate>)property.GetValue(component)).Add(new EventDelegate((MonoBehaviour)At(go, call[0].Split('/')).GetComponent(FindType(method[0])), method[1]));
+                    continue;
+                }
                 if (valueType == typeof(string) || valueType.IsPrimitive || valueType.IsEnum)
                 {
                     var v = valueType == typeof(string) ? value.Trim('\'') : valueType.IsEnum ? Enum.Parse(valueType, value)

@@ -25,14 +25,23 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void HomeTutorialEndRegistersLogsInAndGivesTheStartCoins()
+        public void HomeTutorialRegistersTheNameTypedLogsInAndGivesTheStartCoins()
         {
             using (var run = new GameRun())
             {
-                run.Register();
+                run.ToHomeTutorial();
+                run.TypeName("ばかやろう");
+                Assert.NotNull(GameObject.Find("Tutorial_Home(Clone)/Page1/ngContains"));
+                Assert.Equal("", GameMaster.Instance.CreatorName);
+                run.TypeName("Hanako");
+                Assert.Equal("Hanakoさん よろしくね！", run.Find<NameView>().name.text);
+                run.Call("TutorialPrefab.Next");
+                run.Until(() => GameMaster.IsLogin && GameMaster.Coin == 100000, "registered, logged in, start coins");
 
                 Assert.False(GameMaster.IsProvisional);
                 var account = run.Account(GameMaster.Instance.id);
+                Assert.Equal("Hanako", account.Nickname);
+                Assert.Equal("Hanako", GameMaster.Instance.user_name);
                 Assert.Equal(account.DeviceId, GameMaster.Instance.device_id);
                 Assert.Equal(GameMaster.Instance.secret_key, account.SecretKey);
                 Assert.Equal(100000, account.FreeCoins);

@@ -74,8 +74,17 @@ namespace Game.Tests
             Call("SplashLogic.OnClickTermOK");
         }
 
-        /// <summary>A registered player: terms, the tutorial stage to its goal, then the home tutorial closes.</summary>
+        /// <summary>A registered player: terms, the tutorial stage to its goal, then the home tutorial: a name, and its last page closes.</summary>
         public void Register()
+        {
+            ToHomeTutorial();
+            TypeName("Hanako");
+            Call("TutorialPrefab.Next");
+            Until(() => GameMaster.IsLogin && GameMaster.Coin == 100000, "registered, logged in, start coins");
+        }
+
+        /// <summary>Terms and the tutorial stage to its goal: MyPage opens the home tutorial at its name page.</summary>
+        public void ToHomeTutorial()
         {
             AcceptTerms();
             StartTutorialStage();
@@ -83,8 +92,14 @@ namespace Game.Tests
             WaitForScene("MyPage");
             Until(() => Find<TutorialPrefab>() != null, "the home tutorial opens");
             Wait(2);
-            Call("TutorialPrefab.Next");
-            Until(() => GameMaster.IsLogin && GameMaster.Coin == 100000, "registered, logged in, start coins");
+        }
+
+        /// <summary>A name typed on the home tutorial's name page, and its OK touched.</summary>
+        public void TypeName(string name)
+        {
+            Call("InputField.set_text", name);
+            Session.Click("OK");
+            Wait(2);
         }
 
         /// <summary>The tutorial stage (after the terms), its guidance closed: the player can move.</summary>

@@ -31,16 +31,16 @@ namespace Game.Tests
                 OpenProfile(run);
                 var account = run.Account(GameMaster.Instance.id);
                 run.Call("NewMyPagePanel.OnClickUserNameDetail");
-                run.Set("ChangeUserName.InputName", "abcdefghijklmnop");
+                run.Set("ChangeUserName.InputName", "ばかやろう");
                 run.Call("ChangeUserName.OnClickNameRegister");
                 Assert.Equal("input_error", Label("LabelError"));
 
-                run.Set("ChangeUserName.InputName", "Hanako");
+                run.Set("ChangeUserName.InputName", "Yamada Hanako-chan");
                 run.Call("ChangeUserName.OnClickNameRegister");
-                run.Until(() => Label("_playerName") == "Hanako", "the panel shows the new name");
-                Assert.Equal("Hanako", account.Nickname);
+                run.Until(() => Label("_playerName") == "Yamada Hanako-chan", "the panel shows the new name");
+                Assert.Equal("Yamada Hanako-chan", account.Nickname);
                 Assert.Equal(2, account.Achievements[1].Progress);
-                Assert.Equal("Hanako", GameMaster.Instance.user_name);
+                Assert.Equal("Yamada Hanako-chan", GameMaster.Instance.user_name);
             }
         }
 

@@ -78,6 +78,37 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheExtraPartsVideoOfferOkPlacesAPartBeyondTheOwnedCount()
+        {
+            using (var run = new GameRun())
+            {
+                ToMain(run);
+                NewStage(run);
+                Enter(run, "StageEdit");
+                Place(run, "14");
+                foreach (var x in new[] { "347", "394", "441" })
+                {
+                    run.Session.Touch(x, CellY);
+                    run.Wait(2);
+                }
+                run.Until(() => run.Find<VideoRewardDialog>() != null, "the video offer (ad_004)");
+                run.Wait(40);
+                run.Session.Click("OK");
+                run.Until(() => DialogTitle() == "ad_005", "the reward dialog");
+                var logic = run.Find<StageEditLogic>();
+                Assert.Equal("3", logic.selectParts.extraCountLabel.text);
+                run.Session.Click("generic_button_1");
+                run.Wait(30);
+
+                run.Session.Touch("441", CellY);
+                run.Wait(2);
+                Assert.Equal("2", logic.selectParts.extraCountLabel.text);
+                Assert.Equal("26", logic.InstalledEnemyValue.text);
+                Assert.Null(run.Find<VideoRewardDialog>());
+            }
+        }
+
+        [Fact]
         public void AStageNameWithAnNGWordIsRefused()
         {
             using (var run = new GameRun())
@@ -200,22 +231,31 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TappingANewPartInTheDictionaryShowsItAndClearsItsNewMark()
+        public void TappingANewPartInTheDictionaryShowsItClearsItsNewMarkAndClosesForTheNext()
         {
             using (var run = new GameRun())
             {
                 run.Register();
+                PartsManager.AddMyParts("15");
                 run.Call("MyPageLogic.OnClickDictionary");
                 run.WaitForScene("Dictionary");
-                run.Until(() => run.Find<ItemDictionaryScrollUi>() != null, "the icons are listed");
-                Assert.Contains(Object.FindObjectsOfType<UILabel>(), l => l.text == "NEW");
+                run.Until(() => Object.FindObjectsOfType<ItemDictionaryScrollUi>().Length == 2, "the icons are listed");
+                Assert.Equal(2, Object.FindObjectsOfType<UILabel>().Count(l => l.text == "NEW"));
+                void Tap(string key) { Object.FindObjectsOfType<ItemDictionaryScrollUi>().Single(i => i.Item.PartsKey == key).transform.Find("_iconButton").SendMessage("OnClick"); }
+                string Shown() { return run.Find<Jallerio.Remake.ItemDictionary.ItemDictionary>().GetComponentsInChildren<UILabel>().Select(l => l.text).First(t => t.Length > 0); }
 
-                run.Session.Click("_iconButton");
+                Tap("14");
 
-                Assert.Equal("mascot_14", run.Find<Jallerio.Remake.ItemDictionary.ItemDictionary>().GetComponentsInChildren<UILabel>().Select(l => l.text).First(t => t.Length > 0));
-                Assert.DoesNotContain(Object.FindObjectsOfType<UILabel>(), l => l.text == "NEW");
+                Assert.Equal("mascot_14", Shown());
+                Assert.Equal(1, Object.FindObjectsOfType<UILabel>().Count(l => l.text == "NEW"));
                 GameMaster.LoadingSaveData();
                 Assert.False(PartsManager.GetMyParts("14").isNew);
+
+                run.Find<Jallerio.Remake.ItemDictionary.ItemDictionary>().transform.Find("closeButton").SendMessage("OnClick");
+                run.Wait(1);
+                Assert.Null(run.Find<Jallerio.Remake.ItemDictionary.ItemDictionary>());
+                Tap("15");
+                Assert.Equal("mascot_15", Shown());
             }
         }
     }

@@ -295,8 +295,7 @@ namespace Utilities.Nintsuku
         /// </summary>
         public static string NameValidation(string name)
         {
-            // 長さの上限は決め値
-            if (string.IsNullOrEmpty(name) || name.Trim().Length == 0 || name.Length > 12 || !GameMaster.CheckNGWorld(name))
+            if (string.IsNullOrEmpty(name) || name.Trim().Length == 0 || !GameMaster.CheckNGWorld(name))
             {
                 return Localization.Get("input_error");
             }
