@@ -72,7 +72,7 @@ namespace Game.Tests
 
                 run.Login();
                 var stage = Assert.Single(GameMaster.GetMySaveData().MyStageDatas);
-                Assert.Equal("StageOfName1", stage.name);
+                Assert.Equal("Hanako's stage 1", stage.name);
                 Assert.Equal("14", Cell(stage));
             }
         }
