@@ -56,10 +56,10 @@ namespace UnityEngine
         }
 
         /// <summary>A prefab file: one line a component type; a leading "Child/" path puts the line on that child object (made
-        /// when first named); "tag = T" and "layer = L" set the object's tag and layer; "Type.field = a, b" points that field at
+        /// when first named); "tag = T" and "layer = L" set the object's tag and layer, "active = false" leaves it inactive; "Type.field = a, b" points that field at
         /// the children named a, b (".." the parent; a GameObject, an array of them, or the child's component of the field's type; "@Path" names another
-        /// prefab under Resources, an asset outside the object), and
-        /// "Type.field = value" sets a value field or property ('text', a number, true, an enum's name). Then the serialized fields still empty are filled.</summary>
+        /// prefab under Resources, an asset outside the object; a Sprite array's "@a, @b" are blank sprites of those names, as no art ships), and
+        /// "Type.field = value" sets a value field or property ('text', a number, true, an enum's name, a Vector2 "(x, y)"). Then the serialized fields still empty are filled.</summary>
         static GameObject LoadPrefab(string path, string[] text)
         {
             var root = new GameObject(Path.GetFileName(path), true);
@@ -88,17 +88,21 @@ namespace UnityEngine
                 var value = pair[1].Trim();
                 if (member[0] == "tag") { go.tag = value; continue; }
                 if (member[0] == "layer") { go.layer = LayerMask.NameToLayer(value); continue; }
+                if (member[0] == "active") { go.SetActive(bool.Parse(value)); continue; }
                 var component = go.GetComponent(FindType(member[0]));
                 var field = component.GetType().GetField(member[1], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
                 var property = field == null ? component.GetType().GetProperty(member[1]) : null;
                 var valueType = field?.FieldType ?? property.PropertyType;
-                if (valueType == typeof(string) || valueType.IsPrimitive || valueType.IsEnum)
+                if (valueType == typeof(string) || valueType.IsPrimitive || valueType.IsEnum || valueType == typeof(Vector2))
                 {
+                    var xy = value.Trim('(', ')').Split(',');
                     var v = valueType == typeof(string) ? value.Trim('\'') : valueType.IsEnum ? Enum.Parse(valueType, value)
+                        : valueType == typeof(Vector2) ? new Vector2(float.Parse(xy[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(xy[1], System.Globalization.CultureInfo.InvariantCulture))
                         : Convert.ChangeType(value, valueType, System.Globalization.CultureInfo.InvariantCulture);
                     if (field != null) field.SetValue(component, v); else property.SetValue(component, v);
                     continue;
                 }
+                if (valueType == typeof(Sprite[])) { field.SetValue(component, value.Split(',').Select(n => new Sprite { name = n.Trim().TrimStart('@') }).ToArray()); continue; }
                 var children = value.Split(',').Select(n => n.Trim().StartsWith("@") ? Load<GameObject>(n.Trim().Substring(1)) : At(go, n.Split('/'))).ToArray();
                 field.SetValue(component, field.FieldType.IsArray ? children
                     : typeof(Component).IsAssignableFrom(field.FieldType) ? children[0].GetComponent(field.FieldType) : (object)children[0]);

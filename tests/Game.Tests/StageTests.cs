@@ -222,5 +222,55 @@ namespace Game.Tests
                 Assert.True(body.velocity.y > 0);
             }
         }
+
+        [Fact]
+        public void AStompedBombWalkersBlastBreaksABrickAndSetsOffASecondOne()
+        {
+            using (var run = new GameRun())
+            {
+                PlayStageOf(run, "3", "35", "35");
+                Assert.Equal(2, Object.FindObjectsOfType<ExplosionEnemy>().Length);
+
+                run.Contact("Player/playerFoot", "LevelView/35/Stamp");
+                run.Until(() => GameObject.Find("LevelView/Blast") != null && Object.FindObjectsOfType<ExplosionEnemy>().Length == 1, "the stomped one blows up");
+                run.Contact("LevelView/Blast", "LevelView/3");
+                run.Contact("LevelView/Blast", "LevelView/35/Body");
+                run.Wait(10);
+
+                Assert.Null(GameObject.Find("LevelView/3"));
+                Assert.Empty(Object.FindObjectsOfType<ExplosionEnemy>());
+                Assert.Contains(run.Find<EnemyExplosion>().spr.sprite, run.Find<EnemyExplosion>().sprites);
+            }
+        }
+
+        [Fact]
+        public void TheConveyorPushesThePlayerAndAnEnemyOnIt()
+        {
+            using (var run = new GameRun())
+            {
+                PlayStageOf(run, "65", "14");
+                var player = run.Find<PlayerControl>().GetComponent<Rigidbody2D>();
+                var enemy = GameObject.Find("LevelView/14").GetComponent<Rigidbody2D>();
+
+                run.Session.Contact("Player/playerBody", "LevelView/65/Top");
+                run.Session.Contact("LevelView/14/Body", "LevelView/65/Top");
+
+                Assert.True(player.velocity.x > 0);
+                Assert.True(enemy.velocity.x > 0);
+            }
+        }
+
+        /// <summary>A new player's stage laid out anew: ground, and these part keys in a row on it beside the start.</summary>
+        static void PlayStageOf(GameRun run, params string[] keys)
+        {
+            run.AcceptTerms();
+            run.StartTutorialStage();
+            var rows = Enumerable.Range(0, 15).Select(y => Enumerable.Range(0, 100).Select(x => y >= 12 ? "1" : y == 11 && x >= 5 && x < 5 + keys.Length ? keys[x - 5] : "0"));
+            WorldManager.GetStageData().data = string.Join("\n", rows.Select(r => string.Join(",", r)));
+            var old = run.Find<MapGenerator>();
+            UnityEngine.SceneManagement.SceneManager.LoadScene("Level");
+            run.Until(() => run.Find<MapGenerator>() != old && run.Find<MapGenerator>().stage_map_obj != null, "the stage is built");
+            run.StartTutorialStage();
+        }
     }
 }
