@@ -56,11 +56,11 @@ namespace UnityEngine
         }
 
         /// <summary>A prefab file: one line a component type; a leading "Child/" path puts the line on that child object (made
-        /// when first named); "tag = T" and "layer = L" set the object's tag and layer, "active = false" hides it; "Type.field = a, b" points that field at
+        /// when first named); "tag = T" and "layer = L" set the object's tag and layer, "active = false" leaves it inactive; "Type.field = a, b" points that field at
         /// the children named a, b (".." the parent; a GameObject, an array of them, or the child's component of the field's type; "@Path" names another
-        /// prefab under Resources, an asset outside the object), "Type.list = path:Type.Method" adds to an NGUI call list (a button's onClick)
-        /// the call of that method of the component at that path, and
-        /// "Type.field = value" sets a value field or property ('text', a number, true, an enum's name). Then the serialized fields still empty are filled.</summary>
+        /// prefab under Resources, an asset outside the object; a Sprite array's "@a, @b" are blank sprites of those names, as no art ships),
+        /// "Type.list = path:Type.Method" adds to an NGUI call list (a button's onClick) the call of that method of the component at that path, and
+        /// "Type.field = value" sets a value field or property ('text', a number, true, an enum's name, a Vector2 "(x, y)"). Then the serialized fields still empty are filled.</summary>
         static GameObject LoadPrefab(string path, string[] text)
         {
             var root = new GameObject(Path.GetFileName(path), true);
@@ -101,13 +101,16 @@ namespace UnityEngine
                     ((List<EventDelegate>)property.GetValue(component)).Add(new EventDelegate((MonoBehaviour)At(go, call[0].Split('/')).GetComponent(FindType(method[0])), method[1]));
                     continue;
                 }
-                if (valueType == typeof(string) || valueType.IsPrimitive || valueType.IsEnum)
+                if (valueType == typeof(string) || valueType.IsPrimitive || valueType.IsEnum || valueType == typeof(Vector2))
                 {
+                    var xy = value.Trim('(', ')').Split(',');
                     var v = valueType == typeof(string) ? value.Trim('\'') : valueType.IsEnum ? Enum.Parse(valueType, value)
+                        : valueType == typeof(Vector2) ? new Vector2(float.Parse(xy[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(xy[1], System.Globalization.CultureInfo.InvariantCulture))
                         : Convert.ChangeType(value, valueType, System.Globalization.CultureInfo.InvariantCulture);
                     if (field != null) field.SetValue(component, v); else property.SetValue(component, v);
                     continue;
                 }
+                if (valueType == typeof(Sprite[])) { field.SetValue(component, value.Split(',').Select(n => new Sprite { name = n.Trim().TrimStart('@') }).ToArray()); continue; }
                 var children = value.Split(',').Select(n => n.Trim().StartsWith("@") ? Load<GameObject>(n.Trim().Substring(1)) : At(go, n.Split('/'))).ToArray();
                 field.SetValue(component, field.FieldType.IsArray ? children
                     : typeof(Component).IsAssignableFrom(field.FieldType) ? children[0].GetComponent(field.FieldType) : (object)children[0]);
