@@ -108,6 +108,19 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>A cleared stage of area 1 saved from its default map, a row's first cells replaced, and opened in the editor.</summary>
+        static void EditSavedStage(GameRun run, int row, string[] cells, int seconds, string name)
+        {
+            WorldManager.CreateNewStage();
+            WorldManager.GetStageData().area_type_no = 1;
+            var rows = WorldManager.Instance.GetDefaultStage(1).Split('\n');
+            rows[row] = string.Join(",", cells.Concat(rows[row].Split(',').Skip(cells.Length)));
+            WorldManager.SaveMyStage(string.Join("\n", rows), WorldManager.Instance.GetDefaultStage(1, 2), seconds, name, true);
+            run.Call("MainLogic.OnSelectedStageData", "0");
+            run.Call("MainLogic.OnClickStageEdit");
+            Enter(run, "StageEdit");
+        }
+
         [Fact]
         public void AStageNameWithAnNGWordIsRefused()
         {
@@ -129,15 +142,8 @@ namespace Game.Tests
             using (var run = new GameRun())
             {
                 ToMain(run);
-                WorldManager.CreateNewStage();
-                WorldManager.GetStageData().area_type_no = 1;
-                var rows = WorldManager.Instance.GetDefaultStage(1).Split('\n');
-                rows[5] = string.Join(",", Enumerable.Repeat("14", 30).Concat(rows[5].Split(',').Skip(30)));
-                WorldManager.SaveMyStage(string.Join("\n", rows), WorldManager.Instance.GetDefaultStage(1, 2), 300, "full", true);
                 PartsManager.SetMyParts("14", 40);
-                run.Call("MainLogic.OnSelectedStageData", "0");
-                run.Call("MainLogic.OnClickStageEdit");
-                Enter(run, "StageEdit");
+                EditSavedStage(run, 5, Enumerable.Repeat("14", 30).ToArray(), 300, "full");
                 Assert.Equal("0", run.Find<StageEditLogic>().InstalledEnemyValue.text);
 
                 Place(run, "14");
@@ -201,14 +207,7 @@ namespace Game.Tests
             using (var run = new GameRun())
             {
                 ToMain(run);
-                WorldManager.CreateNewStage();
-                WorldManager.GetStageData().area_type_no = 1;
-                var rows = WorldManager.Instance.GetDefaultStage(1).Split('\n');
-                rows[12] = "0,0,0,0,64" + rows[12].Substring(9);
-                WorldManager.SaveMyStage(string.Join("\n", rows), WorldManager.Instance.GetDefaultStage(1, 2), 12, "short", true);
-                run.Call("MainLogic.OnSelectedStageData", "0");
-                run.Call("MainLogic.OnClickStageEdit");
-                Enter(run, "StageEdit");
+                EditSavedStage(run, 12, new[] { "0", "0", "0", "0", "64" }, 12, "short");
                 run.Call("StageEditLogic.clickPlayButton");
                 Enter(run, "Level");
                 Assert.True(run.Find<GameStatusHeader>().btnPause.gameObject.activeInHierarchy);

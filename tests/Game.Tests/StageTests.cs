@@ -161,14 +161,9 @@ namespace Game.Tests
                 run.StartTutorialStage();
                 var keys = GameMaster.Instance.ItemList.Values.Select(v => ItemMaster.Parse((Dictionary<string, object>)v)).Where(m => m.CategoryId >= 1 && m.CategoryId <= 4).Select(m => m.PartsKey.ToString()).ToList();
                 var rows = Enumerable.Range(0, 15).Select(y => Enumerable.Range(0, 100).Select(x => y >= 12 ? "1" : y % 2 == 1 && x >= 4 && x < 24 && (11 - y) * 10 + x - 4 < keys.Count ? keys[(11 - y) * 10 + x - 4] : "0"));
-                var stage = WorldManager.GetStageData();
-                stage.data = string.Join("\n", rows.Select(r => string.Join(",", r)));
                 var errors = new List<string>();
                 Application.logMessageReceived += (text, trace, type) => { if (type == LogType.Error || type == LogType.Exception) errors.Add(text); };
-                var old = run.Find<MapGenerator>();
-                UnityEngine.SceneManagement.SceneManager.LoadScene("Level");
-                run.Until(() => run.Find<MapGenerator>() != old && run.Find<MapGenerator>().stage_map_obj != null, "the stage is built");
-                var map = run.Find<MapGenerator>();
+                var map = LoadStage(run, rows);
                 Assert.Equal(keys.Count, keys.Intersect(map.stage_map_obj.Cast<GameObject>().Concat(map.bg_map_obj.Cast<GameObject>()).Where(o => (object)o != null).Select(o => o.name)).Count());
                 run.StartTutorialStage();
                 run.Session.SetInput("Horizontal", "1");
@@ -265,12 +260,18 @@ namespace Game.Tests
         {
             run.AcceptTerms();
             run.StartTutorialStage();
-            var rows = Enumerable.Range(0, 15).Select(y => Enumerable.Range(0, 100).Select(x => y >= 12 ? "1" : y == 11 && x >= 5 && x < 5 + keys.Length ? keys[x - 5] : "0"));
+            LoadStage(run, Enumerable.Range(0, 15).Select(y => Enumerable.Range(0, 100).Select(x => y >= 12 ? "1" : y == 11 && x >= 5 && x < 5 + keys.Length ? keys[x - 5] : "0")));
+            run.StartTutorialStage();
+        }
+
+        /// <summary>The Level scene loaded again with the stage's map set to these rows of part keys; its map once built.</summary>
+        static MapGenerator LoadStage(GameRun run, IEnumerable<IEnumerable<string>> rows)
+        {
             WorldManager.GetStageData().data = string.Join("\n", rows.Select(r => string.Join(",", r)));
             var old = run.Find<MapGenerator>();
             UnityEngine.SceneManagement.SceneManager.LoadScene("Level");
             run.Until(() => run.Find<MapGenerator>() != old && run.Find<MapGenerator>().stage_map_obj != null, "the stage is built");
-            run.StartTutorialStage();
+            return run.Find<MapGenerator>();
         }
     }
 }
