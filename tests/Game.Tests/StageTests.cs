@@ -255,6 +255,43 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void ContactsReachTheJellyCostumeBoxHiddenBlockSwordShotAndOrnament()
+        {
+            using (var run = new GameRun())
+            {
+                PlayStageOf(run, "66", "85", "86", "92", "106", "44", "4");
+                var player = run.Find<PlayerControl>();
+                var hidden = run.Find<KoumeiBlock>().GetComponent<Collider2D>();
+                var sword = GameObject.Find("LevelView/92").GetComponent<Collider2D>();
+                var rock = run.Find<Decorations.Rockrin>().rock;
+                Assert.False(hidden.enabled);
+
+                run.Contact("Player/playerHead", "LevelView/85/Bottom");
+                Assert.NotNull(GameObject.Find("LevelView/90001(Clone)").GetComponent<ChangeItem>());
+
+                run.Contact("Player/playerHead", "LevelView/86/Bottom");
+                Assert.True(hidden.enabled);
+
+                run.Contact("Player/playerHead", "LevelView/66");
+                Assert.True(player.GetComponent<Rigidbody2D>().velocity.y < 0);
+
+                Assert.False(sword.enabled);
+                run.Until(() => sword.enabled, "the sword comes out");
+                run.Until(() => !sword.enabled, "the sword is drawn in");
+
+                run.Contact("Player/playerBody", "LevelView/106");
+                Assert.False(rock.activeSelf);
+
+                run.Until(() => GameObject.Find("LevelView/FireBall(Clone)") != null, "the cat throws a fire ball");
+                run.Wait(1);
+                var fireBall = GameObject.Find("LevelView/FireBall(Clone)");
+                run.Contact("LevelView/FireBall(Clone)", "LevelView/4");
+                run.Wait(1);
+                Assert.True(fireBall == null);
+            }
+        }
+
         /// <summary>A new player's stage laid out anew: ground, and these part keys in a row on it beside the start.</summary>
         static void PlayStageOf(GameRun run, params string[] keys)
         {
