@@ -141,12 +141,15 @@ namespace Host
         }
 
         /// <summary>A touch on the active button that shows this text (the newest one, on top), else on the button of that name
-        /// or path: its OnClick, as NGUI sends it.</summary>
+        /// or path, else ("NAME#N") on the Nth of the buttons of that name or path, in the list's order (top first): its OnClick, as NGUI sends it.</summary>
         public void Click(string text)
         {
             var buttons = UnityEngine.Object.FindObjectsOfType<UIButton>();
+            int hash = text.LastIndexOf('#'), nth = hash > 0 && int.TryParse(text.Substring(hash + 1), out nth) ? nth : 0;
             var button = buttons.LastOrDefault(b => b.GetComponentsInChildren<UILabel>().Any(l => l.text == text))
-                ?? buttons.LastOrDefault(b => b.name == text || Path(b.transform) == text) ?? throw new ArgumentException("no button " + text);
+                ?? buttons.LastOrDefault(b => b.name == text || Path(b.transform) == text)
+                ?? buttons.Where(b => nth > 0 && (b.name == text.Substring(0, hash) || Path(b.transform) == text.Substring(0, hash))).ElementAtOrDefault(nth - 1)
+                ?? throw new ArgumentException("no button " + text);
             button.SendMessage("OnClick");
         }
 
