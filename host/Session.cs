@@ -145,10 +145,12 @@ namespace Host
         public void Click(string text)
         {
             var buttons = UnityEngine.Object.FindObjectsOfType<UIButton>();
-            int hash = text.LastIndexOf('#'), nth = hash > 0 && int.TryParse(text.Substring(hash + 1), out nth) ? nth : 0;
+            bool Is(UIButton b, string name) => b.name == name || Path(b.transform) == name;
+            int hash = text.LastIndexOf('#'), nth = 0;
+            string rows = hash > 0 && int.TryParse(text.Substring(hash + 1), out nth) ? text.Substring(0, hash) : null;
             var button = buttons.LastOrDefault(b => b.GetComponentsInChildren<UILabel>().Any(l => l.text == text))
-                ?? buttons.LastOrDefault(b => b.name == text || Path(b.transform) == text)
-                ?? buttons.Where(b => nth > 0 && (b.name == text.Substring(0, hash) || Path(b.transform) == text.Substring(0, hash))).ElementAtOrDefault(nth - 1)
+                ?? buttons.LastOrDefault(b => Is(b, text))
+                ?? (nth > 0 ? buttons.Where(b => Is(b, rows)).ElementAtOrDefault(nth - 1) : null)
                 ?? throw new ArgumentException("no button " + text);
             button.SendMessage("OnClick");
         }
