@@ -630,8 +630,9 @@ namespace Host
         /// <summary>A prefab in place of the empty object that stood for it: the components a row carries, their fields filled.</summary>
         static GameObject Template(GameObject placeholder, params Type[] components)
         {
+            var name = placeholder.name;
             UnityEngine.Object.DestroyImmediate(placeholder);
-            return PlayerLoop.CreatePrefab(placeholder.name, components);
+            return PlayerLoop.CreatePrefab(name, components);
         }
 
         /// <summary>A row's button calls the row's handler.</summary>
