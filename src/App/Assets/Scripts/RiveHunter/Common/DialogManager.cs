@@ -165,7 +165,7 @@ public class DialogManager : SingletonMonoBehaviour<DialogManager> {
 
 	public static void ShowWebViewHTML(string html, string url, GameObject parent, int close_show = 1, VoidDelegate closed = null) {
 		var dialog = Instantiate (instance.WebViewPanelPref);
-		NGUITools.AddChild (parent,dialog.gameObject);
+		dialog.transform.parent = parent.transform;
 		dialog.ResetScale ();
 		dialog.ResetLocalPosition ();
 
