@@ -22,7 +22,7 @@ public class FrontSsUI : MonoBehaviour {
         var ngdepth = ParentPanel.depth + NGUIDefaultQueue;
         var q = ngdepth + IncrementValue;
         this.gameObject.GetComponent<Renderer>().sortingOrder = ParentPanel.sortingOrder;
-        this.gameObject.GetComponent<Renderer>().material.renderQueue = IncrementValue;
+        this.gameObject.GetComponent<Renderer>().material.renderQueue = q;
         this.gameObject.GetComponent<Renderer>().material.color = new Color(Random.value, Random.value, Random.value, 1);
         Debug.Log(this.gameObject.GetComponent<Renderer>().material.renderQueue);
         var t = this.transform;
