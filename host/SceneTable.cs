@@ -270,6 +270,7 @@ namespace Host
             foreach (var label in new[] { header.lblBronze, header.lblSilver, header.lblGold }) Parent(label.transform, label.name + "Frame", header.transform);
             var results = logic.resultPanel;
             results.gameObject.SetActive(true);
+            results.btnFavorite.gameObject.AddComponent<UISprite>();
             for (int i = 0; i < 3; i++)
             {
                 var panel = new GameObject(((PanelStyle)i).ToString(), typeof(UIPanel));

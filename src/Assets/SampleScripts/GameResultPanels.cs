@@ -43,6 +43,12 @@ public class GameResultPanels : MonoBehaviour
         {
             WorldManager.SetFollowButtonOrange(isFollow, btnFollow);
         }
+
+        if (WorldManager.GetWorldData() != null)
+        {
+            isFavorite = WorldManager.GetWorldData().favorite == "1";
+            SetFavoriteIcon();
+        }
     }
 
     /// <summary>
