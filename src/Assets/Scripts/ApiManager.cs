@@ -107,6 +107,16 @@ public class ApiManager
         return DismissDialogObservable.Default;
     }
 
+    private static void RefreshAccessToken(Dictionary<string, string> param)
+    {
+        if (param == null)
+        {
+            return;
+        }
+        param.Remove("access_token");
+        param.Add("access_token", "" + SingletonMonoBehaviour<GameMaster>.Instance.access_token);
+    }
+
     public static bool CanConnectNetworlk()
     {
         switch (Application.internetReachability)
@@ -178,9 +188,8 @@ public class ApiManager
 			{
 				var dict = new Dictionary<string, string>();
 				dict.Add("datas", Encrypt(Json.Serialize(param)));
-				param = dict;
 
-				foreach (var item in param) 
+				foreach (var item in dict) 
 				{
 					client.AddData(item.Key, item.Value);
 					log += "\n" + item.Key + "=" + item.Value;
@@ -213,8 +222,7 @@ public class ApiManager
                         {
                             ShowConnectErrorDialog(() =>
                             {
-                                param.Remove("access_token");
-								param.Add("access_token", "" + SingletonMonoBehaviour<GameMaster>.Instance.access_token);
+                                RefreshAccessToken(param);
 
                                 Request(parent, path, param, response, error);
                             });
@@ -225,8 +233,7 @@ public class ApiManager
                     {
                         ShowConnectErrorDialog(() =>
                         {
-                            param.Remove("access_token");
-							param.Add("access_token", "" + SingletonMonoBehaviour<GameMaster>.Instance.access_token);
+                            RefreshAccessToken(param);
                             Request(parent, path, param, response, error);
                         });
                     }
@@ -288,8 +295,7 @@ public class ApiManager
 							{
 								ShowConnectErrorDialog(() =>
 								{
-									param.Remove("access_token");
-									param.Add("access_token", "" + SingletonMonoBehaviour<GameMaster>.Instance.access_token);
+									RefreshAccessToken(param);
 									Request(parent, path, param, response, error);
 								});
 								break;
@@ -305,8 +311,7 @@ public class ApiManager
                 DismissDialog();
                 ShowConnectErrorDialog(() =>
                 {
-                    param.Remove("access_token");
-                    param.Add("access_token", "" + SingletonMonoBehaviour<GameMaster>.Instance.access_token);
+                    RefreshAccessToken(param);
 					Request(parent, path, param, response, error);
                 });
             };
