@@ -370,9 +370,13 @@ public class AssetBundleManager : SingletonMonoBehaviour<AssetBundleManager>
 
                 if (www.error == null)
                 {
-                    AssetBundleRef abRef = new AssetBundleRef(master.GetKey());
-                    abRef.assetBundle = www.assetBundle;
-                    dictAssetBundleRefs.Add(master.GetKey(), abRef);
+                    AssetBundleRef abRef;
+                    if (!dictAssetBundleRefs.TryGetValue(master.GetKey(), out abRef))
+                    {
+                        abRef = new AssetBundleRef(master.GetKey());
+                        abRef.assetBundle = www.assetBundle;
+                        dictAssetBundleRefs.Add(master.GetKey(), abRef);
+                    }
 
                     if (LoadingAsset != null)
                     {
