@@ -56,16 +56,16 @@ public class StageEditCamera : MonoBehaviour {
 	}
 
 	void Update() {
-		if (transform.position.x < Left.position.x) {
+		if (!isEasingHorizontal && transform.position.x < Left.position.x) {
 			StartCoroutine( EasingBack(Left,true) );
 		}
-		if (transform.position.x > Right.position.x) {
+		if (!isEasingHorizontal && transform.position.x > Right.position.x) {
 			StartCoroutine( EasingBack(Right,true) );
 		}
-		if (transform.position.y < Bottom.position.y) {
+		if (!isEasingVertical && transform.position.y < Bottom.position.y) {
 			StartCoroutine( EasingBack(Bottom,false) );
 		}
-		if (transform.position.y > Top.position.y) {
+		if (!isEasingVertical && transform.position.y > Top.position.y) {
 			StartCoroutine( EasingBack(Top,false) );
 		}
 	}
