@@ -36,7 +36,7 @@ public class EnemyExplosion : MonoBehaviour
         Collider2D collider = gameObject.GetComponent<Collider2D>();
         if (collider != null)
         {
-            collider.gameObject.SetActive(false);
+            collider.enabled = false;
         }
     }
 
