@@ -162,7 +162,7 @@ public class BossJumping : WallkingSmallEnemy
         if (!isWalk && hMove)
         {
             float dir = transform.localScale.x > 0 ? 1 : -1;
-            float distance = Mathf.Abs(Mathf.Abs(playerObj.transform.position.x) - Mathf.Abs(transform.position.x));
+            float distance = Mathf.Abs(playerObj.transform.position.x - transform.position.x);
             velocityX = dir * (distance / 5 * moveSpeed) * -1;
         }
 
@@ -176,8 +176,8 @@ public class BossJumping : WallkingSmallEnemy
 
         if (isRandomJumpIntarval)
         {
-            randomTimer += Time.deltaTime;
-            if (randomTimeIntarvalTimer < randomTimer)
+            randomTimer += jumpIntervalTime;
+            if (randomTimeIntarvalTimer <= randomTimer)
             {
                 jumpIntervalTime = randomTimeIntarvalTimer = Random.Range(randomJumpIntarvalMin, randomJumpIntarvalMax);
                 randomTimer = 0;
