@@ -331,7 +331,7 @@ public class EnemyBase : MonoBehaviour
                     {
                         if (item != null)
                         {
-                            item.enabled = false;
+                            item.enabled = true;
                         }
                     }
 
