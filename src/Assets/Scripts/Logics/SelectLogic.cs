@@ -853,6 +853,7 @@ public class SelectLogic : BaseLogic
 			}
 			GameMaster.WorldListGameId = new List<Dictionary<string, string>>();
 			IListExchangeToList(rankingDict,GameMaster.WorldListGameId);
+			GameMaster.WorldListSearchDifficult = GameMaster.WorldListGameId;
 			StartCoroutine(ShowWorldList());
 		});
     }
