@@ -224,7 +224,6 @@ public class OptionsSettingPanel : MonoBehaviour
 	{
 		sliderBGM.value = SoundManager.VolumeBGM;
 		sliderSE.value = SoundManager.VolumeSE;
-		sliderSE.value = SoundManager.VolumeVoice;
 		
 		int index = 0;
 		index = PlayerPrefs.GetInt(OptionsSettingPanel.KeyControllerRange, 0);
