@@ -277,6 +277,9 @@ public class PlayerControl : MonoBehaviour
 			#region お着替え移行前処理
 			//すべてのコールチンを強制停止・エフェクト破棄
 			StopAllCoroutines();
+			onBraking = false;
+			isForcedRemoval = false;
+			wallJumpState = WallJumpState.Nothing;
 			if (effectContainer != null)
 			{
 				Destroy(effectContainer);
@@ -1095,7 +1098,7 @@ public class PlayerControl : MonoBehaviour
 	{
 		if (GameManager.IsPlaying())
 		{
-			inputController.isPressJump = isPress;
+			if (inputController != null) inputController.isPressJump = isPress;
 
 			if (isPress)
 			{
@@ -1471,7 +1474,7 @@ public class PlayerControl : MonoBehaviour
     {
       isAttackItemAcquired = true;
 
-      inputController.attackButtonEnable = true;
+      if (inputController != null) inputController.attackButtonEnable = true;
 
       FindObjectOfType<PlayerAttack>().ChangeWeapon(weapon);
 
@@ -1485,7 +1488,7 @@ public class PlayerControl : MonoBehaviour
   public void AttackItemLost()
   {
     isAttackItemAcquired = false;//アイテム取得ステータス
-    inputController.attackButtonEnable = false;
+    if (inputController != null) inputController.attackButtonEnable = false;
   }
 
   public void DummyItemGet()
