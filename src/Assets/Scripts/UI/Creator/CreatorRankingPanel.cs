@@ -91,7 +91,7 @@ public class CreatorRankingPanel : MonoBehaviour {
                 CreatorRankingItem clone        = Instantiate( rankingItem );
                 clone.RankingData               = user;                     //user
                 clone.RankingSelected           = RankingSelected;          // selection callback
-                NGUITools.AddChild( gridContents.gameObject, clone.gameObject );
+                clone.transform.SetParent( gridContents.transform, false );
                 clone.gameObject.ResetLocalPosition();
                 clone.gameObject.ResetScale();
             }
