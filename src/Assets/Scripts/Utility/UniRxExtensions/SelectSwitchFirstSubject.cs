@@ -90,6 +90,13 @@ namespace UniRxExtensions
 
             public void OnError(Exception error)
             {
+                if (parent.isStopped && !parent.isDisposed)
+                {
+                    parent.isRunning = false;
+                    parent.running.Dispose();
+                    parent.output.OnError(error);
+                    return;
+                }
                 parent.OnError(error);
             }
 
