@@ -158,6 +158,10 @@ public class WebViewPanel : MonoBehaviour
 		else
 		{
 			Debug.Log("Something wrong in webview loading: " + errorMessage);
+			if (this._close_show == 1)
+			{
+				this.btnClose.gameObject.SetActive(true);
+			}
 		}
 	}
 
