@@ -374,8 +374,8 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager> {
 			{
 				if (master.type == AssetBundleManager.ABMasterData.Type.Sound)
 				{
-					bool doNext = false;
 					Dictionary <string, AudioClip> dic = AudioClipDic(master.subType);
+					bool doNext = dic == null;
 					if (dic != null)
 					{
 						AssetBundleManager.Load(master, (AssetBundle assetBundle) =>
@@ -503,7 +503,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager> {
 					{
 						c                  = soundManager._seDic[seName];
 						audioSource.clip   = c;
-						audioSource.volume = volume;
+						audioSource.volume = volume * VolumeSE;
 						audioSource.loop   = loop;
 						audioSource.Play();
 						break;
@@ -728,6 +728,8 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager> {
 	{
 		var nextBGMName = Instance.bgmList[bgmName];
 		Instance._nextBGMName     = string.Empty;
+		Instance._isFadeOut       = false;
+		Instance._bgmSource.volume = PlayerPrefs.GetFloat(KeyBGM, DefaultBGMVolume);
 		Instance._bgmSource.clip  = Resources.Load<AudioClip>("Audio/STAGE/" + nextBGMName);
 		Instance._bgmSource.Play();
 		Instance._bgmSource.pitch = 1f;
