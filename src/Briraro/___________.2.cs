@@ -48,7 +48,7 @@ namespace Jallerio.Remake.UI
       if ((UnityEngine.Object)hasItem1.Item.texture == (UnityEngine.Object)null)
         ApiExtensions.LoadingBanner(this.bannerTexture, hasItem1.Item.ImageName, null);
       else
-        this.bannerTexture = hasItem1.Item.texture;
+        this.bannerTexture.mainTexture = hasItem1.Item.texture.mainTexture;
       this._latestSlidePoint = hasItem1;
     }
 
