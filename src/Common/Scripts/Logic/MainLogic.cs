@@ -291,7 +291,7 @@ public class MainLogic : BaseLogic
 				
 				ApiManager.Request(this, "/games/search", param, (response1) =>
 				{
-					IDictionary jsonDictionary1 = (IDictionary)Json.Deserialize(response.text);
+					IDictionary jsonDictionary1 = (IDictionary)Json.Deserialize(response1.text);
 					GameMaster.Instance.access_token = (string)jsonDictionary1["access_token"];
 					jsonList = (IList)Json.Deserialize("[" + response1.text + "]");
 					foreach(IDictionary sdk in jsonList)
@@ -369,7 +369,7 @@ public class MainLogic : BaseLogic
 				
 				ApiManager.Request(this, "/games/search", param, (response1) =>
 				{
-					IDictionary jsonDictionary1 = (IDictionary)Json.Deserialize(response.text);
+					IDictionary jsonDictionary1 = (IDictionary)Json.Deserialize(response1.text);
 					GameMaster.Instance.access_token = (string)jsonDictionary1["access_token"];
 					jsonList = (IList)Json.Deserialize("[" + response1.text + "]");
 					foreach(IDictionary sdk in jsonList)
