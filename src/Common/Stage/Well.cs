@@ -173,7 +173,7 @@ public class Well : GimmickBase
 		Vector3 defaultPositon = playerObject.transform.position;
 		while(true)
 		{
-			defaultPositon = (scale * Time.deltaTime);
+			defaultPositon -= (scale * Time.deltaTime);
 			playerObject.transform.position = defaultPositon;
 
 			yield return null;
