@@ -307,8 +307,8 @@ public class JumpingEnemy : WallkingSmallEnemy
 		//更新するか
 		if (isRandomJumpIntarval)
 		{
-			randomTimer += Time.deltaTime;
-			if ( randomTimeIntarvalTimer < randomTimer )
+			randomTimer += jumpIntervalTime;
+			if ( randomTimeIntarvalTimer <= randomTimer )
 			{
 				jumpIntervalTime = randomTimeIntarvalTimer = UnityEngine.Random.Range(randomJumpIntarvalMin, randomJumpIntarvalMax);
 				randomTimer = 0.0f;
