@@ -42,7 +42,9 @@ namespace Jallerio.Remake.StageSelect {
 
         private IEnumerator ShowWorldList(List<IDictionary> listData) {
             yield return null;
-            DeleteAllChildren(_uiGrid);
+            if (_scrollIndex == 1) {
+                DeleteAllChildren(_uiGrid);
+            }
             yield return null;
 
             int showPage = _scrollIndex;
