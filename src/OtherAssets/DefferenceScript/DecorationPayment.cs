@@ -51,12 +51,12 @@ namespace Jallerio.Remake.Payment
                                     DialogButtons.OK))
                         .Subscribe(_ => {
                             observer.OnNext(Unit.Default);
-                            observer.OnCompleted();
                         },
                             error => {
                                 observer.OnError(error);
                             },
                             () => {
+                                observer.OnCompleted();
                             });
             }
         }
