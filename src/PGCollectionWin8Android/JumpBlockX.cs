@@ -114,7 +114,7 @@ public class JumpBlockX : GimmickBase
 		if (!GameManager.IsPlaying() || IsOutSideScreen)
 			return;
 
-		if (col.tag.Contains("Player")) {
+		if (col.tag.Contains("Player") && !isHit) {
 			StartCoroutine(AddForce());
 		}
 
