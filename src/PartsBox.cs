@@ -41,6 +41,12 @@ public class PartsBox : MonoBehaviour
             }
             else
             {
+                imgParts.enabled = true;
+                lblCount.enabled = true;
+                GetComponent<UIButton>().enabled = true;
+                imgRare.enabled = true;
+                imgRareFrame.enabled = true;
+                imgCountFrame.enabled = true;
                 imgParts.sprite2D = value.parts.sprite;
                 lblCount.text = value.count.ToString();
                 switch (value.parts.category)
