@@ -19,6 +19,7 @@ public static class GridUtils
 
     public static Vector3 GetGridSizeHorizontal(float cellWidth, float cellHeight, int columnLimit, int itemCount)
     {
+        if (columnLimit == 0) columnLimit = Mathf.Max(itemCount, 1);
         var lineCount = columnLimit;
         var colummCount = Mathf.CeilToInt((float)itemCount / (float)columnLimit);
 
@@ -27,6 +28,7 @@ public static class GridUtils
 
     public static Vector3 GetGridSizeVertical(float cellWidth, float cellHeight, int columnLimit, int itemCount)
     {
+        if (columnLimit == 0) columnLimit = Mathf.Max(itemCount, 1);
         var lineCount = Mathf.CeilToInt((float)itemCount / (float)columnLimit);
         var colummCount = columnLimit;
 
