@@ -43,7 +43,7 @@ public class PartsManager : SingletonMonoBehaviour<PartsManager>
 
             //none
             ManuallyAddItemMaster(0,1,false);
-            GetMyPartsList().RemoveAll((MyParts obj) =>
+            GetMyPartsList()?.RemoveAll((MyParts obj) =>
             {
                 var item = ItemMasterByPartsKey(obj.partsKey);
                 return item == null;
@@ -676,7 +676,7 @@ public class PartsManager : SingletonMonoBehaviour<PartsManager>
 
     public static bool CanAdditionalParts(string partsKey, bool isShowAlert = false)
     {
-        MyParts parts = GetMyParts(partsKey);
+        MyParts parts = GetMyParts(partsKey) ?? MyParts.Instance(partsKey);
         int max_box_size = ItemMasterByPartsKey(partsKey).MaxSize;
         if (max_box_size > 0)
         {
