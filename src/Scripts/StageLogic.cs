@@ -829,6 +829,10 @@ public class StageLogic : BaseLogic
 
                     switch (GameMaster.GetGameMode())
                     {
+                        case GameMode.PlayStory:
+                        case GameMode.PlayEvent:
+                            myLoadLevel("Journey");
+                            break;
                         case GameMode.PlayUser:
                             GameMaster.IsShowAtFailedWorld = true;
                             myLoadLevel("Select");
@@ -1169,6 +1173,10 @@ public class StageLogic : BaseLogic
                         var gameMode = GameMaster.GetGameMode();
                         switch (gameMode)
                         {
+                            case GameMode.PlayStory:
+                            case GameMode.PlayEvent:
+                                myLoadLevel("Journey");
+                                break;
                             case GameMode.PlayUser:
                                 myLoadLevel("Select");
                                 break;
