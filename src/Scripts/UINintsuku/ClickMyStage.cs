@@ -17,6 +17,7 @@ public class ClickMyStage :ClickStage {
             if (value == null)
             {
                 areaFrame.SetActive(false);
+                stageData = null;
                 GetComponent<UISprite>().enabled = true;
             }
             else
