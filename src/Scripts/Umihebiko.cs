@@ -210,8 +210,8 @@ public class Umihebiko : WallkingSmallEnemy
 
         if (isRandomJumpIntarval)
         {
-            randomTimer += Time.deltaTime;
-            if (randomTimeIntarvalTimer < randomTimer)
+            randomTimer += jumpIntervalTime;
+            if (randomTimeIntarvalTimer <= randomTimer)
             {
                 jumpIntervalTime = randomTimeIntarvalTimer = Random.Range(randomJumpIntarvalMin, randomJumpIntarvalMax);
                 randomTimer = 0.0f;
@@ -323,6 +323,7 @@ public class Umihebiko : WallkingSmallEnemy
         yield return new WaitForSeconds(time);
         ssPartsRoot.FunctionPlayEnd = null;
         isDamaged = false;
+        isAttacking = false;
         ChangeAnime("wait", -1, false);
     }
     public bool DamageEnd(Script_SpriteStudio_Root InstanceRoot, GameObject objectControll)
