@@ -58,7 +58,7 @@ public class WallkingSmallEnemy : EnemyBase
                 SoundManager.PlaySE("EnemySleeping001", 1, 0, true);
             }
 
-            if (isSleep == true)
+            if (IsSleepingCharactor && isSleep == true)
             {
                 // 眠っている間は常に移動しない
                 gameObject.GetComponent<Rigidbody2D>().velocity = new Vector2(0, gameObject.GetComponent<Rigidbody2D>().velocity.y);
