@@ -85,7 +85,7 @@ public class WorldClearKanbanKaburin : MonoBehaviour
 						}
 						else
 						{
-							throw error;
+							observer.OnError(error);
 						}
 					});
 		}
