@@ -52,8 +52,8 @@ public static class VideoAd {
                 if (ignoreAchievement) { return Observable.Return(reward); }
                 return SingletonMonoBehaviour<GameMaster>.Instance.UpdateAchievement(
                     GameMaster.Achievement.WatchVideo, 1)
-                    .CatchIgnore((ApiErrorException e) => {})
-                    .Select(_ => reward);
+                    .Select(_ => reward)
+                    .Catch<Reward, ApiErrorException>(_ => Observable.Return(reward));
             })
             .ContinueWith(reward => {
                 if (dialog) {
