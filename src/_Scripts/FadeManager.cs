@@ -36,6 +36,7 @@ public class FadeManager : SingletonMonoBehaviour<FadeManager>
 
 	IEnumerator TransFade(float interval)
 	{
+		var completion = completionDelegate;
 		while (isFading)
 		{
 			yield return null;
@@ -52,8 +53,8 @@ public class FadeManager : SingletonMonoBehaviour<FadeManager>
 		transition.onTransitionComplete.RemoveAllListeners();
 		transition.onTransitionComplete.AddListener(() =>
 		{
-			if (completionDelegate != null)
-				completionDelegate();
+			if (completion != null)
+				completion();
 			isPlaying = false;
 		});
 		var uiCameraDisablementSession = NguiTouchDisablementManager.Default.DisableAllUICameras();
@@ -84,6 +85,7 @@ public class FadeManager : SingletonMonoBehaviour<FadeManager>
 
 	IEnumerator TransScene(string scene, float interval, InterstitialAdConfig interstitialAdConfig=null)
 	{
+		var completion = completionDelegate;
 		while (isFading)
 		{
 			yield return null;
@@ -100,8 +102,8 @@ public class FadeManager : SingletonMonoBehaviour<FadeManager>
 		transition.onTransitionComplete.RemoveAllListeners();
 		transition.onTransitionComplete.AddListener(() =>
 		{
-			if (completionDelegate != null)
-				completionDelegate();
+			if (completion != null)
+				completion();
 			isPlaying = false;
 		});
 		var uiCameraDisablementSession = NguiTouchDisablementManager.Default.DisableAllUICameras();
