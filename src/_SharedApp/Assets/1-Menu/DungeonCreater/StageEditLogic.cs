@@ -488,6 +488,7 @@ public class StageEditLogic : BaseLogic
 		{
 			if (mEditItem != null)
 				mEditItem.enabled = true;
+			Movie.PauseRecording(false);
 		});
 
 		dialog.AddOKButton (delegate
@@ -645,6 +646,7 @@ public class StageEditLogic : BaseLogic
 	{
 		SoundManager.PlaySE("ButtonNegative");
 		closePartsWindow();
+		SelectedWindow = PartsWindow.None;
 	}
 
 	#endregion
