@@ -929,6 +929,7 @@ public class EditItem : MonoBehaviour
             clone.name = mapGenerator.stage_map[mapGenerator.yMax - y - 1, x - 1];
 
             clone.transform.parent = mapGenerator.stageContainerParent.transform;
+            mapGenerator.stage_map_obj[mapGenerator.yMax - y - 1, x - 1] = clone;
         }
     }
 
