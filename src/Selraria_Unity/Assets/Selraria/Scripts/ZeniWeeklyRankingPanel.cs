@@ -188,7 +188,7 @@ public class ZeniWeeklyRankingPanel : BaseLogic
 
 				item.ZeniWeeklyRankingData = rankData;
 				item.RankingSelected = SelectedUser;
-				NGUITools.AddChild(gridContents.gameObject, item.gameObject);
+				item.transform.SetParent(gridContents.transform, false);
 				GameObjectExtensions.ResetScale(item.gameObject);
 				GameObjectExtensions.ResetLocalPosition(item.gameObject);
 			}
