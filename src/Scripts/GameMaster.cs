@@ -1074,8 +1074,8 @@ public class GameMaster : SingletonMonoBehaviour<GameMaster>, IAccessTokenContai
     {
         return ObservableApis.AddCoins(this, paidCoins, freeCoins).ContinueWith(result =>
             ObservableApis.UpdateAchievement(this, 5, paidCoins + freeCoins)
-                .CatchIgnore((ApiErrorException e) => { })
-                .Select(_ => result))
+                .Select(_ => result)
+                .Catch<ObservableApis.AddCoinsResult, ApiErrorException>(_ => Observable.Return(result)))
             .Do(result =>
                 {
                     Coin = result.PaidCoins + result.FreeCoins;
