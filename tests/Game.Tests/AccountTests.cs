@@ -94,6 +94,7 @@ namespace Game.Tests
                 run.Set("OptionsSettingPanel.sliderBGM", "0.25");
                 run.Set("OptionsSettingPanel.sliderSE", "0.5");
                 run.Call("OptionsSettingPanel.ChangeJapanese");
+                run.Call("MenuPanel.OnClickMenu", "4");
 
                 run.Start();
                 run.WaitForScene("Splash");
@@ -226,6 +227,17 @@ namespace Game.Tests
                 GameMaster.Instance.access_token = token;
                 run.Session.Click("edit_screen_test_play_suspend_screen_2");
                 run.Until(() => GameMaster.achievementData != null, "the retry is answered");
+
+                // a sealed request's retry is sealed once, from the fields the player sent
+                run.Wait(40);
+                token = GameMaster.Instance.access_token;
+                GameMaster.Instance.access_token = "not-a-token";
+                GameMaster.Instance.UpdateAchievement(GameMaster.Achievement.WatchVideo, 1).Subscribe(_ => { }, _ => { });
+                run.Until(() => UnityEngine.Object.FindObjectsOfType<UILabel>().Any(l => l.text == "exception_screen_1"), "the connection error dialog");
+                GameMaster.Instance.access_token = token;
+                run.Session.Click("edit_screen_test_play_suspend_screen_2");
+                var account = run.Account(GameMaster.Instance.id);
+                run.Until(() => account.Achievements.ContainsKey(5) && account.Achievements[5].Progress == 1, "the sealed retry is answered");
             }
         }
 

@@ -66,6 +66,9 @@ namespace Game.Tests
                 var logic = run.Find<StageEditLogic>();
                 Assert.Equal("29", logic.InstalledEnemyValue.text);
                 Assert.Equal("2", GameObject.Find(Enemies + "14").GetComponent<ClickParts>().countLabel.text);
+                run.Call("StageEditLogic.OnClickClosePartsWindow");
+                run.Call("StageEditLogic.clickEnemyButton");
+                Assert.True(logic.partsPanel.activeSelf);
                 run.Call("StageEditLogic.clickSettingButton");
                 run.Session.Click("generic_button_1");
                 run.WaitForScene("Main");

@@ -66,6 +66,9 @@ namespace Game.Tests
                 run.AcceptTerms();
                 run.StartTutorialStage();
                 var enemy = GameObject.Find("LevelView/14").GetComponent<EnemyBase>();
+                run.Wait(10);
+                Assert.True(enemy.GetComponent<SpriteRenderer>().enabled);
+                Assert.NotEqual(0, enemy.GetComponent<Rigidbody2D>().velocity.x);
 
                 run.Contact("Player/playerFoot", "LevelView/14/Stamp");
 
