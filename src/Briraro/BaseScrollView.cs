@@ -32,15 +32,15 @@ namespace Jallerio.Remake.UI
 
     public IEnumerator ResetPosisiton()
     {
-      yield return (object) null;
+      yield return null;
       this.UiGrid.repositionNow = true;
       this.UiGrid.Reposition();
-      yield return (object) null;
+      yield return null;
       UIScrollView component = this.gameObject.GetComponent<UIScrollView>();
 
-      if ((UnityEngine.Object) component == (UnityEngine.Object) null)
+      if (component == null)
       {
-        Debug.LogError((object) ("baseScrollViewは、ScrollViewと同じ場所に配置してください:" + ((UnityEngine.Object) this.gameObject).name));
+        Debug.LogError("baseScrollViewは、ScrollViewと同じ場所に配置してください:" + this.gameObject.name);
       }
       else
       {
@@ -67,7 +67,7 @@ namespace Jallerio.Remake.UI
     {
       foreach (object child in this.UiGrid.gameObject.transform)
       {
-        UnityEngine.Object.Destroy((UnityEngine.Object)(child as Transform).gameObject);
+        UnityEngine.Object.Destroy((child as Transform).gameObject);
       }
     }
 

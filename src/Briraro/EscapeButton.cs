@@ -14,15 +14,15 @@ public class EscapeButton : MonoBehaviour
     if (this.session != null)
     {
       this.session.Dispose();
-      this.session = (IEscapeSession) null;
+      this.session = null;
     }
     this.session = EscapeManager.Default.BeginSession();
-    this.session.Subscribe<Unit>((Action<Unit>) (_ =>
+    this.session.Subscribe(_ =>
     {
       if (!this.button.isEnabled)
         return;
       EventDelegate.Execute(this.button.onClick);
-    }));
+    });
   }
 
   private void OnDisable()
@@ -30,6 +30,6 @@ public class EscapeButton : MonoBehaviour
     if (this.session == null)
       return;
     this.session.Dispose();
-    this.session = (IEscapeSession) null;
+    this.session = null;
   }
 }

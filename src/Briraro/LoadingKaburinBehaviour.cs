@@ -12,7 +12,7 @@ public class LoadingKaburinBehaviour : MonoBehaviour
   private void Update()
   {
     this.transform.Translate(this.target * Time.deltaTime * this.speed);
-    if ((double) this.transform.position.x < 30.0 && (double) this.transform.position.x > -20.0)
+    if (this.transform.position.x < 30f && this.transform.position.x > -20f)
       return;
     this.target *= -1f;
     Vector3 localScale = this.transform.localScale;

@@ -50,18 +50,18 @@ namespace Jallerio.Remake.UI.Header
     {
       if (!ApiManager.CanConnectNetworlk())
       {
-        ApiManager.ShowConnectErrorDialog((() => this.GetOriginalNewsCount(badge)));
+        ApiManager.ShowConnectErrorDialog(() => this.GetOriginalNewsCount(badge));
       }
       else
       {
         WWWKit.WWWClient wwwClient = new WWWKit.WWWClient(SingletonMonoBehaviour<GameMaster>.Instance, S3Urls.NewsJsonUrl(System.DateTime.Now.ToString("yyMMddhhmmss")));
         wwwClient.Timeout = (float) ApiManager.DefaultTimeOut.TotalSeconds;
-        wwwClient.OnDone = (WWWKit.WWWClient.FinishedDelegate) (www =>
+        wwwClient.OnDone = www =>
         {
-          IList<object> objectList = (IList<object>) Json.Deserialize("[" + www.text + "]");
-          foreach (IDictionary<string, object> dictionary in (IEnumerable<object>) objectList)
+          IList<object> newsList = (IList<object>) Json.Deserialize("[" + www.text + "]");
+          foreach (IDictionary<string, object> news in newsList)
           {
-            if (Utilities.Nintsuku.Common.GetNewsFlag((string) dictionary[("news_id")]) == 1)
+            if (Utilities.Nintsuku.Common.GetNewsFlag((string) news["news_id"]) == 1)
               ++badge;
           }
           if (badge > 0)
@@ -73,15 +73,15 @@ namespace Jallerio.Remake.UI.Header
           {
             this.NoticeBadgeFrame.SetActive(false);
           }
-        });
-        wwwClient.OnFail = (WWWKit.WWWClient.FinishedDelegate) (www =>
+        };
+        wwwClient.OnFail = www =>
         {
-          ApiManager.ShowConnectErrorDialog((() => this.GetOriginalNewsCount(badge)));
-        });
-        wwwClient.OnDisposed = (WWWKit.WWWClient.DisposedDelegate) (() =>
+          ApiManager.ShowConnectErrorDialog(() => this.GetOriginalNewsCount(badge));
+        };
+        wwwClient.OnDisposed = () =>
         {
-          ApiManager.ShowConnectErrorDialog((() => this.GetOriginalNewsCount(badge)));
-        });
+          ApiManager.ShowConnectErrorDialog(() => this.GetOriginalNewsCount(badge));
+        };
         wwwClient.Request();
       }
     }

@@ -19,9 +19,8 @@ namespace Jallerio.Remake.UI
 
     private bool CanNextArrow(bool isLeft)
     {
-      int num1 = this.IndexOf(this._latestSlidePoint);
-      int num2 = this.Count;
-      return isLeft ? num1 != 0 : num1 != num2 - 1;
+      int index = this.IndexOf(this._latestSlidePoint);
+      return isLeft ? index != 0 : index != this.Count - 1;
     }
 
     public void ToLeft()
@@ -29,7 +28,7 @@ namespace Jallerio.Remake.UI
       if (!this.CanNextArrow(true))
         return;
       int index = this.IndexOf(this._latestSlidePoint);
-      this.SelectBanner(index -= 1);
+      this.SelectBanner(index - 1);
     }
 
     public void ToRight()
@@ -37,19 +36,19 @@ namespace Jallerio.Remake.UI
       if (!this.CanNextArrow(false))
         return;
       int index = this.IndexOf(this._latestSlidePoint);
-      this.SelectBanner(index += 1);
+      this.SelectBanner(index + 1);
     }
     private void SelectBanner(int index)
     {
       foreach (KeyValuePair<SlideBanner.Banner, SlidePoint> hasItem in this.HasItems)
         hasItem.Value.PointOff();
-      SlidePoint hasItem1 = this.GetHasItem(index);
-      hasItem1.PointOn();
-      if ((UnityEngine.Object)hasItem1.Item.texture == (UnityEngine.Object)null)
-        ApiExtensions.LoadingBanner(this.bannerTexture, hasItem1.Item.ImageName, null);
+      SlidePoint slidePoint = this.GetHasItem(index);
+      slidePoint.PointOn();
+      if (slidePoint.Item.texture == null)
+        ApiExtensions.LoadingBanner(this.bannerTexture, slidePoint.Item.ImageName, null);
       else
-        this.bannerTexture.mainTexture = hasItem1.Item.texture.mainTexture;
-      this._latestSlidePoint = hasItem1;
+        this.bannerTexture.mainTexture = slidePoint.Item.texture.mainTexture;
+      this._latestSlidePoint = slidePoint;
     }
 
     [Serializable]

@@ -40,20 +40,20 @@ namespace Jallerio.Remake.UI
     {
       base.Show(obj);
       this._description.text = Localization.Get("edit_border_extended_screen_2").Replace("{0}", StageLevelUtils.LevelUpCost(GameMaster.StageLevel).ToString());
-      int stageLevel1 = GameMaster.StageLevel;
-      int stageLevel2 = stageLevel1 + 1;
-      this._currentWorldSlot.text = StageLevelUtils.WorldSlotLimit(stageLevel1).ToString();
-      this._newWorldSlot.text = StageLevelUtils.WorldSlotLimit(stageLevel2).ToString();
-      this._currentStageSlot.text = StageLevelUtils.StageSlotLimit(stageLevel1).ToString();
-      this._newStageSlot.text = StageLevelUtils.StageSlotLimit(stageLevel2).ToString();
+      int currentLevel = GameMaster.StageLevel;
+      int nextLevel = currentLevel + 1;
+      this._currentWorldSlot.text = StageLevelUtils.WorldSlotLimit(currentLevel).ToString();
+      this._newWorldSlot.text = StageLevelUtils.WorldSlotLimit(nextLevel).ToString();
+      this._currentStageSlot.text = StageLevelUtils.StageSlotLimit(currentLevel).ToString();
+      this._newStageSlot.text = StageLevelUtils.StageSlotLimit(nextLevel).ToString();
       this._priceLabel.text = StageLevelUtils.LevelUpCost(GameMaster.StageLevel).ToString();
     }
 
     private void Start()
     {
       this.okButtonWidgets = this._okButton.GetComponentsInChildren<UIWidget>();
-      this._okButton.onClick.Add(new EventDelegate((EventDelegate.Callback) (() => this.Buy())));
-      this._cancelButton.onClick.Add(new EventDelegate((EventDelegate.Callback) (() => this._mainPanel.ShowPanel((UiChanger) this._topPanel))));
+      this._okButton.onClick.Add(new EventDelegate(() => this.Buy()));
+      this._cancelButton.onClick.Add(new EventDelegate(() => this._mainPanel.ShowPanel(this._topPanel)));
     }
 
     private void Update()
@@ -84,12 +84,12 @@ namespace Jallerio.Remake.UI
       }
       else
       {
-        Debug.Log((object) string.Format("Gem:{0},Frame:{1}", (object) GameMaster.Gem, (object) GameMaster.StageLevel));
-        SingletonMonoBehaviour<GameMaster>.Instance.BuyStageSlotAsync().ContinueWith<ObservableApis.CoinsNode, DialogResult>((Func<ObservableApis.CoinsNode, IObservable<DialogResult>>) (_ => DefaultDialog.ShowDialogAsync(Localization.Get("payment_stageslot"), string.Empty, DialogButtons.OK))).TakeUntilDestroy<DialogResult>(this.gameObject).Subscribe<DialogResult>((Action<DialogResult>) (_ =>
+        Debug.Log(string.Format("Gem:{0},Frame:{1}", GameMaster.Gem, GameMaster.StageLevel));
+        SingletonMonoBehaviour<GameMaster>.Instance.BuyStageSlotAsync().ContinueWith(_ => DefaultDialog.ShowDialogAsync(Localization.Get("payment_stageslot"), string.Empty, DialogButtons.OK)).TakeUntilDestroy(this.gameObject).Subscribe(_ =>
         {
-          this._mainPanel.ShowPanel((UiChanger) this);
-          Debug.Log((object) string.Format("bought. Gem:{0},Frame:{1}", (object) GameMaster.Gem, (object) GameMaster.StageLevel));
-        }));
+          this._mainPanel.ShowPanel(this);
+          Debug.Log(string.Format("bought. Gem:{0},Frame:{1}", GameMaster.Gem, GameMaster.StageLevel));
+        });
       }
     }
   }

@@ -11,35 +11,34 @@ namespace Jallerio.Remake.StageSelect
 
     public IObservable<List<object>> StagesAsync(StageSearchApi.SearchContentEnum searchContent)
     {
-      StageSearchApi stageSearchApi = this;
-      return Observable.Defer<List<object>>((Func<IObservable<List<object>>>) (() =>
+      return Observable.Defer(() =>
       {
         switch (searchContent)
         {
           case StageSearchApi.SearchContentEnum.New:
-            return stageSearchApi.New();
+            return this.New();
           case StageSearchApi.SearchContentEnum.Like:
-            return stageSearchApi.Like();
+            return this.Like();
           case StageSearchApi.SearchContentEnum.Recommended:
-            return stageSearchApi.Recommended();
+            return this.Recommended();
           case StageSearchApi.SearchContentEnum.Random:
-            return stageSearchApi.Random();
+            return this.Random();
           case StageSearchApi.SearchContentEnum.Creator:
-            return stageSearchApi.Creator();
+            return this.Creator();
           case StageSearchApi.SearchContentEnum.Favorite:
-            return stageSearchApi.Favorite();
+            return this.Favorite();
           case StageSearchApi.SearchContentEnum.ChallengeHistory:
-            return stageSearchApi.History();
+            return this.History();
           case StageSearchApi.SearchContentEnum.Follow:
-            return stageSearchApi.Follow();
+            return this.Follow();
           case StageSearchApi.SearchContentEnum.Follower:
-            return stageSearchApi.Follower();
+            return this.Follower();
           case StageSearchApi.SearchContentEnum.IdSearch:
-            return stageSearchApi.New();
+            return this.New();
           default:
-            return Observable.Throw<List<object>>((Exception) new InvalidOperationException("Not supported search content."));
+            return Observable.Throw<List<object>>(new InvalidOperationException("Not supported search content."));
         }
-      }));
+      });
     }
 
     /// <summary>
@@ -47,13 +46,13 @@ namespace Jallerio.Remake.StageSelect
     /// </summary>
     public IObservable<List<object>> New()
     {
-      return (IObservable<List<object>>) new StageSearchApi.StagesObservable(this, StageSearchApi.SearchContentEnum.New, "/games/ranking", new Dictionary<string, string>()
+      return new StageSearchApi.StagesObservable(this, StageSearchApi.SearchContentEnum.New, "/games/ranking", new Dictionary<string, string>()
       {
         {
           "like_ranking",
           "0"
         }
-      }, (Func<Dictionary<string, object>, List<object>>) (root => MiniJsonUtils.GetList((Dictionary<string, object>) root["ranking"], "new")));
+      }, root => MiniJsonUtils.GetList((Dictionary<string, object>) root["ranking"], "new"));
     }
 
     /// <summary>
@@ -61,13 +60,13 @@ namespace Jallerio.Remake.StageSelect
     /// </summary>
     public IObservable<List<object>> Like()
     {
-      return (IObservable<List<object>>) new StageSearchApi.StagesObservable(this, StageSearchApi.SearchContentEnum.New, "/games/ranking", new Dictionary<string, string>()
+      return new StageSearchApi.StagesObservable(this, StageSearchApi.SearchContentEnum.New, "/games/ranking", new Dictionary<string, string>()
       {
         {
           "like_ranking",
           "1"
         }
-      }, (Func<Dictionary<string, object>, List<object>>) (root => MiniJsonUtils.GetList((Dictionary<string, object>) root["ranking"], "new")));
+      }, root => MiniJsonUtils.GetList((Dictionary<string, object>) root["ranking"], "new"));
     }
 
     /// <summary>
@@ -75,7 +74,7 @@ namespace Jallerio.Remake.StageSelect
     /// </summary>
     public IObservable<List<object>> Recommended()
     {
-      return (IObservable<List<object>>) new StageSearchApi.StagesObservable(this, StageSearchApi.SearchContentEnum.Recommended, "/games/recommend", new Dictionary<string, string>(), (Func<Dictionary<string, object>, List<object>>) (root => MiniJsonUtils.GetList(root, "games")));
+      return new StageSearchApi.StagesObservable(this, StageSearchApi.SearchContentEnum.Recommended, "/games/recommend", new Dictionary<string, string>(), root => MiniJsonUtils.GetList(root, "games"));
     }
 
     /// <summary>
@@ -83,7 +82,7 @@ namespace Jallerio.Remake.StageSelect
     /// </summary>
     public IObservable<List<object>> Random()
     {
-      return (IObservable<List<object>>) new StageSearchApi.StagesObservable(this, StageSearchApi.SearchContentEnum.Random, "/games/random", new Dictionary<string, string>(), (Func<Dictionary<string, object>, List<object>>) (root => MiniJsonUtils.GetList(root, "randoms")));
+      return new StageSearchApi.StagesObservable(this, StageSearchApi.SearchContentEnum.Random, "/games/random", new Dictionary<string, string>(), root => MiniJsonUtils.GetList(root, "randoms"));
     }
 
     /// <summary>
@@ -91,7 +90,7 @@ namespace Jallerio.Remake.StageSelect
     /// </summary>
     public IObservable<List<object>> Creator()
     {
-      return (IObservable<List<object>>) new StageSearchApi.StagesObservable(this, StageSearchApi.SearchContentEnum.Creator, "/rankings/follow", new Dictionary<string, string>(), (Func<Dictionary<string, object>, List<object>>) (root => MiniJsonUtils.GetList(root, "rankings")));
+      return new StageSearchApi.StagesObservable(this, StageSearchApi.SearchContentEnum.Creator, "/rankings/follow", new Dictionary<string, string>(), root => MiniJsonUtils.GetList(root, "rankings"));
     }
 
     /// <summary>
@@ -99,7 +98,7 @@ namespace Jallerio.Remake.StageSelect
     /// </summary>
     public IObservable<List<object>> Favorite()
     {
-      return (IObservable<List<object>>) new StageSearchApi.StagesObservable(this, StageSearchApi.SearchContentEnum.Favorite, "/games/likes_worlds", new Dictionary<string, string>(), (Func<Dictionary<string, object>, List<object>>) (root => MiniJsonUtils.GetList((Dictionary<string, object>) root["ranking"], "evalute")));
+      return new StageSearchApi.StagesObservable(this, StageSearchApi.SearchContentEnum.Favorite, "/games/likes_worlds", new Dictionary<string, string>(), root => MiniJsonUtils.GetList((Dictionary<string, object>) root["ranking"], "evalute"));
     }
 
     /// <summary>
@@ -107,7 +106,7 @@ namespace Jallerio.Remake.StageSelect
     /// </summary>
     public IObservable<List<object>> History()
     {
-      return (IObservable<List<object>>) new StageSearchApi.StagesObservable(this, StageSearchApi.SearchContentEnum.ChallengeHistory, "/games/history", new Dictionary<string, string>(), (Func<Dictionary<string, object>, List<object>>) (root => MiniJsonUtils.GetList(root, "games")));
+      return new StageSearchApi.StagesObservable(this, StageSearchApi.SearchContentEnum.ChallengeHistory, "/games/history", new Dictionary<string, string>(), root => MiniJsonUtils.GetList(root, "games"));
     }
 
     /// <summary>
@@ -115,7 +114,7 @@ namespace Jallerio.Remake.StageSelect
     /// </summary>
     public IObservable<List<object>> Follow()
     {
-      return (IObservable<List<object>>) new StageSearchApi.StagesObservable(this, StageSearchApi.SearchContentEnum.Follow, "/games/follow", new Dictionary<string, string>(), (Func<Dictionary<string, object>, List<object>>) (root => MiniJsonUtils.GetList((Dictionary<string, object>) root["ranking"], "follow")));
+      return new StageSearchApi.StagesObservable(this, StageSearchApi.SearchContentEnum.Follow, "/games/follow", new Dictionary<string, string>(), root => MiniJsonUtils.GetList((Dictionary<string, object>) root["ranking"], "follow"));
     }
 
     /// <summary>
@@ -123,7 +122,7 @@ namespace Jallerio.Remake.StageSelect
     /// </summary>
     public IObservable<List<object>> Follower()
     {
-      return (IObservable<List<object>>) new StageSearchApi.StagesObservable(this, StageSearchApi.SearchContentEnum.Follower, "/games/follower", new Dictionary<string, string>(), (Func<Dictionary<string, object>, List<object>>) (root => MiniJsonUtils.GetList((Dictionary<string, object>) root["ranking"], "follow")));
+      return new StageSearchApi.StagesObservable(this, StageSearchApi.SearchContentEnum.Follower, "/games/follower", new Dictionary<string, string>(), root => MiniJsonUtils.GetList((Dictionary<string, object>) root["ranking"], "follow"));
     }
 
     /// <summary>
@@ -131,27 +130,26 @@ namespace Jallerio.Remake.StageSelect
     /// </summary>
     public IObservable<List<object>> SearchById(string id)
     {
-      return (IObservable<List<object>>) new StageSearchApi.StagesObservable(this, StageSearchApi.SearchContentEnum.IdSearch, "/games/search", new Dictionary<string, string>()
+      return new StageSearchApi.StagesObservable(this, StageSearchApi.SearchContentEnum.IdSearch, "/games/search", new Dictionary<string, string>()
       {
         {
           "game_ids",
           id
         }
-      }, (Func<Dictionary<string, object>, List<object>>) (root => MiniJsonUtils.GetList(root, "games")));
+      }, root => MiniJsonUtils.GetList(root, "games"));
     }
 
     public static Dictionary<string, object> OfficialStages()
     {
-      Dictionary<string, object> dictionary = new Dictionary<string, object>();
-      foreach (IDictionary<string, object> dictionary1 in (IEnumerable<object>) (IList<object>) Json.Deserialize(Resources.Load<TextAsset>("Nobo/OfficialStage").text))
+      Dictionary<string, object> stages = new Dictionary<string, object>();
+      foreach (IDictionary<string, object> root in (IList<object>) Json.Deserialize(Resources.Load<TextAsset>("Nobo/OfficialStage").text))
       {
-        foreach (IDictionary<string, object> dictionary2 in (IEnumerable<object>) (IList<object>) dictionary1["games"])
+        foreach (IDictionary<string, object> stage in (IList<object>) root["games"])
         {
-          string key = (string) dictionary2["game_id"];
-          dictionary.Add(key, (object) dictionary2);
+          stages.Add((string) stage["game_id"], stage);
         }
       }
-      return dictionary;
+      return stages;
     }
 
     private class StagesObservable : IObservable<List<object>>
@@ -178,11 +176,11 @@ namespace Jallerio.Remake.StageSelect
 
       public IDisposable Subscribe(IObserver<List<object>> observer)
       {
-        return (IDisposable) ObservableExtensions.Subscribe<Dictionary<string, object>>(ObservableApis.RequestWithAccessToken(this.path, this.data, SingletonMonoBehaviour<GameMaster>.Instance), (Action<Dictionary<string, object>>) (root =>
+        return ObservableExtensions.Subscribe(ObservableApis.RequestWithAccessToken(this.path, this.data, SingletonMonoBehaviour<GameMaster>.Instance), root =>
         {
           this.api.cache[(int) this.content] = root;
-          observer.OnNext(this.listSelector((Dictionary<string, object>) root));
-        }), (Action<Exception>) (error => observer.OnError(error)), (Action) (() => observer.OnCompleted()));
+          observer.OnNext(this.listSelector(root));
+        }, error => observer.OnError(error), () => observer.OnCompleted());
       }
     }
 
