@@ -187,43 +187,43 @@ public class PartsBoxDetailPanel : MonoBehaviour
         base.gameObject.SetActive(false);
         if (boxUpdateDelegate != null)
         {
-            bool flag = false;
-            int num = PartsManager.ItemMasterByPartsKey(parts.key).MaxSize;
-            if (num > 0)
+            bool isBoxCountChanged = false;
+            int maxSize = PartsManager.ItemMasterByPartsKey(parts.key).MaxSize;
+            if (maxSize > 0)
             {
-                int num2 = 0;
+                int shownBoxCount = 0;
                 if (showPartsCount > 0)
                 {
-                    if (showPartsCount <= num)
+                    if (showPartsCount <= maxSize)
                     {
-                        num2 = 1;
+                        shownBoxCount = 1;
                     }
                     else
                     {
-                        num2 = (int)Math.Ceiling((double)showPartsCount / (double)num);
+                        shownBoxCount = (int)Math.Ceiling((double)showPartsCount / (double)maxSize);
                     }
                 }
                 int count = PartsManager.GetMyParts(parts.key).count;
-                int num3 = 0;
+                int ownedBoxCount = 0;
                 if (count > 0)
                 {
-                    if (count <= num)
+                    if (count <= maxSize)
                     {
-                        num3 = 1;
+                        ownedBoxCount = 1;
                     }
                     else
                     {
-                        num3 = (int)Math.Ceiling((double)count / (double)num);
+                        ownedBoxCount = (int)Math.Ceiling((double)count / (double)maxSize);
                     }
                 }
-                Debug.Log(num2);
-                Debug.Log(num3);
-                if (num2 != num3)
+                Debug.Log(shownBoxCount);
+                Debug.Log(ownedBoxCount);
+                if (shownBoxCount != ownedBoxCount)
                 {
-                    flag = true;
+                    isBoxCountChanged = true;
                 }
             }
-            boxUpdateDelegate((!flag) ? boxData : null);
+            boxUpdateDelegate((!isBoxCountChanged) ? boxData : null);
         }
         if (GameMaster.GetGameMode() == GameMode.PlayEdit)
         {

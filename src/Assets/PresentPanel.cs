@@ -62,13 +62,13 @@ public class PresentPanel : MonoBehaviour
 	{
 		if (this.CheckPresentGet(value["item_id"], 0))
 		{
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
-			dictionary.Add("access_token", string.Empty + SingletonMonoBehaviour<GameMaster>.Instance.access_token);
-			dictionary.Add("present_ids", string.Empty + value["present_id"]);
-			ApiManager.Request(this, "/boxes/get", dictionary, delegate(WWW response)
+			Dictionary<string, string> param = new Dictionary<string, string>();
+			param.Add("access_token", string.Empty + SingletonMonoBehaviour<GameMaster>.Instance.access_token);
+			param.Add("present_ids", string.Empty + value["present_id"]);
+			ApiManager.Request(this, "/boxes/get", param, delegate(WWW response)
 			{
-				IDictionary dictionary2 = (IDictionary)Json.Deserialize(response.text);
-				SingletonMonoBehaviour<GameMaster>.Instance.access_token = (string)dictionary2["access_token"];
+				IDictionary root = (IDictionary)Json.Deserialize(response.text);
+				SingletonMonoBehaviour<GameMaster>.Instance.access_token = (string)root["access_token"];
 				string text = string.Empty;
 				string itemCategoryID = Common.GetItemCategoryID(value["item_id"]);
 				if (itemCategoryID == "9")
@@ -90,14 +90,14 @@ public class PresentPanel : MonoBehaviour
 				}
 				if (itemCategoryID == "8" || itemCategoryID == "9")
 				{
-					Dictionary<string, string> dictionary3 = new Dictionary<string, string>();
-					dictionary3.Add("access_token", string.Empty + SingletonMonoBehaviour<GameMaster>.Instance.access_token);
-					dictionary3.Add("num", value["num"]);
-					dictionary3.Add("achievement_type", "5");
-					ApiManager.Request(this, "/achievements/progress", dictionary3, delegate(WWW achieveResponse)
+					Dictionary<string, string> achieveParam = new Dictionary<string, string>();
+					achieveParam.Add("access_token", string.Empty + SingletonMonoBehaviour<GameMaster>.Instance.access_token);
+					achieveParam.Add("num", value["num"]);
+					achieveParam.Add("achievement_type", "5");
+					ApiManager.Request(this, "/achievements/progress", achieveParam, delegate(WWW achieveResponse)
 					{
-						IDictionary dictionary4 = (IDictionary)Json.Deserialize(achieveResponse.text);
-						SingletonMonoBehaviour<GameMaster>.Instance.access_token = (string)dictionary4["access_token"];
+						IDictionary achieveRoot = (IDictionary)Json.Deserialize(achieveResponse.text);
+						SingletonMonoBehaviour<GameMaster>.Instance.access_token = (string)achieveRoot["access_token"];
 						DefaultDialog receivedDialog = DefaultDialog.Instantiate(DialogStyle.Buttons, Localization.Get("gift_receiving_screen").Replace("{0}", "1"), string.Empty);
 						receivedDialog.AddOKButton(delegate
 						{
@@ -145,13 +145,13 @@ public class PresentPanel : MonoBehaviour
 		if (this.listPresents.Count > 0)
 		{
 			SoundManager.PlaySE("ButtonPositive", 1f, 0f, false);
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
-			dictionary.Add("access_token", string.Empty + SingletonMonoBehaviour<GameMaster>.Instance.access_token);
-			dictionary.Add("present_ids", string.Empty + this.GetPresentIds(this.listPresents));
-			ApiManager.Request(this, "/boxes/get", dictionary, delegate(WWW response)
+			Dictionary<string, string> param = new Dictionary<string, string>();
+			param.Add("access_token", string.Empty + SingletonMonoBehaviour<GameMaster>.Instance.access_token);
+			param.Add("present_ids", string.Empty + this.GetPresentIds(this.listPresents));
+			ApiManager.Request(this, "/boxes/get", param, delegate(WWW response)
 			{
-				IDictionary dictionary2 = (IDictionary)Json.Deserialize(response.text);
-				SingletonMonoBehaviour<GameMaster>.Instance.access_token = (string)dictionary2["access_token"];
+				IDictionary root = (IDictionary)Json.Deserialize(response.text);
+				SingletonMonoBehaviour<GameMaster>.Instance.access_token = (string)root["access_token"];
 				string text = string.Empty;
 				if (!this.isGetParts)
 				{
@@ -161,14 +161,14 @@ public class PresentPanel : MonoBehaviour
 				{
 					text = Localization.Get("AllPresentGetMessage");
 				}
-				int num = 0;
-				foreach (IDictionary dictionary3 in this.listPresents)
+				int gemCount = 0;
+				foreach (IDictionary present in this.listPresents)
 				{
-					ItemMaster itemMaster = PartsManager.ItemMasterByPartsKey(Common.GetItemPartsKeyByItemID((string)dictionary3["item_id"]));
-					string itemCategoryID = Common.GetItemCategoryID((string)dictionary3["item_id"]);
+					ItemMaster itemMaster = PartsManager.ItemMasterByPartsKey(Common.GetItemPartsKeyByItemID((string)present["item_id"]));
+					string itemCategoryID = Common.GetItemCategoryID((string)present["item_id"]);
 					if (itemCategoryID == "3" || itemCategoryID == "2" || itemCategoryID == "4")
 					{
-						if (this.CheckPresentGet((string)dictionary3["item_id"], 0))
+						if (this.CheckPresentGet((string)present["item_id"], 0))
 						{
 							PartsManager.AddMyParts(string.Empty + itemMaster.PartsKey, 1);
 						}
@@ -177,20 +177,20 @@ public class PresentPanel : MonoBehaviour
 					{
 						if (itemCategoryID == "8")
 						{
-							num += int.Parse((string)dictionary3["num"]);
+							gemCount += int.Parse((string)present["num"]);
 						}
 					}
 				}
-				if (num > 0)
+				if (gemCount > 0)
 				{
-					Dictionary<string, string> dictionary4 = new Dictionary<string, string>();
-					dictionary4.Add("access_token", string.Empty + SingletonMonoBehaviour<GameMaster>.Instance.access_token);
-					dictionary4.Add("num", string.Empty + num);
-					dictionary4.Add("achievement_type", "5");
-					ApiManager.Request(this, "/achievements/progress", dictionary4, delegate(WWW achieveResponse)
+					Dictionary<string, string> achieveParam = new Dictionary<string, string>();
+					achieveParam.Add("access_token", string.Empty + SingletonMonoBehaviour<GameMaster>.Instance.access_token);
+					achieveParam.Add("num", string.Empty + gemCount);
+					achieveParam.Add("achievement_type", "5");
+					ApiManager.Request(this, "/achievements/progress", achieveParam, delegate(WWW achieveResponse)
 					{
-						IDictionary dictionary5 = (IDictionary)Json.Deserialize(achieveResponse.text);
-						SingletonMonoBehaviour<GameMaster>.Instance.access_token = (string)dictionary5["access_token"];
+						IDictionary achieveRoot = (IDictionary)Json.Deserialize(achieveResponse.text);
+						SingletonMonoBehaviour<GameMaster>.Instance.access_token = (string)achieveRoot["access_token"];
 					}, null);
 				}
 				DefaultDialog receivedDialog = DefaultDialog.Instantiate(DialogStyle.Buttons, Localization.Get("gift_receiving_screen").Replace("{0}", string.Empty + this.listPresents.Count), string.Empty);
@@ -273,31 +273,31 @@ public class PresentPanel : MonoBehaviour
 
 	private string GetPresentIds(IList Presents)
 	{
-		string text = string.Empty;
-		int num = 0;
-		int num2 = 0;
-		foreach (IDictionary dictionary in Presents)
+		string ids = string.Empty;
+		int count = 0;
+		int partsCount = 0;
+		foreach (IDictionary present in Presents)
 		{
-			if (this.CheckPresentGet((string)dictionary["item_id"], num2))
+			if (this.CheckPresentGet((string)present["item_id"], partsCount))
 			{
-				if (num > 0)
+				if (count > 0)
 				{
-					text += ",";
+					ids += ",";
 				}
-				text += (string)dictionary["present_id"];
-				string itemCategoryID = Common.GetItemCategoryID((string)dictionary["item_id"]);
+				ids += (string)present["present_id"];
+				string itemCategoryID = Common.GetItemCategoryID((string)present["item_id"]);
 				if (itemCategoryID == "3" || itemCategoryID == "2" || itemCategoryID == "4")
 				{
-					num2++;
+					partsCount++;
 				}
-				num++;
+				count++;
 			}
 			else
 			{
 				this.isGetParts = false;
 			}
 		}
-		return text;
+		return ids;
 	}
 
 	public void OnClickClose()

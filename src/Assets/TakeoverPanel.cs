@@ -60,10 +60,10 @@ public class TakeoverPanel : BaseLogic
 		if (num >= 3)
 		{
 			this.lblErrorMessage.text = Localization.Get("Menu_DataTakeoverError_Failure");
-			string string2 = PlayerPrefs.GetString(Utilities.Jallerio.Config.TakeoverCodeInputNextDateTime);
-			string text = Localization.Get("Menu_DataTakeover_Failure3Time").Replace("%%DATETIME%%", "[FFFF00]" + string2 + "[-]");
-			string text2 = Localization.Get("Menu_DataTakeover_Error");
-			DefaultDialog errorDialog = DefaultDialog.Instantiate(DialogStyle.Buttons, text2, text);
+			string nextDateTime = PlayerPrefs.GetString(Utilities.Jallerio.Config.TakeoverCodeInputNextDateTime);
+			string text = Localization.Get("Menu_DataTakeover_Failure3Time").Replace("%%DATETIME%%", "[FFFF00]" + nextDateTime + "[-]");
+			string title = Localization.Get("Menu_DataTakeover_Error");
+			DefaultDialog errorDialog = DefaultDialog.Instantiate(DialogStyle.Buttons, title, text);
 			errorDialog.AddButton(DDButtonColor.White, DDBIcon.Non, "OK", delegate
 			{
 				this.gameObject.SetActive(false);
@@ -88,12 +88,12 @@ public class TakeoverPanel : BaseLogic
 		dictionary.Add("device_id", string.Empty + SingletonMonoBehaviour<GameMaster>.Instance.device_id);
 		ApiManager.Request(this, "/users/change", dictionary, delegate(WWW response)
 		{
-			IDictionary dictionary2 = (IDictionary)Json.Deserialize(response.text);
-			SingletonMonoBehaviour<GameMaster>.Instance.access_token = (string)dictionary2["access_token"];
+			IDictionary root = (IDictionary)Json.Deserialize(response.text);
+			SingletonMonoBehaviour<GameMaster>.Instance.access_token = (string)root["access_token"];
 			IList list = (IList)Json.Deserialize("[" + response.text + "]");
-			foreach (IDictionary dictionary3 in list)
+			foreach (IDictionary data in list)
 			{
-				SingletonMonoBehaviour<GameMaster>.Instance.device_id = (string)dictionary3["old_device_id"];
+				SingletonMonoBehaviour<GameMaster>.Instance.device_id = (string)data["old_device_id"];
 			}
 			GameMaster.IsProvisional = false;
 			GameMaster.GameSetUp();

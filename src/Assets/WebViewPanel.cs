@@ -15,15 +15,15 @@ public class WebViewPanel : MonoBehaviour
 	{
 		public static UniWebViewEdgeInsets EdgeInsetsForWidget(UIWidget widget, Camera camera)
 		{
-			float num = (float)Screen.width;
-			float num2 = (float)Screen.height;
-			Vector3 vector;
-			Vector3 vector2;
-			WebViewPanel.Utils.GetMinMax(widget, out vector, out vector2);
-			vector = camera.WorldToScreenPoint(vector);
-			vector2 = camera.WorldToScreenPoint(vector2);
-			float num3 = WebViewPanel.Utils.PixelConverter();
-			return new UniWebViewEdgeInsets(Mathf.RoundToInt((num2 - vector2.y) * num3), Mathf.RoundToInt(vector.x * num3), Mathf.RoundToInt(vector.y * num3), Mathf.RoundToInt((num - vector2.x) * num3));
+			float screenWidth = Screen.width;
+			float screenHeight = Screen.height;
+			Vector3 min;
+			Vector3 max;
+			WebViewPanel.Utils.GetMinMax(widget, out min, out max);
+			min = camera.WorldToScreenPoint(min);
+			max = camera.WorldToScreenPoint(max);
+			float scale = WebViewPanel.Utils.PixelConverter();
+			return new UniWebViewEdgeInsets(Mathf.RoundToInt((screenHeight - max.y) * scale), Mathf.RoundToInt(min.x * scale), Mathf.RoundToInt(min.y * scale), Mathf.RoundToInt((screenWidth - max.x) * scale));
 		}
 
 		private static float PixelConverter()
@@ -34,12 +34,12 @@ public class WebViewPanel : MonoBehaviour
 		private static void GetMinMax(UIWidget widget, out Vector3 min, out Vector3 max)
 		{
 			Vector2 pivotOffset = widget.pivotOffset;
-			float num = -pivotOffset.x * (float)widget.width;
-			float num2 = -pivotOffset.y * (float)widget.height;
-			float x = num + (float)widget.width;
-			float y = num2 + (float)widget.height;
+			float left = -pivotOffset.x * widget.width;
+			float bottom = -pivotOffset.y * widget.height;
+			float x = left + widget.width;
+			float y = bottom + widget.height;
 			Transform transform = widget.transform;
-			min = transform.TransformPoint(num, num2, 0f);
+			min = transform.TransformPoint(left, bottom, 0f);
 			max = transform.TransformPoint(x, y, 0f);
 		}
 	}
@@ -88,12 +88,12 @@ public class WebViewPanel : MonoBehaviour
 			return;
 		}
 		string message = Localization.Get("exception_screen_1");
-		DefaultDialog default2 = DefaultDialog.Instantiate(DialogStyle.Buttons, message, string.Empty);
-		default2.AddButton(DDButtonColor.White, DDBIcon.Non, "OK", delegate
+		DefaultDialog errorDialog = DefaultDialog.Instantiate(DialogStyle.Buttons, message, string.Empty);
+		errorDialog.AddButton(DDButtonColor.White, DDBIcon.Non, "OK", delegate
 		{
 			this.OnClickWebClose();
 		}, true);
-		default2.Show();
+		errorDialog.Show();
 	}
 
 	private void OnDisable()
@@ -125,12 +125,12 @@ public class WebViewPanel : MonoBehaviour
 			return;
 		}
 		string message = Localization.Get("exception_screen_1");
-		DefaultDialog default2 = DefaultDialog.Instantiate(DialogStyle.Buttons, message, string.Empty);
-		default2.AddButton(DDButtonColor.White, DDBIcon.Non, "OK", delegate
+		DefaultDialog errorDialog = DefaultDialog.Instantiate(DialogStyle.Buttons, message, string.Empty);
+		errorDialog.AddButton(DDButtonColor.White, DDBIcon.Non, "OK", delegate
 		{
 			this.OnClickWebClose();
 		}, true);
-		default2.Show();
+		errorDialog.Show();
 	}
 
 	private void OnApplicationPause(bool pause)
