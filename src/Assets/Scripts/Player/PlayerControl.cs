@@ -1022,7 +1022,7 @@ public class PlayerControl : MonoBehaviour
 			switch (this.direction)
 			{
 				case HorizontalState.Left:
-					//BUG FIX 169 ダッシュ中、進行方向を変えようとすると滑る
+					//ダッシュ中、進行方向を変えようとすると滑る
 					if (isFacingRight)
 					{
 						HorizontalReversal();
