@@ -270,6 +270,7 @@ namespace Host
             foreach (var label in new[] { header.lblBronze, header.lblSilver, header.lblGold }) Parent(label.transform, label.name + "Frame", header.transform);
             var results = logic.resultPanel;
             results.gameObject.SetActive(true);
+            results.btnFavorite.gameObject.AddComponent<UISprite>();
             for (int i = 0; i < 3; i++)
             {
                 var panel = new GameObject(((PanelStyle)i).ToString(), typeof(UIPanel));
@@ -630,8 +631,9 @@ namespace Host
         /// <summary>A prefab in place of the empty object that stood for it: the components a row carries, their fields filled.</summary>
         static GameObject Template(GameObject placeholder, params Type[] components)
         {
+            var name = placeholder.name;
             UnityEngine.Object.DestroyImmediate(placeholder);
-            return PlayerLoop.CreatePrefab(placeholder.name, components);
+            return PlayerLoop.CreatePrefab(name, components);
         }
 
         /// <summary>A row's button calls the row's handler.</summary>
