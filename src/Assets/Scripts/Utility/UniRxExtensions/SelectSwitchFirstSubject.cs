@@ -38,6 +38,14 @@ namespace UniRxExtensions
             {
                 return;
             }
+            Fail(error);
+        }
+
+        /// <summary>
+        /// エラーで終える (外からのエラーも、内側のシーケンスのエラーも)
+        /// </summary>
+        private void Fail(Exception error)
+        {
             isStopped = true;
             running.Dispose();
             output.OnError(error);
@@ -90,14 +98,10 @@ namespace UniRxExtensions
 
             public void OnError(Exception error)
             {
-                if (parent.isStopped && !parent.isDisposed)
+                if (!parent.isDisposed)
                 {
-                    parent.isRunning = false;
-                    parent.running.Dispose();
-                    parent.output.OnError(error);
-                    return;
+                    parent.Fail(error);
                 }
-                parent.OnError(error);
             }
 
             public void OnCompleted()
