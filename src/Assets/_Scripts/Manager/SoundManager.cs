@@ -729,7 +729,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager> {
 		var nextBGMName = Instance.bgmList[bgmName];
 		Instance._nextBGMName     = string.Empty;
 		Instance._isFadeOut       = false;
-		Instance._bgmSource.volume = PlayerPrefs.GetFloat(KeyBGM, DefaultBGMVolume);
+		Instance._bgmSource.volume = VolumeBGM;
 		Instance._bgmSource.clip  = Resources.Load<AudioClip>("Audio/STAGE/" + nextBGMName);
 		Instance._bgmSource.Play();
 		Instance._bgmSource.pitch = 1f;
