@@ -263,12 +263,13 @@ namespace Game.Tests
         {
             using (var run = new GameRun())
             {
-                PlayStageOf(run, "66", "85", "86", "92", "106", "44", "4");
+                PlayStageOf(run, new[] { "66", "85", "86", "92", "106", "44", "4" }.Concat(Enumerable.Repeat("0", 45)).Append("85").ToArray());
                 var player = run.Find<PlayerControl>();
                 var hidden = run.Find<KoumeiBlock>().GetComponent<Collider2D>();
                 var sword = GameObject.Find("LevelView/92").GetComponent<Collider2D>();
                 var rock = run.Find<Decorations.Rockrin>().rock;
                 Assert.False(hidden.enabled);
+                Assert.False(Object.FindObjectsOfType<ChangeBlock>().Single(b => b.transform.position.x > 50).GetComponent<SpriteRenderer>().enabled);
 
                 run.Contact("Player/playerHead", "LevelView/85/Bottom");
                 Assert.NotNull(GameObject.Find("LevelView/90001(Clone)").GetComponent<ChangeItem>());

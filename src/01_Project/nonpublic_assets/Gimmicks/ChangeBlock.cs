@@ -11,8 +11,9 @@ public class ChangeBlock : QuestionBlock
 
     bool isOn = false;
 
-    void Start()
+    protected override void Start()
     {
+        base.Start();
         if (trigger != null) {
             trigger.trigerOnDelegate = Appear;
         }
